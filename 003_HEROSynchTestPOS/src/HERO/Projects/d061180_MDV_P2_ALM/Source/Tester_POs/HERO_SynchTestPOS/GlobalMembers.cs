@@ -1,0 +1,21 @@
+namespace HERO_SynchTestPOS
+{
+    public enum E_CompareResult
+    {
+        Equals,
+        NotEquals,
+        Empty,
+        NotSupported,
+        Error
+    }
+    public enum E_ReadWriteResult
+    {
+        Failed,
+        NotSupported,
+        Ok,
+        EEpronError,
+        RunTimeError,
+        ConnectionError,
+        DataEmpty,
+    }
+}

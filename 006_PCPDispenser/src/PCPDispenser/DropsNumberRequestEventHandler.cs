@@ -1,0 +1,4 @@
+namespace TelbeLia
+{
+    public delegate void DropsNumberRequestEventHandler(object sender, DropsNumberRequestEventArgs e);
+}

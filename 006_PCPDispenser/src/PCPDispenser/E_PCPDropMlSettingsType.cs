@@ -1,0 +1,8 @@
+namespace TelbeLia
+{
+    public enum E_PCPDropMlSettingsType
+    {
+        Drop = 0,
+        ML = 1
+    }
+}

@@ -1,0 +1,8 @@
+namespace TelbeLia
+{
+    public enum E_PCPDropStepsSettingsType
+    {
+        Drop = 0,
+        Steps = 1
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelbeLia
+{
+    public enum E_SaetAecCommunicationType
+    {
+        AEC_ModBus = 0,
+        SAET_MPUSB = 1
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelbeLia
+{
+    public interface IGetSAETAddress
+    {
+        int SAETAddress { get; }
+        int SAETNOfBytes { get;}
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelbeLia
+{
+    public interface IGetSaetAecAddress : IGetAECAddress, IGetSAETAddress
+    {
+        bool AECAvailable { get;}
+        bool SAETAvailable { get; }
+
+  }
+}

@@ -1,0 +1,4 @@
+namespace TelbeLia
+{
+     public delegate void SAETUpdateFirmwareFailedEventHendler(object sender, SAETUpdateFirmwareFailedEventArgs e);
+}

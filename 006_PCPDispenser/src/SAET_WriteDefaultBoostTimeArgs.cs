@@ -1,0 +1,146 @@
+using System;
+using VelvoVex;
+using HERO_MPUSBDrv;
+
+namespace TelbeLia
+{
+    public class SAETWriteDefaultBoostTimeArgs : ISaetAecWriteableArea
+    {
+        #region Fields
+
+        int _DefaultBoostTime = 2000;
+        int _BoardIndex = -1;
+
+        #endregion
+        #region Properties
+
+        /// <summary>
+        /// Gets or sets the default boost time, the value from SAET is a short ( two bytes )
+        /// </summary>
+        public int DefaultBoostTime
+        {
+            get { return _DefaultBoostTime; }
+            set { _DefaultBoostTime = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the value of root board index.
+        /// </summary>
+        public int BoardIndex
+        {
+            get { return _BoardIndex; }
+            set { _BoardIndex = value; }
+        }
+
+        #endregion
+        #region ISaetAecWriteableArea Members
+
+        /// <summary>
+        /// Composes the args to a MemoryWordList.
+        /// </summary>
+        /// <returns>Returns the MemoryWordList.</returns>
+        public MemoryWordList ToAECMemoryWordList()
+        {
+            throw new NotImplementedException();
+        }
+        
+        /// <summary>
+        /// Composes the args to a MPUSBWriteAreaArgs.
+        /// </summary>
+        /// <returns>Returns the MPUSBWriteAreaArgs</returns>
+        public MPUSBWriteAreaArgs ToMPUSBWriteAreaArgs()
+        {
+            try
+            {
+                MPUSBWriteAreaArgs lResult = new MPUSBWriteAreaArgs(SAETAddress, SAETNOfBytes);
+
+                lResult.SetIntInSubByteArray(_DefaultBoostTime, 0, SAETNOfBytes);
+
+                return lResult;
+
+
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+
+        /// <summary>
+        /// Gets a value representing the id of the word area the ModBus command instructs to write in.
+        /// </summary>
+        public int ModBusStartingAddress
+        {
+            get { throw new NotImplementedException(); }
+        }
+
+        /// <summary>
+        /// Gets a value representing the amount of words written when a ModBus command is sent.
+        /// </summary>
+        public int ModBusNOfWords
+        {
+            get { throw new NotImplementedException(); }
+        }
+
+        /// <summary>
+        /// Gets a value representing the real word address of the byte area where the data is placed.
+        /// </summary>
+        public int ModBusAECVStartingAddress
+        {
+            get { throw new NotImplementedException(); }
+        }
+
+        #endregion
+        #region ICloneable Members
+
+        /// <summary>
+        /// Returns a copy of this object.
+        /// </summary>
+        /// <returns>Return an object copy.</returns>
+        public object Clone()
+        {
+            try
+            {
+                return this.MemberwiseClone();
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+
+        /// <summary>
+        /// Gets a value indicationg if this data is also available in AEC.
+        /// </summary>
+        public bool AECAvailable
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Gets a value indicationg if this data is also available in SAET.
+        /// </summary>
+        public bool SAETAvailable
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Gets a value representing the real byte address of the byte area where the data is placed.
+        /// </summary>
+        public int SAETAddress
+        {
+            get { return 92; }
+        }
+
+        /// <summary>
+        /// Gets a value representing the number of bytes of the area where the data is written in SAET.
+        /// </summary>
+        public int SAETNOfBytes
+        {
+            get { return 2; }
+        }
+
+        #endregion
+    }
+}

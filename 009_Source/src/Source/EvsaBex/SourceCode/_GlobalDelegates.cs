@@ -1,0 +1,4 @@
+namespace EvsaBex
+{ 
+    public delegate void QueryProcessingEventHandler(object sender, QueryProcessingEventArgs e);
+}

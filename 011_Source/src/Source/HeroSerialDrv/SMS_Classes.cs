@@ -1,0 +1,8 @@
+namespace VelvoVex
+{
+    public enum E_SMSPLiftArg
+    {
+        Up = 'U',
+        Down = 'D',
+    }
+}

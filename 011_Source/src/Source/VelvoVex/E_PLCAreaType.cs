@@ -1,0 +1,6 @@
+using SelbeBex;
+using SelbeBex.ObjExtend;
+
+namespace VelvoVex
+{
+}

@@ -1,0 +1,7 @@
+namespace VelvoVex
+{
+    public interface IGetFreeRunningCounterResult
+    {
+        int FreeRunningCounter { get; }
+    }
+}

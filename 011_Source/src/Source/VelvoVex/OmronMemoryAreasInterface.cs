@@ -1,0 +1,14 @@
+namespace VelvoVex
+{
+    public interface IOmronGetAddress
+    {
+        int StartingAddress { get; }
+        int NOfWords { get; }
+        E_PLCAreaType PLCAreaType { get; }
+    }
+
+    public interface IOmronWriteableArea : IOmronGetAddress
+    {
+        OmronWriteAreaArgs GetWriteAreaArgs();
+    }
+}

@@ -1,0 +1,15 @@
+using HERO_Controls;
+using HERO_Translater;
+using SelbeBex;
+using System.Xml.Serialization;
+using SelbeBex.ObjExtend;
+using HERO_UnitText;
+using System.Windows.Forms;
+
+namespace VelvoVex
+{
+    #region Manejo  de PlugIns
+    public delegate void SteadyWeightRequestEventHandler(object sender, SteadyWeightRequestEventArgs e);
+    #endregion
+
+}

@@ -1,0 +1,10 @@
+using SelbeBex;
+
+namespace VelvoVex
+{
+    public enum E_SPMessageStringMode
+    {
+        Normal,
+        HexView
+    }
+}

@@ -1,0 +1,16 @@
+using SelbeBex;
+using System.Xml.Serialization;
+using SelbeBex.ObjExtend;
+using HERO_UnitText;
+using System.Windows.Forms;
+
+namespace VelvoVex
+{
+    public enum E_ValidCanRangeResult
+    {
+        Ok,
+        ValueNotSpecified,
+        Warning,
+        Failed
+    }
+}

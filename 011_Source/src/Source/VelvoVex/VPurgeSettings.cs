@@ -1,0 +1,11 @@
+using SelbeBex;
+using SelbeBex.ObjExtend;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using HERO_UnitText;
+using HERO_UnitText.FileNames;
+using HERO_UnitText.DbDescriptions;
+
+namespace VelvoVex
+{
+}

@@ -1,0 +1,6 @@
+using SelbeBex;
+using System.Windows.Forms;
+
+namespace VelvoVex
+{
+}

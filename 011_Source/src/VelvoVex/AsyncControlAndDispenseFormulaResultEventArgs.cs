@@ -1,0 +1,29 @@
+using System;
+
+namespace VelvoVex
+{
+    [Serializable]
+    public class AsyncControlAndDispenseFormulaResultEventArgs
+    {
+        private ControlAndDispenseFormulaArgs _AsyncFormula;
+        private ControlAndDispenseFormulaResult _AsyncFormulaReport;
+
+        public AsyncControlAndDispenseFormulaResultEventArgs() { }
+        public AsyncControlAndDispenseFormulaResultEventArgs(ControlAndDispenseFormulaArgs pAsyncFormula, ControlAndDispenseFormulaResult pAsyncFormulaReport)
+        {
+            _AsyncFormula = pAsyncFormula;
+            _AsyncFormulaReport = pAsyncFormulaReport;
+        }
+
+        public ControlAndDispenseFormulaArgs AsyncFormula
+        {
+            get { return _AsyncFormula; }
+            set { _AsyncFormula = value; }
+        }
+        public ControlAndDispenseFormulaResult AsyncFormulaReport
+        {
+            get { return _AsyncFormulaReport; }
+            set { _AsyncFormulaReport = value; }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace VelvoVex
+{
+	public class frmSharedColorantSettingsArgs
+	{
+		public VDispenser Drv;
+		public int CanisterIndex;
+
+		public frmSharedColorantSettingsArgs()
+			:base()
+	{
+
+	}
+	}
+}
