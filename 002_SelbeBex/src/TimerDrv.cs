@@ -3,6 +3,8 @@ using System.Threading;
 
 namespace SelbeBex
 {
+    public delegate void TimerEventHandler(object sender, TimerEventArgs e);
+
     public class TimerDrv
     {
         #region Events

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 
-namespace SelbeBex
+namespace SelbeBex.Statics
 {
     public static class ClassSerialization
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace SelbeBex
+namespace SelbeBex.Statics
 {
     public static class ZipFileCompression
     {
@@ -142,7 +142,7 @@ namespace SelbeBex
                 String lFilePath;
                 foreach (ZipStorer.ZipFileEntry lEntry in lEntryList)
                 {
-                    lFilePath = Path.Combine(pDestinationPath, lEntry.FilenameInZip).Replace('/', '\\');
+                    lFilePath = Path.Combine(pDestinationPath, lEntry.FilenameInZip).Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
                     lZipstorer.ExtractFile(lEntry, lFilePath);
                 }
 
