@@ -6,6 +6,26 @@ namespace HERO.Tests
 {
     public class SelbeBexTests
     {
+        static string NewTempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void IniWriteThenReadGivesTheValue()
+        {
+            string ini = Path.Combine(NewTempDir(), "NIT_Config.ini");
+            Assert.True(INIFile.WriteINIValue(ini, "General", "Language", "IT"));
+            Assert.True(INIFile.WriteINIValue(ini, "Units", "ID", "3"));
+            Assert.True(INIFile.WriteINIValue(ini, "GENERAL", "language", "EN"));
+            Assert.Equal("EN", INIFile.ReadINIValue(ini, "general", "LANGUAGE", "x"));
+            Assert.Equal("3", INIFile.ReadINIValue(ini, "Units", "ID", "x"));
+            Assert.Equal("def", INIFile.ReadINIValue(ini, "Units", "Missing", "def"));
+            Assert.Equal("def", INIFile.ReadINIValue(ini + ".none", "Units", "ID", "def"));
+        }
+
         [Fact]
         public void ZipThenUnzipGivesTheSameFiles()
         {
