@@ -1,4 +1,11 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using SelbeBex.HeroSocket;
 using SelbeBex.Statics;
 using Xunit;
 
@@ -38,6 +45,65 @@ namespace HERO.Tests
             ZipFileCompression.DecompressZipFile(zip, Path.Combine(dir, "dst"));
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(dir, "dst", "a.txt")));
             Assert.Equal("beta", File.ReadAllText(Path.Combine(dir, "dst", "sub", "b.txt")));
+        }
+    
+        static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static byte[] ReadExactly(Stream s, int n)
+        {
+            byte[] b = new byte[n];
+            for (int r = 0; r < n; ) { int k = s.Read(b, r, n - r); if (k <= 0) throw new EndOfStreamException(); r += k; }
+            return b;
+        }
+
+        [Fact]
+        public void SocketServerBroadcastsACommandAndGetsAckAndReply()
+        {
+            int port = FreePort();
+            SocketCommunicationServer server = new SocketCommunicationServer();
+            server.LocalEndPoint = new IPEndPoint(IPAddress.Loopback, port);
+            ManualResetEvent connected = new ManualResetEvent(false);
+            server.ClientConnected += (s, e) => connected.Set();
+            Assert.True(server.Connect());
+            try
+            {
+                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                {
+                    Assert.True(connected.WaitOne(5000));
+                    NetworkStream ns = client.GetStream();
+                    ns.ReadTimeout = 5000;
+                    // the client: reads the command, answers its ACK, then a reply echoing the data
+                    Task peer = Task.Run(() =>
+                    {
+                        byte[] head = ReadExactly(ns, 10);
+                        byte[] data = ReadExactly(ns, (int)BitConverter.ToUInt32(head, 6));
+                        byte[] ack = head.Take(10).ToArray();
+                        ack[3] = (byte)E_SocketPacketType.AckResponse;
+                        Array.Clear(ack, 6, 4);
+                        byte[] reply = head.Concat(data).ToArray();
+                        reply[3] = (byte)E_SocketPacketType.ReplyResponse;
+                        ns.Write(ack, 0, ack.Length);
+                        ns.Write(reply, 0, reply.Length);
+                    });
+                    SocketCmdBaseClass cmd = new SocketCmdBaseClass(7, 0, E_SocketPacketType.AckRequired);
+                    cmd.SetObjectOnData("tinta");
+                    Assert.Equal(E_SocketSendResult.Done, server.Send(cmd).Result);
+                    Assert.True(server.WaitForReply(cmd, 5000));
+                    Assert.Equal("tinta", cmd.CommandReply.GetObjectFromData());
+                    peer.Wait(5000);
+                }
+            }
+            finally
+            {
+                server.Disconnect();
+            }
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 
-using SelbeBex.HeroTools;
 using SelbeBex.BaseClasses;
 
 namespace SelbeBex.HeroSocket

@@ -47,7 +47,6 @@ namespace SelbeBex.HeroSocket
 
                     bool signalled;
 
-                    _PendingARE.Reset();
                     signalled = _PendingARE.WaitOne(waitTime);
                     if (signalled && _PendingCmd.AckReceived != null)
                     {
@@ -121,9 +120,11 @@ namespace SelbeBex.HeroSocket
                 if (_PendingCmd != null && _PendingCmd.SendCmd != null && !(_Aborting))
                 {
                     bool signalled = false;
-                    _PendingARE.Reset();
 
-                    if (pMaxWeight >= 0)
+                    // the reply may have come with the ACK, that took the only signal
+                    if (_PendingCmd.SendCmd.CommandReply != null)
+                        signalled = true;
+                    else if (pMaxWeight >= 0)
                         signalled = _PendingARE.WaitOne(pMaxWeight);
                     else
                         signalled = _PendingARE.WaitOne();
