@@ -25,7 +25,7 @@ namespace HERO_UnitText
         public int MaxDigitsShown { get; set; }
         public bool ByWeight { get; set; }
         public bool AutoEdit { get; set; } = true;
-        public int FirstFraction { get; set; }
+        public int FirstFraction { get; set; } = 1;
         public E_UnitShowType UnitShowType { get; set; } = E_UnitShowType.shwEntire;
         public string EntireSymbol { get; set; } = "";
 

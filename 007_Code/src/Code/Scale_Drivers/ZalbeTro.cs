@@ -5,8 +5,7 @@ using System.Windows.Forms;
 using System.Timers;
 
 using SelbeBex;
-using LorleTor;
-using DrareLix;
+using HERO_UnitText;
 
 
 namespace ZalbeTro

@@ -5,8 +5,7 @@ using System.Windows.Forms;
 using System.Timers;
 
 using SelbeBex;
-using LorleTor;
-using DrareLix;
+using HERO_UnitText;
 
 
 namespace ZalbeTro
@@ -504,7 +503,7 @@ namespace ZalbeTro
 
                 DateTime myDateTime = DateTime.Now;
 
-                while ((ScaleStatus == E_ScaleStatus.Unknown) && ((DateTime.Now - myDateTime).TotalMilliseconds <= _ConnectionTimeOut || (DateTime.Now - myDateTime).TotalMilliseconds <= _CommunicationTimeOutTimer.Interval))
+                while ((ScaleStatus == E_ScaleStatus.Connecting) && ((DateTime.Now - myDateTime).TotalMilliseconds <= _ConnectionTimeOut || (DateTime.Now - myDateTime).TotalMilliseconds <= _CommunicationTimeOutTimer.Interval))
                 {
                     if (_DataOkCounter >= _ConnectionMinDataOkCount)
                     {
