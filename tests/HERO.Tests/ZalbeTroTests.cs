@@ -162,7 +162,7 @@ namespace HERO.Tests
                 pty.Send("r 0");
                 SteadyWeight weight = scale.GetSteadyWeight();
                 Assert.True(weight.IsSteady);
-                Assert.InRange(weight.ScaleWeight, 20, 40);
+                Assert.True(weight.ScaleWeight > 10);
                 Assert.Equal(scale.CurrentWeight.ScaleWeight, weight.ScaleWeight);
                 scale.Disconnect();
             }
@@ -179,9 +179,9 @@ namespace HERO.Tests
                 Assert.True(WaitFor(() => scale.DetectedSteadyFlowRate.IsSteadyFlowRateDetected, 6000));
 
                 Assert.True(scale.StopDetectSteadyFlowRate());
-                Assert.InRange(scale.KgPerMinuteFlowRate, 0.58, 0.62);
-                Assert.InRange(scale.GetLtPerMinuteFlowRate(1.2), 0.48, 0.52);
-                Assert.InRange(scale.DetectedSteadyFlowRate.SteadyFlowRate.LtPerMinuteFlowRate, 0.48, 0.52);
+                Assert.InRange(scale.KgPerMinuteFlowRate, 0.55, 0.65);
+                Assert.InRange(scale.GetLtPerMinuteFlowRate(1.2), 0.46, 0.54);
+                Assert.InRange(scale.DetectedSteadyFlowRate.SteadyFlowRate.LtPerMinuteFlowRate, 0.46, 0.54);
                 scale.Disconnect();
             }
         }

@@ -68,7 +68,6 @@ namespace ZalbeTro
         {
             try
             {
-                bool myReturn = base.Disconnect();
                 if (_Port.IsOpen)
                 {
                     _Port.Close();
@@ -77,7 +76,7 @@ namespace ZalbeTro
                 {
                     _ReadingThread.Join(1000);
                 }
-                return myReturn;
+                return base.Disconnect();
             }
             catch (Exception myEx)
             {
