@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using SelbeBex;
 using SelbeBex.HeroSocket;
 using SelbeBex.Statics;
 using Xunit;
@@ -104,6 +109,190 @@ namespace HERO.Tests
             {
                 server.Disconnect();
             }
+        }
+    
+        static string RunProcess(string file, string args, Dictionary<string, string> env)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (var kv in env) psi.EnvironmentVariables[kv.Key] = kv.Value;
+            using (Process p = Process.Start(psi))
+            {
+                string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                Assert.True(p.WaitForExit(60000));
+                return output;
+            }
+        }
+
+        [Fact]
+        public void HeroPathResolvesFromTheRegistryValues()
+        {
+            // Mono keeps HKLM in the folder MONO_REGISTRY_PATH names, read once per process: a child process
+            // (Mono's csharp shell) sets the values as the README's setup step does, then reads HEROPath.
+            string dir = NewTempDir(), data = Path.Combine(dir, "Data");
+            Directory.CreateDirectory(Path.Combine(data, "DB", "Std"));
+            INIFile.WriteINIValue(Path.Combine(data, "DB", "HDB.ini"), "Path", "Count", "1");
+            INIFile.WriteINIValue(Path.Combine(data, "DB", "NIT_AVDB.ini"), "General", "SelectedIndex", "1");
+            INIFile.WriteINIValue(Path.Combine(data, "DB", "NIT_AVDB.ini"), "DB1", "DBName", "Std");
+            File.WriteAllText(Path.Combine(data, "DB", "Std", "main.mdb"), "");
+            Directory.CreateDirectory(Path.Combine(data, "TWITmp"));
+            File.WriteAllText(Path.Combine(data, "TWITmp", "login.dat"), "3\n");
+            string script = Path.Combine(dir, "heropath.cs");
+            File.WriteAllText(script,
+                "Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\Software\\HERO_SW\\Path\", \"PData\", @\"" + data + "\");\n" +
+                "Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\Software\\HERO_SW\\Installation\\MAIN\", \"Language\", \"Italiano\");\n" +
+                "Console.WriteLine(SelbeBex.Statics.HEROPath.TintWiseINIConfigurationPath);\n" +
+                "Console.WriteLine(SelbeBex.Statics.HEROPath.TintWiseINIConfigurationLanguage);\n" +
+                "Console.WriteLine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath);\n" +
+                "Console.WriteLine(SelbeBex.Statics.HEROPath.GetCurrentLoginIndex());\n" +
+                "Console.WriteLine(SelbeBex.Statics.HEROPath.HEROBinPath);\n");
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            string[] lines = RunProcess("csharp", "-r:" + Path.Combine(bin, "SelbeBex.dll") + " " + script,
+                new Dictionary<string, string> { { "MONO_REGISTRY_PATH", Path.Combine(dir, "registry") }, { "MONO_PATH", bin } })
+                .Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(new[] { Path.Combine(data, "MAIN", "AppData", "NIT_Config.ini"), "Italiano", Path.Combine(data, "DB", "Std"), "3", "C:\\HERO_SW\\Bin" }, lines);
+        }
+
+        [Fact]
+        public void CheckProcessFindsAProcessTheTestStarted()
+        {
+            string dir = NewTempDir(), name = "hero" + Path.GetRandomFileName().Substring(0, 8);
+            File.Copy("/bin/sleep", Path.Combine(dir, name));
+            RunProcess("chmod", "+x " + Path.Combine(dir, name), new Dictionary<string, string>());
+            Process p = Process.Start(Path.Combine(dir, name), "30");
+            try
+            {
+                Assert.True(CheckProcess.IsProcessRunning(name));
+                Assert.Equal(p.Id, CheckProcess.GetProcessByCompleteFilePath(dir, name).Id);
+                Assert.Equal(CheckProcess.E_ProcessAliveStatus.Running, CheckProcess.GetProcessAliveStatus(p));
+            }
+            finally
+            {
+                p.Kill();
+                p.WaitForExit();
+            }
+            Assert.Equal(CheckProcess.E_ProcessAliveStatus.Exited, CheckProcess.GetProcessAliveStatus(p));
+            Assert.False(CheckProcess.IsProcessRunning(name));
+        }
+
+        [Fact]
+        public void PluginServicesFindsAndCreatesAClassInABuiltDll()
+        {
+            string dir = NewTempDir();
+            File.Copy(typeof(WebFileManager).Assembly.Location, Path.Combine(dir, "SelbeBex.dll"));
+            List<PluginServices.AvailablePlugin> plugins = PluginServices.findPlugins(dir, "ICloneable");
+            PluginServices.AvailablePlugin wfm = plugins.Single(x => x.className == "SelbeBex.WebFileManager");
+            Assert.IsType<WebFileManager>(PluginServices.createInstance(wfm));
+        }
+
+        [Fact]
+        public void WebFileManagerWorksAgainstAnFtpServer()
+        {
+            string dir = NewTempDir(), root = Path.Combine(dir, "ftp"), local = Path.Combine(dir, "local");
+            Directory.CreateDirectory(root);
+            Directory.CreateDirectory(local);
+            File.WriteAllText(Path.Combine(local, "Info.ini"), "[Update]\r\nMajor=2\r\n");
+            int port = FreePort();
+            Process ftp = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p " + port + " -w -d " + root + " -u user -P pwd")
+                { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
+            try
+            {
+                for (int i = 0; i < 100; i++)
+                {
+                    try { new TcpClient("127.0.0.1", port).Close(); break; } catch (SocketException) { Thread.Sleep(100); }
+                }
+                WebFileManager wfm = new WebFileManager("ftp://127.0.0.1:" + port, "user", "pwd");
+                wfm.CreateDirectory("upd");
+                WebFileManager upd = new WebFileManager("ftp://127.0.0.1:" + port + "/upd", "user", "pwd");
+                upd.UploadFile(local, "Info.ini");
+                Assert.Equal(new[] { "Info.ini" }, upd.GetDirectoryList());
+                upd.RenameFileOrDirectory("Info.ini", "Info2.ini");
+                upd.DownloadFile("Info2.ini", Path.Combine(dir, "Temp"));
+                Assert.Equal("[Update]\r\nMajor=2\r\n", File.ReadAllText(Path.Combine(dir, "Temp", "Info2.ini")));
+                upd.RemoveFile("Info2.ini");
+                wfm.RemoveDirectory("upd");
+                Assert.Empty(wfm.GetDirectoryList());
+            }
+            finally
+            {
+                ftp.Kill();
+                ftp.WaitForExit();
+            }
+        }
+
+        [Serializable]
+        public class SerializedData { public string Name; public List<double> Values; }
+
+        [Fact]
+        public void ClassSerializationRoundTrip()
+        {
+            byte[] bytes = ClassSerialization.ObjectToByteArray(new SerializedData { Name = "base", Values = new List<double> { 1.5, 2 } });
+            SerializedData back = (SerializedData)ClassSerialization.ByteArrayToObject(bytes);
+            Assert.Equal("base", back.Name);
+            Assert.Equal(new List<double> { 1.5, 2 }, back.Values);
+        }
+
+        [Fact]
+        public void TimerDrvFiresAtATimeOfDay()
+        {
+            TimeSpan at = DateTime.Now.TimeOfDay.Add(TimeSpan.FromMilliseconds(300));
+            ManualResetEvent fired = new ManualResetEvent(false);
+            TimerDrv timer = new TimerDrv(50);
+            timer.Timer += (s, e) => { if (e.IsTimeInInterval(at)) fired.Set(); };
+            timer.Enabled = true;
+            try { Assert.True(fired.WaitOne(3000)); }
+            finally { timer.StopTimer(); }
+        }
+
+        /// <summary>runs pShow on a UI thread while pOnUi acts on the open forms (a WinForms timer), at most 20 s</summary>
+        static T RunOnUiThread<T>(Func<T> pShow, Action pOnUi)
+        {
+            T result = default(T);
+            Exception error = null;
+            Thread ui = new Thread(() =>
+            {
+                try
+                {
+                    System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 300 };
+                    t.Tick += (s, e) => { if (Application.OpenForms.Count > 0) { t.Stop(); pOnUi(); } };
+                    t.Start();
+                    result = pShow();
+                }
+                catch (Exception ex) { error = ex; }
+            }) { IsBackground = true };
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(20000), "the dialog was not closed");
+            if (error != null) throw error;
+            return result;
+        }
+
+        [Fact]
+        public void SHMessageBoxOpensAndGivesTheButtonClicked()
+        {
+            DialogResult r = RunOnUiThread(() => SHMessageBox.Show("Continuare?", "HERO", MessageBoxButtons.YesNo, (Image)null), () =>
+            {
+                Form box = Application.OpenForms[0];
+                Assert.Equal("HERO", box.Text);
+                box.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "No").PerformClick();
+            });
+            Assert.Equal(DialogResult.No, r);
+        }
+
+        [Fact]
+        public void StringsFunctionsAndSafeThreadServices()
+        {
+            Assert.Equal("&Yes", StringConversions.GetSystemString(DialogResult.Yes));
+            Assert.Equal(1.5, double.Parse("1.5", StringConversions.NFI));
+            Assert.Equal("2 KB", StringConversions.GetDataDimensionStringFromBytes(2048));
+            Assert.Equal("C:\\HERO_SW", Functions.RemoveLastSlash("C:\\HERO_SW\\"));
+            Assert.Equal(Environment.Is64BitOperatingSystem, Functions.Is64BitOperativeSystem());
+            // a control of the UI thread written from another thread
+            string text = RunOnUiThread(() => { Form f = new Form(); Application.Run(f); return f.Text; }, () =>
+            {
+                Form f = Application.OpenForms[0];
+                Task.Run(() => { SafeThreadServices.WriteText(f, "ciao"); f.BeginInvoke((Action)f.Close); });
+            });
+            Assert.Equal("ciao", text);
         }
     }
 }

@@ -495,7 +495,7 @@ namespace SelbeBex
         {
             try
             {
-                DownloadFile(GetUri(pWebFileName), pDestinationPath + "\\" + pDestinationFileName);
+                DownloadFile(GetUri(pWebFileName), Path.Combine(pDestinationPath, pDestinationFileName));
             }
             catch (Exception Ex)
             {
@@ -511,7 +511,7 @@ namespace SelbeBex
         {
             try
             {
-                DownloadFile(GetUri(pWebFileName), pDestinationPath + "\\" + pWebFileName);
+                DownloadFile(GetUri(pWebFileName), Path.Combine(pDestinationPath, pWebFileName));
             }
             catch (Exception Ex)
             {
@@ -550,7 +550,7 @@ namespace SelbeBex
         {
             try
             {
-                DownloadFileAsync(GetUri(pWebFileName), pDestinationPath + "\\" + pDestinationFileName);
+                DownloadFileAsync(GetUri(pWebFileName), Path.Combine(pDestinationPath, pDestinationFileName));
             }
             catch (Exception Ex)
             {
@@ -566,7 +566,7 @@ namespace SelbeBex
         {
             try
             {
-                DownloadFileAsync(GetUri(pWebFileName), pDestinationPath + "\\" + pWebFileName);
+                DownloadFileAsync(GetUri(pWebFileName), Path.Combine(pDestinationPath, pWebFileName));
             }
             catch (Exception Ex)
             {
@@ -622,7 +622,7 @@ namespace SelbeBex
         {
             try
             {
-                UploadFile(GetUri(pOriginFileName), pOriginPath + "\\" + pOriginFileName);
+                UploadFile(GetUri(pOriginFileName), Path.Combine(pOriginPath, pOriginFileName));
             }
             catch (Exception Ex)
             {
@@ -640,7 +640,7 @@ namespace SelbeBex
         {
             try
             {
-                UploadFile(GetUri(pWebFileName), pOriginPath + "\\" + pOriginFileName);
+                UploadFile(GetUri(pWebFileName), Path.Combine(pOriginPath, pOriginFileName));
             }
             catch (Exception Ex)
             {
@@ -692,7 +692,7 @@ namespace SelbeBex
         {
             try
             {
-                UploadFileAsync(GetUri(pOriginFileName), pOriginPath + "\\" + pOriginFileName);
+                UploadFileAsync(GetUri(pOriginFileName), Path.Combine(pOriginPath, pOriginFileName));
             }
             catch (Exception Ex)
             {
@@ -710,7 +710,7 @@ namespace SelbeBex
         {
             try
             {
-                UploadFileAsync(GetUri(pWebFileName), pOriginPath + "\\" + pOriginFileName);
+                UploadFileAsync(GetUri(pWebFileName), Path.Combine(pOriginPath, pOriginFileName));
             }
             catch (Exception Ex)
             {

@@ -130,12 +130,7 @@ namespace SelbeBex.Statics
             {
                 Boolean lResult = false;
 
-                RegistryKey lRegKey = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0");
-
-                if (lRegKey.GetValue("Identifier").ToString().IndexOf("64") > 0)
-                {
-                    lResult = true;
-                }
+                lResult = Environment.Is64BitOperatingSystem;
 
                 return lResult;
             }

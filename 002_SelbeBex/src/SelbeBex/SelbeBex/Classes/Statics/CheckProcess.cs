@@ -111,7 +111,7 @@ namespace SelbeBex.Statics
         /// <param name="pFileName">Nome del file eseguibile</param>
         public static Process GetProcessByCompleteFilePath(string pDirectoryPath, string pFileName)
         {
-            return (GetProcessByCompleteFilePath(pDirectoryPath + "\\"+ pFileName));
+            return (GetProcessByCompleteFilePath(System.IO.Path.Combine(pDirectoryPath, pFileName)));
         }
 
         /// <summary>

@@ -394,7 +394,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (HEROPath.HERODataPath + "\\Driver\\ARCHI");                   
+                    return (System.IO.Path.Combine(HEROPath.HERODataPath, "Driver", "ARCHI"));                   
                 }
                 catch (Exception ex)
                 {
@@ -412,7 +412,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (TintWiseARCHIDriverSettingsPath + "\\NIT_MLArchimede.INI");
+                    return (System.IO.Path.Combine(TintWiseARCHIDriverSettingsPath, "NIT_MLArchimede.INI"));
                 }
                 catch (Exception ex)
                 {
@@ -430,7 +430,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (HEROPath.HERODataPath + "\\Driver\\ARCHI\\CAL");
+                    return (System.IO.Path.Combine(HEROPath.HERODataPath, "Driver", "ARCHI", "CAL"));
                 }
                 catch (Exception ex)
                 {
@@ -448,7 +448,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (HEROPath.HERODataPath + "\\Driver\\ARCHI\\Local");
+                    return (System.IO.Path.Combine(HEROPath.HERODataPath, "Driver", "ARCHI", "Local"));
                 }
                 catch (Exception ex)
                 {
@@ -466,7 +466,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (HEROPath.HERODataPath + "\\Driver\\ARCHI\\Settings");
+                    return (System.IO.Path.Combine(HEROPath.HERODataPath, "Driver", "ARCHI", "Settings"));
                 }
                 catch (Exception ex)
                 {
@@ -484,7 +484,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (HEROPath.HERODataPath + "\\MAIN\\AppData\\NIT_Config.ini");
+                    return (System.IO.Path.Combine(HEROPath.HERODataPath, "MAIN", "AppData", "NIT_Config.ini"));
                 }
                 catch (Exception ex)
                 {
@@ -668,7 +668,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (HEROPath.HERODataPath + "\\DB");
+                    return (System.IO.Path.Combine(HEROPath.HERODataPath, "DB"));
                 }
                 catch (Exception ex)
                 {
@@ -709,7 +709,7 @@ namespace SelbeBex.Statics
                 {
                     StandardDBInfo result = new StandardDBInfo();
                    
-                    string HDBFileName = HEROPath.TintWiseDBPath + "\\HDB.ini";
+                    string HDBFileName = System.IO.Path.Combine(HEROPath.TintWiseDBPath, "HDB.ini");
                         
                     int idxMaxCount = 0;
                     try
@@ -723,7 +723,7 @@ namespace SelbeBex.Statics
                     if (idxMaxCount > 0)
                     {
                         // Dal file NIT_AVDB.ini attingo l' indice selezionato:
-                        string DBFileName = HEROPath.TintWiseDBPath + "\\NIT_AVDB.ini";
+                        string DBFileName = System.IO.Path.Combine(HEROPath.TintWiseDBPath, "NIT_AVDB.ini");
 
                         int currDBIndex = 1;
                         try
@@ -742,7 +742,7 @@ namespace SelbeBex.Statics
                             // solo se esiste il DB selezionato restituisco il nome:
                             if (currDBName != "")
                             {
-                                string dbMainPath = HEROPath.TintWiseDBPath + "\\" + currDBName + "\\main.mdb";
+                                string dbMainPath = System.IO.Path.Combine(HEROPath.TintWiseDBPath, currDBName, "main.mdb");
 
                                 if (System.IO.File.Exists(dbMainPath))
                                 {
@@ -780,7 +780,7 @@ namespace SelbeBex.Statics
                     string currDBName = HEROPath.TintWiseCurrentStandardDBName;
                     if (currDBName != "")
                     {
-                        result = HEROPath.TintWiseDBPath + "\\" + currDBName;
+                        result = System.IO.Path.Combine(HEROPath.TintWiseDBPath, currDBName);
                     }
                     return (result);
                 }
@@ -800,7 +800,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (HEROPath.HERODataPath + "\\MAIN\\Custom");
+                    return (System.IO.Path.Combine(HEROPath.HERODataPath, "MAIN", "Custom"));
                 }
                 catch (Exception ex)
                 {
@@ -823,7 +823,7 @@ namespace SelbeBex.Statics
                     string currDBName = HEROPath.TintWiseCurrentStandardDBName;
                     if (currDBName != "")
                     {
-                        result = HEROPath.TintWiseCustomDBPath + "\\" + currDBName;
+                        result = System.IO.Path.Combine(HEROPath.TintWiseCustomDBPath, currDBName);
                     }
                     else 
                     {
@@ -847,7 +847,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (HEROPath.HERODataPath + "\\CTX");                  
+                    return (System.IO.Path.Combine(HEROPath.HERODataPath, "CTX"));                  
                 }
                 catch (Exception ex)
                 {
@@ -865,7 +865,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (CTXDataPath + "\\Settings");                    
+                    return (System.IO.Path.Combine(CTXDataPath, "Settings"));                    
                 }
                 catch (Exception ex)
                 {
@@ -919,7 +919,7 @@ namespace SelbeBex.Statics
             {
                 try
                 {
-                    return (CTXDataPath + "\\Queue");                    
+                    return (System.IO.Path.Combine(CTXDataPath, "Queue"));                    
                 }
                 catch (Exception ex)
                 {
