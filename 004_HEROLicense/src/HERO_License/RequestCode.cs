@@ -44,7 +44,8 @@ namespace HERO_License
                 {
                     byte[] RootDate;
                     DirectoryInfo FileAccess = new DirectoryInfo(System.Windows.Forms.Application.StartupPath);
-                    RootDate = BitConverter.GetBytes(FileAccess.Root.CreationTime.ToOADate());
+                    // Linux: the root folder's time changes with any change in it; the machine id file is written once, at installation
+                    RootDate = BitConverter.GetBytes((Path.DirectorySeparatorChar == '\\' ? FileAccess.Root.CreationTime : File.GetLastWriteTime("/etc/machine-id")).ToOADate());
                     this._LicenseID = new byte[4];
                     int i;
                     for (i = 0; i < 4; i++)

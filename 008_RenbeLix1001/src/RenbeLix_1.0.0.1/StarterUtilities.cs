@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 
-using ALNONOR_License;
+using HERO_License;
 
 namespace RenbeLix
 {

@@ -646,7 +646,7 @@ namespace HERO_License
             {
                 if (this.IsActive)
                 {
-                    return this.DataPath + @"\" + this.LicenseFileName;
+                    return Path.Combine(this.DataPath, this.LicenseFileName);
                 }
                 else
                 {
@@ -783,7 +783,7 @@ namespace HERO_License
 
         protected virtual void OnInitialize()
         {
-            _DataPath = SelbeBex.Statics.HEROPath.HERODataPath + @"\" + "Licenses"; 
+            _DataPath = Path.Combine(SelbeBex.Statics.HEROPath.HERODataPath, "Licenses"); 
         }
 
         protected virtual void SaveLicenseInformation(bool pSaveRegistration, bool pSaveTrial)
@@ -1543,6 +1543,10 @@ namespace HERO_License
                 {
                     this.LoadAndManageLicenseInformation();
                     this.SaveLicenseInformation(false, true);
+                    if (_LicenseType == E_SoftwareLicenseType.Expired)
+                    {
+                        this.SetMaxValCheckLicenseResult(E_CheckLicenseResult.ExpiredLicense);
+                    }
 
                     RetVal = _CheckLicenseResult;
                 }

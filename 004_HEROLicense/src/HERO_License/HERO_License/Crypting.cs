@@ -80,11 +80,10 @@ namespace HERO_License
 
                 int SourceLenght = 0, OutputLenght;
 
-                CryptoAPITransform Crypt = (CryptoAPITransform)_Des.CreateEncryptor();
+                ICryptoTransform Crypt = _Des.CreateEncryptor();
 
                 SourceLenght = pSourceBytes.Length;
                 int InputBlockSize = Crypt.InputBlockSize;
-                System.IntPtr KeyHandle = Crypt.KeyHandle;
 
                 try
                 {
@@ -117,7 +116,7 @@ namespace HERO_License
 
                 if (!Crypt.CanReuseTransform)
                 {
-                    Crypt.Clear();
+                    Crypt.Dispose();
                 }
 
                 return Result.ToArray();
@@ -147,11 +146,10 @@ namespace HERO_License
 
                 int SourceLenght = 0, OutputLenght;
 
-                CryptoAPITransform Crypt = (CryptoAPITransform)_Des.CreateDecryptor();
+                ICryptoTransform Crypt = _Des.CreateDecryptor();
 
                 SourceLenght = pSourceBytes.Length;
                 int InputBlockSize = Crypt.InputBlockSize;
-                System.IntPtr KeyHandle = Crypt.KeyHandle;
 
                 try
                 {
@@ -184,7 +182,7 @@ namespace HERO_License
 
                 if (!Crypt.CanReuseTransform)
                 {
-                    Crypt.Clear();
+                    Crypt.Dispose();
                 }
 
                 for (int i = 8; i < 16; i++)

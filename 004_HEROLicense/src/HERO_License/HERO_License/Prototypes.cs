@@ -37,7 +37,15 @@ namespace HERO_License
         /// <summary>
         /// Normal Operations
         /// </summary>
-        Registered
+        Registered,
+        /// <summary>
+        /// Not valid license: same as Expired (name read by DravoVo)
+        /// </summary>
+        NotValid = Expired,
+        /// <summary>
+        /// Internal MidaVia license (read by DravoVo)
+        /// </summary>
+        MidaViaNotualInternal = 3
     };
 
     /// <summary>
@@ -64,7 +72,11 @@ namespace HERO_License
         /// <summary>
         /// The checking wasn't done
         /// </summary>
-        NotChecked
+        NotChecked,
+        /// <summary>
+        /// The license has expired (read by DravoVo before starting TintWise)
+        /// </summary>
+        ExpiredLicense
     };
 
 

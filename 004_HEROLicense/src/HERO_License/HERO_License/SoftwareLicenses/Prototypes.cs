@@ -43,7 +43,29 @@ namespace HERO_License.SoftwareLicenses
         /// <summary>
         /// Licensed used for demo only
         /// </summary>
-        Demo
+        Demo,
+
+        // Names read by DravoVo
+        /// <summary>
+        /// Standard dispenser license: same as Dispenser
+        /// </summary>
+        Standard = Dispenser,
+        /// <summary>
+        /// Test or demonstration: same as Demo
+        /// </summary>
+        TestOrDemonstration = Demo,
+        /// <summary>
+        /// Online pack alone
+        /// </summary>
+        OnlinePackAlone = 4,
+        /// <summary>
+        /// Utopia
+        /// </summary>
+        Utopia,
+        /// <summary>
+        /// Emergency standalone
+        /// </summary>
+        EmergencyStandalone
     }
 
     /// <summary>
@@ -64,7 +86,25 @@ namespace HERO_License.SoftwareLicenses
         /// <summary>
         /// Indicates if Software working mode allow automatic database updates
         /// </summary>
-        AutomaticDatabaseUpdate
+        AutomaticDatabaseUpdate,
+
+        // Names read by DravoVo
+        /// <summary>
+        /// Demo only: same as OnlyDemo
+        /// </summary>
+        DemoMode = OnlyDemo,
+        /// <summary>
+        /// Update download manager: same as AutomaticSoftwareUpdate
+        /// </summary>
+        UpdateDownloadManager = AutomaticSoftwareUpdate,
+        /// <summary>
+        /// ARCHI database update: same as AutomaticDatabaseUpdate
+        /// </summary>
+        ARCHIDatabaseUpdate = AutomaticDatabaseUpdate,
+        /// <summary>
+        /// Utopia online available
+        /// </summary>
+        UtopiaAvailable = 3
     }
 
     /// <summary>
@@ -248,7 +288,14 @@ namespace HERO_License.SoftwareLicenses
         /// A900 / Simultaneous Eureka
         /// </summary>
         [Description("A900 / Simultaneous Eureka")]
-        A900
+        A900,
+
+        // Dispensers read by DravoVo (board types and dispenser information) and EvsaBex
+        PROF_ANTA, PROF_VENUS, PROF_SOL, PROF_CYGNUS, PROF_NMPI100, PROF_KAU, PROF_KAU_BAG,
+        PROF_JUP, PROF_SPICA, PROF_EUREKA_ONE, PROF_EUREKA_TWO, PROF_ELEK, PROF_MS_ONE_DRIVE, PROF_MS_MULTI, PROF_HEROJ50, PROF_HEROJ75,
+        PROF_NEWTON, PROF_NEWTON_BAG, PROF_MANUAL,
+        Archi_N, Archi_CP, Archi_N_ND, Archi_N_ND_PK, Eureka_P, Eureka_PD, Newton_S, Manual_Bulk,
+        TW_ARCHI
     }
 
 
