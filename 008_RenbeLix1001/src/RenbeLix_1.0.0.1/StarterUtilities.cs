@@ -58,9 +58,10 @@ namespace RenbeLix
 				string arg = "";
 				byte[] encryptBytes = new byte[4];
 
-				encryptBytes[0] = (byte)DateTime.Now.Hour;
-				encryptBytes[1] = (byte)DateTime.Now.Minute;
-				encryptBytes[2] = (byte)DateTime.Now.Second;
+				DateTime now = DateTime.Now;
+				encryptBytes[0] = (byte)now.Hour;
+				encryptBytes[1] = (byte)now.Minute;
+				encryptBytes[2] = (byte)now.Second;
 
 				Crypting cryptObj = new Crypting(pValues);
 				byte[] cryptedByteArray = cryptObj.EncodeBytes(encryptBytes);

@@ -879,6 +879,7 @@ namespace HERO_License
         {
             string[] UserRegKeys = null;
             string[] MachineRegKeys = null;
+            TimeSpan tmpNotCounted = TimeSpan.Zero;
             
             if (this.IsActive)
             {
@@ -1383,6 +1384,11 @@ namespace HERO_License
                                 }
 
                                 _TrialDaysLeft = _TrialDaysLeft - tmpDaysPassed;
+                                if (tmpDaysPassed == tmpDelta.Days)
+                                {
+                                    // the part of a day not counted yet is kept for the next check
+                                    tmpNotCounted = tmpDelta - TimeSpan.FromDays(tmpDaysPassed);
+                                }
                             }
 
                             _AlreadyUsed.Clear();
@@ -1452,7 +1458,7 @@ namespace HERO_License
                         }
                     }
 
-                    _TrialLastCheckDate = DateTime.Now;
+                    _TrialLastCheckDate = DateTime.Now - tmpNotCounted;
                 }
                 catch
                 {
