@@ -646,7 +646,7 @@ namespace HERO_License
             {
                 if (this.IsActive)
                 {
-                    return this.DataPath + @"\" + this.LicenseFileName;
+                    return Path.Combine(this.DataPath, this.LicenseFileName);
                 }
                 else
                 {
@@ -783,7 +783,7 @@ namespace HERO_License
 
         protected virtual void OnInitialize()
         {
-            _DataPath = SelbeBex.Statics.HEROPath.HERODataPath + @"\" + "Licenses"; 
+            _DataPath = Path.Combine(SelbeBex.Statics.HEROPath.HERODataPath, "Licenses"); 
         }
 
         protected virtual void SaveLicenseInformation(bool pSaveRegistration, bool pSaveTrial)
@@ -879,6 +879,7 @@ namespace HERO_License
         {
             string[] UserRegKeys = null;
             string[] MachineRegKeys = null;
+            TimeSpan tmpNotCounted = TimeSpan.Zero;
             
             if (this.IsActive)
             {
@@ -1383,6 +1384,11 @@ namespace HERO_License
                                 }
 
                                 _TrialDaysLeft = _TrialDaysLeft - tmpDaysPassed;
+                                if (tmpDaysPassed == tmpDelta.Days)
+                                {
+                                    // the part of a day not counted yet is kept for the next check
+                                    tmpNotCounted = tmpDelta - TimeSpan.FromDays(tmpDaysPassed);
+                                }
                             }
 
                             _AlreadyUsed.Clear();
@@ -1452,7 +1458,7 @@ namespace HERO_License
                         }
                     }
 
-                    _TrialLastCheckDate = DateTime.Now;
+                    _TrialLastCheckDate = DateTime.Now - tmpNotCounted;
                 }
                 catch
                 {
@@ -1543,6 +1549,10 @@ namespace HERO_License
                 {
                     this.LoadAndManageLicenseInformation();
                     this.SaveLicenseInformation(false, true);
+                    if (_LicenseType == E_SoftwareLicenseType.Expired)
+                    {
+                        this.SetMaxValCheckLicenseResult(E_CheckLicenseResult.ExpiredLicense);
+                    }
 
                     RetVal = _CheckLicenseResult;
                 }
