@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Windows.Forms;
-using HERO_License.BaseFormula;
 using SelbeBex.Statics;
 
 namespace EvsaBex
@@ -339,7 +338,7 @@ namespace EvsaBex
 				{
 					if (Rows[0] != "" && Rows[0].Substring(0, 1).Equals("{"))
 						Rows[0] = Rows[0].Remove(0, 1);
-					if (Rows[Rows.Length - 1].Length > 1 && Rows[Rows.Length - 1].Substring(Rows[Rows.Length - 1].Length - 1, 1).Equals("}"))
+					if (Rows[Rows.Length - 1].Length > 0 && Rows[Rows.Length - 1].Substring(Rows[Rows.Length - 1].Length - 1, 1).Equals("}"))
 						Rows[Rows.Length - 1] = Rows[Rows.Length - 1].Remove(Rows[Rows.Length - 1].Length - 1, 1);
 				}
 
@@ -348,7 +347,8 @@ namespace EvsaBex
 				{
 					if (Rows[i].Length > 0)
 					{
-						Columns = Rows[i].Split(new char[] { ';' }, StringSplitOptions.None);
+						//l'ultimo ';' chiude la lista, non apre un elemento vuoto
+						Columns = (Rows[i].EndsWith(";") ? Rows[i].Remove(Rows[i].Length - 1) : Rows[i]).Split(new char[] { ';' }, StringSplitOptions.None);
 						switch (i)
 						{
 							case 0:	//sflevels
@@ -484,7 +484,7 @@ namespace EvsaBex
 				{
 					if (Rows[0] != "" && Rows[0].Substring(0, 1).Equals("{"))
 						Rows[0] = Rows[0].Remove(0, 1);
-					if (Rows[Rows.Length - 1].Length > 1 && Rows[Rows.Length - 1].Substring(Rows[Rows.Length - 1].Length - 1, 1).Equals("}"))
+					if (Rows[Rows.Length - 1].Length > 0 && Rows[Rows.Length - 1].Substring(Rows[Rows.Length - 1].Length - 1, 1).Equals("}"))
 						Rows[Rows.Length - 1] = Rows[Rows.Length - 1].Remove(Rows[Rows.Length - 1].Length - 1, 1);
 				}
 

@@ -8,7 +8,7 @@ using SelbeBex;
 using SelbeBex.Statics;
 using SelbeBex.BaseClasses;
 using System.Security.Cryptography;
-using ALNONOR_License.SoftwareLicenses;
+using HERO_License.SoftwareLicenses;
 using System.Windows.Forms;
 
 namespace EvsaBex

@@ -7,7 +7,6 @@ using SelbeBex;
 using SelbeBex.Statics;
 using SelbeBex.BaseClasses;
 using System.Security.Cryptography;
-using ALNONOR_License.SoftwareLicenses;
 using System.Windows.Forms;
 using System.Threading;
 
@@ -173,7 +172,7 @@ namespace EvsaBex
                 if (tintWiseLogFullPath == "")
                 {
                     tintWiseLogFullPath = Path.Combine(
-                        ALNONORPath.TintWiseARCHIDriverLocalPath, "Log\\Dispenser.log");
+                        HEROPath.TintWiseARCHIDriverLocalPath, "Log", "Dispenser.log");
                 }
 
                 if (File.Exists(tintWiseLogFullPath))
@@ -519,7 +518,7 @@ namespace EvsaBex
                                 _Uploading.CurrentFileIndex = _Uploading.Files.IndexOf(file);
                                 OnUploadingChanged();
 
-                                if ((file.Status == E_UploadFileStatus.None)
+                                if ((file.Status == E_UploadFileStatus.NotStarted)
                                     && (!UploadFile(file, pWebFileManager)))
                                 { ret = false; }
                             }

@@ -4,7 +4,6 @@ using SelbeBex;
 using SelbeBex.Statics;
 using SelbeBex.BaseClasses;
 using System.Security.Cryptography;
-using ALNONOR_License.SoftwareLicenses;
 
 namespace EvsaBex
 {

@@ -1,16 +1,5 @@
 namespace EvsaBex
 {
-    #region Enums
-
-    public enum E_MaintenanceResult
-    {
-        Unknown,
-        Successful,
-        Unsuccessful,
-    }
-
-    #endregion
-
     public class LogRowMaintenanceFamily : LogRowBase
     {
         #region Fields

@@ -2,18 +2,6 @@ using System.Collections.Generic;
 
 namespace EvsaBex
 {
-    #region Enums
-
-    public enum E_PurgeType
-    {
-        Unknown,
-        All,
-        Alarm,
-        Specified
-    }
-
-    #endregion
-
     public class LogRowMaintenancePurge : LogRowMaintenanceFamily
     {
         #region Fields

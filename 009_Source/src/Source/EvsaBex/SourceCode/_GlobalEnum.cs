@@ -109,7 +109,7 @@ namespace EvsaBex
         Failed = 7,
     }
 
-    public enum E_MaintenanceResult { Failed, Ok, RequiredIgnored, Unknown = 65535 }
+    public enum E_MaintenanceResult { Failed, Ok, RequiredIgnored, Successful, Unsuccessful, Unknown = 65535 }
     public enum E_DispenserSyncResult { Checked, CheckedWarning, CheckedAlert, CheckedFailed, Unknown = 65535 }
     public enum E_CalibrationResult { Done, Failed, Unknown = 65535 }
     public enum  E_DispenserPageResult { Opened, Closed, Unknown = 65535 }

@@ -7,7 +7,7 @@ namespace EvsaBex
     /// Cotiene i metodi inerenti la gestione della codifica/decodifica
     /// di sorgenti di testo.
     /// </summary>
-    internal static class StringCrypter
+    public static class StringCrypter
     {
         #region Constants
 
@@ -25,7 +25,7 @@ namespace EvsaBex
         /// </summary>
         /// <param name="pValue">The p value.</param>
         /// <returns></returns>
-        internal static String Crypt(String pValue)
+        public static String Crypt(String pValue)
         {
             try
             {
@@ -47,7 +47,7 @@ namespace EvsaBex
         /// </summary>
         /// <param name="pValue">The p value.</param>
         /// <returns></returns>
-        internal static String Decrypt(String pValue)
+        public static String Decrypt(String pValue)
         {
             try
             {

@@ -79,6 +79,13 @@ namespace EvsaBex
                                             OnProcessingFormulas(new LogRowsDispenserCompleteFormula(fr), tFile);
 
                                             fr = new List<LogRowDispenserFamily>();
+
+                                            //una nuova formula chiude la precedente e ne apre un'altra
+                                            if (tLogRowBase is LogRowDispenserStartFormula)
+                                            {
+                                                fr.Add((LogRowDispenserStartFormula)tLogRowBase);
+                                                fs = true;
+                                            }
                                         }
                                     }
                                     else

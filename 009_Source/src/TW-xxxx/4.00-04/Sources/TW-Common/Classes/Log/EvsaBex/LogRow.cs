@@ -467,6 +467,7 @@ namespace EvsaBex
                 _OnFileType = String.Empty;
                 _OnFileInformation = String.Empty;
                 _OnFileAddition = String.Empty;                               
+                _OnFileOADate = String.Empty;
                 
                 OnProcessingAdditionalInformation();
 
