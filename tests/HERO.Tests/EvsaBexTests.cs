@@ -266,12 +266,16 @@ namespace HERO.Tests
             UseStatisticCollection sf = Run(new LogSFUseStatisticsQuery(-1), folder).Statistics;
             UseStatisticCollection keys = Run(new LogFormulaKeyUseStatisticsQuery(0), folder).Statistics;
             LogDispenserUseMaintenanceQuery maintenance = Run(new LogDispenserUseMaintenanceQuery(), folder);
+            LogBasesUseStatisticsQuery aborted = new LogBasesUseStatisticsQuery();
+            aborted.Progress += delegate { aborted.AbortProcessFile(); };
+            Run(aborted, folder);
 
             Assert.Equal(new[] { 21.0, 4.0 }, new[] { colorants.Statistics["P1"].QtyMl, colorants.Statistics["P2"].QtyMl });
             Assert.Equal(3, colorants.Statistics["P1"].UseCount);
             Assert.Equal(25, colorants.Statistics.CustomersUse["Shop 1"].TotMl);
             Assert.True(progress > 0 && end != null && !end.Aborted);
             Assert.Equal(new[] { 4000.0, 500.0 }, new[] { bases["B1"].QtyMl, bases["B2"].QtyMl });
+            Assert.Equal(new[] { "B1" }, aborted.Statistics.Select(i => i.Code));
             Assert.Equal(new[] { 3, 2 }, new[] { sf["SF1 - SF2"].UseCount, sf["SF3"].UseCount });
             Assert.Equal(new[] { 4, 1 }, new[] { keys["K1"].UseCount, keys["K2"].UseCount });
             Assert.Equal(T.AddDays(1).AddHours(1), maintenance.LastPurge);
