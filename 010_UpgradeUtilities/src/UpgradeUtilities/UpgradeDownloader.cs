@@ -9,9 +9,7 @@ using System.Diagnostics;
 
 using SelbeBex;
 using SelbeBex.Statics;
-using SelbeBex.WebFileMover;
-
-using HERO_Translater;
+using EvsaBex;
 
 #endregion
 
@@ -34,7 +32,14 @@ namespace HERO_UpgradeUtilities
         UpdateSetupReady,
         InstallingUpdate,
         UpToDate,
-        ProcessClosingRequired
+        ProcessClosingRequired,
+        //Nomi usati da DravoVo (005): stessi valori
+        None = Unknown,
+        Checking = GettingInfo,
+        Checked = UpToDate,
+        Downloading = DownloadingUpdateFile,
+        Downloaded = UpdateSetupReady,
+        Closing = ProcessClosingRequired
     }
 
     /// <summary>
@@ -69,7 +74,11 @@ namespace HERO_UpgradeUtilities
     {
         DownloadUpdateRequest,
         InstallUpdateRequest,
-        Unknown
+        Unknown,
+        //Nomi usati da DravoVo (005): stessi valori
+        AskIfToDownload = DownloadUpdateRequest,
+        AskIfToInstall = InstallUpdateRequest,
+        AskIfToMakeABackup = Unknown
     }
 
     /// <summary>
@@ -80,7 +89,12 @@ namespace HERO_UpgradeUtilities
         Undo,//No reply
         Ok,
         RemindMeLater,
-        RemindMeTomorrow
+        RemindMeTomorrow,
+        //Nomi usati da DravoVo (005): stessi valori
+        Yes = Ok,
+        No = Undo,
+        RemindLater = RemindMeLater,
+        RemindTomorrow = RemindMeTomorrow
     }
 
     /// <summary>
@@ -532,6 +546,8 @@ namespace HERO_UpgradeUtilities
                         upgradeArguments += " ";
 
                         string currentFilename = currentProcess.MainModule.FileName;
+                        //Mono: MainModule è l'interprete mono, il programma è l'assembly d'ingresso
+                        if (System.Reflection.Assembly.GetEntryAssembly() != null) { currentFilename = System.Reflection.Assembly.GetEntryAssembly().Location; }
                         currentFilename = currentFilename.Replace(".vshost", "");
 
                         upgradeArguments += "SenderFile:\"" + currentFilename + "\"";
@@ -605,7 +621,7 @@ namespace HERO_UpgradeUtilities
                 //Download of update file completed
                 if (_UpdateStatus == E_DownloadUpdateStatus.DownloadingUpdateFile)
                 {
-                    if (!e.Cancelled)
+                    if (!e.Cancelled && e.Error == null)
                     {
                         ChangeStatus(E_DownloadUpdateStatus.DownloadUpdateFileComplete);
 

@@ -8,6 +8,7 @@ using SelbeBex;
 using SelbeBex.BaseClasses;
 using System.Windows.Forms;
 using SelbeBex.Statics;
+using EvsaBex;
 using System.Runtime.CompilerServices;
 
 namespace HERO_UpgradeUtilities
