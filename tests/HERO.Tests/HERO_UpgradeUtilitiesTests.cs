@@ -61,8 +61,8 @@ namespace HERO.Tests
 
     public class HERO_UpgradeUtilitiesTests : IClassFixture<UpgradeServerFixture>
     {
-        // TEMP: until main has 002's INI stand-in (stubs/Win32) and WebFileManager's path joins (w002)
-        private const string NeedsIni = "needs 002's INI stand-in and path joins";
+        // TEMP: until main has WebFileManager's path joins (w002)
+        private const string NeedsIni = "needs 002's WebFileManager path joins";
         private readonly UpgradeServerFixture _Srv;
         private readonly string _Dir;
 
