@@ -124,7 +124,7 @@ namespace DravoVo
                 string myLanguageKeyString = SelbeBex.Statics.HEROPath.TintWiseINIConfigurationLanguage;
 
                 string myLanguageCodesPath = System.IO.Path.Combine(System.IO.Path.Combine(SelbeBex.Statics.HEROPath.HERODataPath, "Translation"), "TintWiseLanguageCodes.txt");
-                Program._Translater.PluginPath = System.IO.Path.Combine(SelbeBex.Statics.HEROPath.HERODataPath, @"Translation\Starter");
+                Program._Translater.PluginPath = System.IO.Path.Combine(SelbeBex.Statics.HEROPath.HERODataPath, "Translation", "Starter");
                 LanguageTranslation.Translater = Program._Translater;
 
                 System.Collections.Generic.List<RenbeLix.TintWiseLanguage> myLanguageList = RenbeLix.StarterUtilities.StaticGetTintWiseLanguages(myLanguageCodesPath);
@@ -286,7 +286,7 @@ namespace DravoVo
                     for (int pInstanceNum = 0; pInstanceNum < _Instances.Count; pInstanceNum++)
                     {
                         if ((_Instances[pInstanceNum].License.GetFlag(HERO_License.SoftwareLicenses.E_TintWisePosLicenseFlags.ARCHIDatabaseUpdate)) ||
-                          ((System.IO.File.Exists(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath + @"\UpdateData\Update.xml"))))
+                          ((System.IO.File.Exists(System.IO.Path.Combine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath, "UpdateData", "Update.xml")))))
                         {
                             if (_Settings.Instances[pInstanceNum].UpdateEnable == true)
                             {
@@ -553,7 +553,7 @@ namespace DravoVo
 
                         if ((canDoForceUpdate) && (_Instances[0].License.GetFlag(HERO_License.SoftwareLicenses.E_TintWisePosLicenseFlags.ARCHIDatabaseUpdate)))
                         { _Menu.MenuItems[_UpdateMenuItemStartingIndex + 2].Visible = true; }
-                        else if ((canDoForceUpdate) && (System.IO.File.Exists(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath + @"\UpdateData\Update.xml")))
+                        else if ((canDoForceUpdate) && (System.IO.File.Exists(System.IO.Path.Combine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath, "UpdateData", "Update.xml"))))
                         { _Menu.MenuItems[_UpdateMenuItemStartingIndex + 2].Visible = true; }
                         else
                         { _Menu.MenuItems[_UpdateMenuItemStartingIndex + 2].Visible = false; }

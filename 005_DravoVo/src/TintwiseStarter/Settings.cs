@@ -31,11 +31,11 @@ namespace DravoVo
             try
             {
                 XmlFileName = "StarterSettings.xml";
-                XmlPath = HEROPath.HERODataPath + "\\Starter";
+                XmlPath = Path.Combine(HEROPath.HERODataPath, "Starter");
 
-                if (File.Exists(HEROPath.TintWiseCurrentStandardDBPath + "\\UpdateData\\Update.xml"))
+                if (File.Exists(Path.Combine(HEROPath.TintWiseCurrentStandardDBPath, "UpdateData", "Update.xml")))
                 {
-                    UpdateXmlPath = HEROPath.TintWiseCurrentStandardDBPath + "\\UpdateData\\";
+                    UpdateXmlPath = Path.Combine(HEROPath.TintWiseCurrentStandardDBPath, "UpdateData") + Path.DirectorySeparatorChar;
                 }
                 else
                 {
@@ -63,7 +63,7 @@ namespace DravoVo
                     for (int i = _Instances.Count; i < value; i++)
                     {
                         _Instances.Add(new InstanceSettings(this, i));
-                        _Instances[i].XmlPath = XmlPath + "\\Instances";
+                        _Instances[i].XmlPath = Path.Combine(XmlPath, "Instances");
                         _Instances[i].XmlFileName = "Instance" + (i + 1).ToString() + ".xml";
 
                         if (!File.Exists(UpdateXmlPath + "Update.xml"))
@@ -135,7 +135,7 @@ namespace DravoVo
                 {
                     _UpdateInfo.XmlPath = _UpdateXmlPath;
                     _UpdateInfo.XmlFileName = "Update.xml";
-                    _UpdateInfo.TempPath = _UpdateXmlPath + "\\Temp";
+                    _UpdateInfo.TempPath = Path.Combine(_UpdateXmlPath, "Temp");
 
                     Result = _UpdateInfo.Load(); 
                 }
@@ -299,7 +299,7 @@ namespace DravoVo
                 _UpdateInfo = null;
                 _UpdateEnable = false;
 
-                _UpdateXmlPath = HEROPath.TintWiseCurrentStandardDBPath + "\\UpdateData\\Update.xml";
+                _UpdateXmlPath = Path.Combine(HEROPath.TintWiseCurrentStandardDBPath, "UpdateData", "Update.xml");
             }
             catch (Exception Ex)
             {

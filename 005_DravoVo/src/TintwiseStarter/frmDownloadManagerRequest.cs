@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using HERO_Translater.Extensions;
 using SelbeBex;
 using HERO_UpgradeUtilities;
 using SelbeBex.BaseClasses;

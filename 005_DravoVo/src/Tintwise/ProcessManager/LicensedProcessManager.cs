@@ -1,4 +1,5 @@
 using System;
+using HERO_License;
 using HERO_License.SoftwareLicenses;
 using HERO_ProcessManager;
 using RenbeLix;

@@ -51,7 +51,7 @@ namespace DravoVo
         private UpgradeDownloader _UpdateInfo = new UpgradeDownloader();
         private UpgradeDownloadManagerSettings _UpdateSettings = new UpgradeDownloadManagerSettings();
 
-        private TintWisePosLicense _License;
+        private TintWisePosLicense _License = new TintWisePosLicense(new byte[8] { 0, 0, 0, 0, 0, 0, 0, 0 }, 0); //SetDefaultData (base constructor) sets its data
         private bool _IsFirstLoad;
 
         private E_TintWiseDispenserFamily _DispenserFamily = E_TintWiseDispenserFamily.Unknown;
@@ -84,7 +84,7 @@ namespace DravoVo
                     {
                         lPath = lPath.Replace("ARCHI", "Newton_Teo");
                     }
-                    lFileFullPath= Path.Combine(lPath, @"Log\Dispenser.log");
+                    lFileFullPath= Path.Combine(lPath, "Log", "Dispenser.log");
                 }
                 catch
                 {
@@ -394,7 +394,7 @@ namespace DravoVo
             get { return _UpdateDataXmlPath; }
             set
             {
-                _UpdateDataXmlPath = SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath + @"\UpdateData\";
+                _UpdateDataXmlPath = Path.Combine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath, "UpdateData") + Path.DirectorySeparatorChar;
             }
         }
 
@@ -484,10 +484,10 @@ namespace DravoVo
             bool lRet = false;
             try
             {
-                if (_CustomIconFileName != "" && File.Exists(base.XmlPath + "\\" + _CustomIconFileName))
+                if (_CustomIconFileName != "" && File.Exists(Path.Combine(base.XmlPath, _CustomIconFileName)))
                 {
                     _CustomIcon = null;
-                    _CustomIcon = new Icon(base.XmlPath + "\\" + _CustomIconFileName);
+                    _CustomIcon = new Icon(Path.Combine(base.XmlPath, _CustomIconFileName));
                 }
             }
             catch 
@@ -554,18 +554,18 @@ namespace DravoVo
                         _UpdateInfo = new UpgradeDownloader();
                     }
                 }
-                else if (_UpdateInfo != null && File.Exists(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath + @"\UpdateData\Update.xml"))
+                else if (_UpdateInfo != null && File.Exists(Path.Combine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath, "UpdateData", "Update.xml")))
                 {
-                    _UpdateInfo.XmlPath = SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath + "\\UpdateData\\";
+                    _UpdateInfo.XmlPath = Path.Combine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath, "UpdateData") + Path.DirectorySeparatorChar;
                     _UpdateInfo.XmlFileName = "Update.xml";
-                    _UpdateInfo.TempPath = XmlPath + "\\Temp" + (_Instance + 1).ToString();
+                    _UpdateInfo.TempPath = Path.Combine(XmlPath, "Temp" + (_Instance + 1).ToString());
                     lRet = _UpdateInfo.Load();
                 }
                 else if (_UpdateInfo != null)
                 {
                     _UpdateInfo.XmlPath = XmlPath;
                     _UpdateInfo.XmlFileName = UpdateInfoXmlFileName;
-                    _UpdateInfo.TempPath = XmlPath + @"\Temp" + (_Instance + 1).ToString();
+                    _UpdateInfo.TempPath = Path.Combine(XmlPath, "Temp" + (_Instance + 1).ToString());
                     lRet = _UpdateInfo.Load();
                 }
             }
@@ -589,9 +589,9 @@ namespace DravoVo
                         File.Delete(Path.Combine(XmlPath, UpdateInfoXmlFileName));
                     }
                 }
-                else if (_UpdateInfo != null && File.Exists(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath + @"\UpdateData\Update.xml"))
+                else if (_UpdateInfo != null && File.Exists(Path.Combine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath, "UpdateData", "Update.xml")))
                 {
-                    _UpdateInfo.XmlPath = SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath + "\\UpdateData\\".Replace("Update.xml", "");
+                    _UpdateInfo.XmlPath = Path.Combine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath, "UpdateData") + Path.DirectorySeparatorChar;
                     _UpdateInfo.XmlFileName = "Update.xml";
                     lRet = _UpdateInfo.Save();
                 }
@@ -617,7 +617,7 @@ namespace DravoVo
                 _LogUploader = null;
                 if (_LogUploaderSettings != null && _LogUploaderSettings.HasData)
                 {
-                    _LogUploader = new LogTintWiseProcessing(XmlPath + "\\LogUpload" + (_Instance + 1).ToString());
+                    _LogUploader = new LogTintWiseProcessing(Path.Combine(XmlPath, "LogUpload" + (_Instance + 1).ToString()));
                     _LogUploader.XmlFileName = UploadInfoXmlFileName;
                     _LogUploader.XmlPath = XmlPath;
                     _LogUploader.Load();
@@ -667,7 +667,7 @@ namespace DravoVo
                         }
                         if (lRet)
                         {
-                            FileVersion lOldFileVersion = _UpdateInfo.CurrentFileVersion;
+                            FileVersion lOldFileVersion = (_UpdateInfo != null) ? _UpdateInfo.CurrentFileVersion : new FileVersion();
                             _UpdateInfo = lNewUpdateInfo;
                             _UpdateInfo.CurrentFileVersion = lOldFileVersion;
                             lRet = SaveUpdateInfo();

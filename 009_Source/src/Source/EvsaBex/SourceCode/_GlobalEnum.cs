@@ -10,7 +10,9 @@ namespace EvsaBex
         Calibration,
         Board,
         Registration,
-        Unknown = 65535
+        Unknown = 65535,
+        //Nome usato da DravoVo (005): stesso valore
+        TWF_REGISTRATION = Registration
     }
     public enum E_TWLogType
     {
