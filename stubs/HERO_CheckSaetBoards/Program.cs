@@ -16,7 +16,8 @@ namespace HERO_CheckSaetBoards
             string lLog = Environment.GetEnvironmentVariable("HERO_CHECKSAETBOARDS_LOG");
             if (!string.IsNullOrEmpty(lLog)) { File.AppendAllText(lLog, "run " + lArguments + Environment.NewLine); }
 
-            if (Array.IndexOf(args, @"\F") >= 0 || Array.IndexOf(args, "/F") >= 0) { return 0; }
+            // \F as the starter passes it; Mono's shell start (Verb runas) takes the backslash as an escape and leaves F
+            if (Array.IndexOf(args, @"\F") >= 0 || Array.IndexOf(args, "/F") >= 0 || Array.IndexOf(args, "F") >= 0) { return 0; }
             int lCode;
             return int.TryParse(Environment.GetEnvironmentVariable("HERO_CHECKSAETBOARDS_EXIT"), out lCode) ? lCode : 0;
         }

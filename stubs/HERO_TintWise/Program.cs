@@ -6,7 +6,7 @@
 //  - holds <Data>/TWITmp/<i>.bsy while loading (HERO_TINTWISE_LOADMS ms, default 1000); i from INSTANCE:<i>, default 0;
 //  - LOGIN:<n>: writes login.dat (the login index n) by renaming login.tmp, as the real program does on a login;
 //    LICENSE:1: writes license.dat the same way (the user asked for the licence form);
-//  - ends (exit code 0) when <Data>/TWITmp/Exit.cmd appears.
+//  - ends (exit code 0) when <Data>/TWITmp/Exit.cmd appears (or the folder is gone).
 using System;
 using System.IO;
 using System.Threading;
@@ -42,7 +42,7 @@ namespace HERO_TintWise
             if (lLogin != null) { WriteByRename(HEROPath.TintWiseInstanceLoginFileFullPath, lLogin); }
             if (lLicense != null) { WriteByRename(HEROPath.TintWiseInstanceLicenseFileFullPath, lLicense); }
 
-            while (!File.Exists(HEROPath.TintWiseInstanceExitFileFullPath)) { Thread.Sleep(100); }
+            while (!File.Exists(HEROPath.TintWiseInstanceExitFileFullPath) && Directory.Exists(lTemp)) { Thread.Sleep(100); }
             return 0;
         }
 
@@ -51,7 +51,11 @@ namespace HERO_TintWise
             string lTmp = Path.ChangeExtension(pFullFileName, ".tmp");
             File.WriteAllText(lTmp, pText + Environment.NewLine);
             if (File.Exists(pFullFileName)) { File.Delete(pFullFileName); }
-            File.Move(lTmp, pFullFileName);
+            // a rename the starter's watcher sees as one (Mono's File.Move links and deletes: Created, not Renamed)
+            if (Path.DirectorySeparatorChar == '/') { rename(lTmp, pFullFileName); } else { File.Move(lTmp, pFullFileName); }
         }
+
+        [System.Runtime.InteropServices.DllImport("libc", SetLastError = true)]
+        private static extern int rename(string pOldPath, string pNewPath);
     }
 }

@@ -782,7 +782,7 @@ namespace DravoVo
                     string lEx = "-No Exception-";
                     if (base.LastException != null)
                     {
-                        lEx = base.LastException.ToString().Replace("\r\n", "|");
+                        lEx = base.LastException.ToString().Replace(Environment.NewLine, "|");
                     }
                     LogRegistrationEventOnDriverLog("InstanceSettings", "LoadFailed", lEx);
                     try
