@@ -9,13 +9,15 @@ namespace HERO_UnitText
     {
         shwEntire = 0,
         shwOneFract = 1,
+        NormalUnit = 2,
+        NoSymbol = 3,
     }
 
     /// <summary>
     /// Unità di misura HERO: fattore verso l'unità base, cifre mostrate, simbolo.
     /// </summary>
     [Serializable]
-    public class Unit
+    public partial class Unit
     {
         public long ID { get; set; }
         public string Code { get; set; } = "";

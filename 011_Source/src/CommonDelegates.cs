@@ -3,6 +3,11 @@ namespace VelvoVex
     #region Delegates
 
     /// <summary>
+    /// Handler for a starting / terminated dispensing event
+    /// </summary>
+    public delegate void StartingTerminatedDispensingEventHandler(object sender, StartingTerminatedDispensingEventArgs e);
+
+    /// <summary>
     /// Handler for a communication error event
     /// </summary>
     public delegate void CommunicationErrorEventHandler(object sender, CommunicationErrorEventArgs e);

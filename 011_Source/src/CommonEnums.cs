@@ -28,7 +28,8 @@ namespace VelvoVex
         /// <summary>
         /// Go to Configure Can Height
         /// </summary>
-        CalibrateCanHeight
+        CalibrateCanHeight,
+        NotSpecified
     }
 
     /// <summary>
@@ -51,7 +52,8 @@ namespace VelvoVex
         /// <summary>
         /// Cancel
         /// </summary>
-        Cancel
+        Cancel,
+        NotSpecified
     }
 
     /// <summary>
@@ -116,7 +118,8 @@ namespace VelvoVex
         /// <summary>
         /// level is Unkown.
         /// </summary>
-        Unkown
+        Unkown,
+        FullLevel
     }
 
     /// <summary>
@@ -167,7 +170,10 @@ namespace VelvoVex
         /// <summary>
         /// DIU moves at the end of each pail production
         /// </summary>
-        EachProduction
+        EachProduction,
+        AlwaysDown,
+        AlwaysUpWhenPailNumberOk,
+        NotDefined
     }
 
     /// <summary>
@@ -225,6 +231,12 @@ namespace VelvoVex
         /// Undefined
         /// </summary>
         NotSet = ushort.MaxValue,
+        GravimetricAutocalibration,
+        HighThroughput,
+        IRRadiometric,
+        MultiFormula,
+        Undefined,
+        Unknow,
     }
 
     /// <summary>
@@ -1183,7 +1195,8 @@ namespace VelvoVex
         /// <summary>
         /// Problems in Dispensing Formula
         /// </summary>
-        DataError
+        DataError,
+        Successful = Ok
     }
 
     /// <summary>
@@ -1234,6 +1247,16 @@ namespace VelvoVex
         /// An Error condition is occured, Don't Dispense
         /// </summary>
         Error,
+        Direct,
+        CheckUp,
+        Fail,
+        Inactive,
+        Manual,
+        Off,
+        Purge,
+        NotConnected = Direct,
+        ConnectedInStandBy = StandBy,
+        ReadyToUse = Dispense
     }
 
     /// <summary>
@@ -1268,7 +1291,31 @@ namespace VelvoVex
         /// <summary>
         /// Unforeseen runtime error
         /// </summary>
-        RunRimeError
+        RunRimeError,
+        mrErrRuntimeException,
+        RunTimeException,
+        FailForRunTimeError,
+        CmdRunTimeError,
+        PC_Exception,
+        IOException,
+        NoDriver,
+        NoAck,
+        MasterSendNack,
+        CmdNotSet,
+        BadReturnedValue,
+        BadSendedValue,
+        MessageNotSent,
+        ObjVuoto,
+        UnKnowMessage,
+        UnSoliciteMessage,
+        MessageResultOk = Ok,
+        Success = Ok,
+        mrOk = Ok,
+        eMessageOk = Ok,
+        Executed = Ok,
+        CommandExecuted = Ok,
+        Nessuno_Errore = Ok,
+        E_OK = Ok
     }
 
     /// <summary>
@@ -1334,7 +1381,17 @@ namespace VelvoVex
         /// <summary>
         /// Any unknown error in runtime
         /// </summary>
-        RunTimeError = ushort.MaxValue
+        RunTimeError = ushort.MaxValue,
+        DispenseFail,
+        DispenseTerminatedByUser,
+        DispenserInAlarm,
+        DispenserNotInitialized,
+        CommandError,
+        ScaleError,
+        ScaleNotEnabled,
+        ScaleTareError,
+        UnExpectedException,
+        DispenseSuccess = Ok
     }
 
     /// <summary>
@@ -1360,7 +1417,9 @@ namespace VelvoVex
         /// <summary>
         /// Ask User to Place the Can and to open the cup
         /// </summary>
-        PlaceCunOpenCup
+        PlaceCunOpenCup,
+        ConfirmCanStartDispensing,
+        ConfirmCupInstallationType
     }
 
     /// <summary>
@@ -1380,6 +1439,7 @@ namespace VelvoVex
         /// PC Alarm
         /// </summary>
         PCAlarm,
+        Alarm,
     }
 
     /// <summary>
@@ -1399,6 +1459,7 @@ namespace VelvoVex
         /// A Symbol that indicates an Information, neither a Warning nor an Alarm
         /// </summary>
         Information,
+        NoIcon,
     }
 
     /// <summary>
@@ -1422,6 +1483,7 @@ namespace VelvoVex
         /// Exclusive OR on all bytes
         /// </summary>
         CRCXor,
+        MODBusCRC16 = CRC16,
     }
 
     /// <summary>
@@ -1444,7 +1506,10 @@ namespace VelvoVex
         /// <summary>
         /// Other
         /// </summary>
-        Other
+        Other,
+        Administrator,
+        SuperUser,
+        Supervisor
     }
 
     /// <summary>
@@ -1471,7 +1536,10 @@ namespace VelvoVex
         /// <summary>
         /// A production was not terminated because VirtualDrv got in runtime error
         /// </summary>
-        TerminatedInRunTimeError
+        TerminatedInRunTimeError,
+        Starting,
+        Terminated,
+        StartingDispense
     }
     #endregion
 }

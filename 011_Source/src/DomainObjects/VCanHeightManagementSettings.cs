@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.IO;
 using SelbeBex.BaseClasses;
-using SelbeBex.Delegates;
-using ALNONOR_UnitText;
+using HERO_UnitText;
 using SelbeBex;
 
 namespace VelvoVex
@@ -1029,6 +1028,7 @@ namespace VelvoVex
         #endregion
     }
 
+    public delegate void CanHeightItemNotFoundEventHandler(object sender, CanHeightItemNotFoundEventArgs e);
     public class CanHeightItemNotFoundEventArgs : EventArgs
     {
         private CanHeightItem _Item = null;
@@ -1166,6 +1166,7 @@ namespace VelvoVex
         #endregion
     }
 
+    public delegate void CanHeightItemCheckFailedEventHandler(object sender, CanHeightItemCheckFailedEventArgs e);
     public class CanHeightItemCheckFailedEventArgs
     {
         #region "Member variables"

@@ -2,6 +2,7 @@ using System;
 
 namespace VelvoVex
 {
+    public delegate void AnomalousReportEventHandler(object sender, AnomalousReportEventArgs e);
     [Serializable()]
     public class AnomalousReportEventArgs
     {

@@ -2,6 +2,7 @@ using System;
 
 namespace VelvoVex
 {
+    public delegate void AsyncControlAndDispenseFormulaResultEventHendler(object sender, AsyncControlAndDispenseFormulaResultEventArgs e);
     [Serializable]
     public class AsyncControlAndDispenseFormulaResultEventArgs
     {

@@ -2,6 +2,7 @@ using System;
 
 namespace VelvoVex
 {
+    public delegate void AsyncDispenseFormulaResultEventHendler(object sender, AsyncDispenseFormulaResultEventArgs e);
     [Serializable]
     public class AsyncDispenseFormulaResultEventArgs
     {

@@ -6,8 +6,6 @@ using SelbeBex.BaseClasses;
 
 namespace VelvoVex
 {
-	public enum E_CommunicationMode {SerialPort, Socket}
-
     [Serializable]
 	public class VSocketSettings
 	{

@@ -2,6 +2,8 @@ using System;
 
 namespace VelvoVex
 {
+	public delegate void AlarmFlagChangedEventHandler(object sender, AlarmFlagChangedEventArgs e);
+	public delegate void AlarmStatusChangedEventHandler(object sender, AlarmStatusChangedEventArgs e);
 	[Serializable()]
 	public class AlarmFlagChangedEventArgs : EventArgs
 	{

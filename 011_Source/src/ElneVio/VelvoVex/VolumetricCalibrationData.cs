@@ -134,6 +134,16 @@ namespace VelvoVex
             set { _SharedComponentRules = value; }
         }
 
+        public virtual double MaxSpeed
+        {
+            get { throw new NotSupportedException(); }
+        }
+
+        public virtual double DefaultVolumetricCalibration
+        {
+            get { throw new NotSupportedException(); }
+        }
+
         public virtual bool Load()
         {
             bool toReturn = false;

@@ -156,6 +156,16 @@ namespace VelvoVex
             return retValue;
         }
 
+        public virtual double MaxSpeed
+        {
+            get { throw new NotSupportedException(); }
+        }
+
+        public virtual double DefaultVolumetricCalibration
+        {
+            get { throw new NotSupportedException(); }
+        }
+
         public virtual IVolumetricThresholdData GetThresholdFromML(double pML)
         {
             try

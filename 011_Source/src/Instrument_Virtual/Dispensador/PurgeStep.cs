@@ -8,7 +8,6 @@ using System.Security.Principal;
 
 using SelbeBex;
 using HERO_UnitText;
-using HERO_Controls;
 
 namespace VelvoVex
 {

@@ -4,5 +4,8 @@ namespace VelvoVex
     {
         Up = 'U',
         Down = 'D',
+        GoUp = Up,
+        GoDown = Down,
+        NotSpecified = 0,
     }
 }

@@ -1,5 +1,4 @@
 using SelbeBex;
-using SelbeBex.ObjExtend;
 
 namespace VelvoVex
 {

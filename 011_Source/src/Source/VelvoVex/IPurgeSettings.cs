@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelbeBex.ObjExtend;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using HERO_UnitText;

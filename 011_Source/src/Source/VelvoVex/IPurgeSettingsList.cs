@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Collections;
-using SelbeBex.ObjExtend;
 using System.Windows.Forms;
 using HERO_UnitText;
 using SelbeBex;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Collections;
 using SelbeBex;
-using SelbeBex.ObjExtend;
 using HERO_UnitText;
 using HERO_UnitText.FileNames;
 using HERO_UnitText.DbDescriptions;

@@ -1,8 +1,6 @@
-using HERO_Controls;
 using HERO_Translater;
 using SelbeBex;
 using System.Xml.Serialization;
-using SelbeBex.ObjExtend;
 using HERO_UnitText;
 using System.Windows.Forms;
 

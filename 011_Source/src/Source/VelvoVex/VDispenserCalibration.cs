@@ -1,6 +1,5 @@
 using SelbeBex;
 using System.Xml.Serialization;
-using SelbeBex.ObjExtend;
 using HERO_UnitText;
 using System.Windows.Forms;
 

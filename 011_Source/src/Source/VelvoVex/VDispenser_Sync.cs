@@ -1,5 +1,4 @@
 using SelbeBex;
-using SelbeBex.ObjExtend;
 using System.Windows.Forms;
 using System.Data.OleDb;
 using System.Drawing.Printing;
@@ -12,8 +11,6 @@ using System.Xml.Serialization;
 using System.Xml.XPath;
 
 using HERO_Translater;
-using HERO_Controls;
-using SelbeBex.XmlDocument;
 using HERO_UnitText;
 using HERO_UnitText.FileNames;
 using HERO_UnitText.DbDescriptions;

@@ -1,5 +1,4 @@
 using SelbeBex;
-using SelbeBex.ObjExtend;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using HERO_UnitText;

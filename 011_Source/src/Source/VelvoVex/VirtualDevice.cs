@@ -1,6 +1,5 @@
 using System;
 using SelbeBex;
-using SelbeBex.ObjExtend;
 using System.Windows.Forms;
 using System.Data.OleDb;
 using System.Drawing.Printing;
@@ -11,8 +10,6 @@ using System.IO.Ports;
 using System.Net.Sockets;
 using System.Xml.Serialization;
 using System.Xml.XPath;
-using HERO_Controls;
-using SelbeBex.XmlDocument;
 using HERO_Translater;
 
 namespace VelvoVex

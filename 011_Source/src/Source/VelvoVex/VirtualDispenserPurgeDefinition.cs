@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using SelbeBex;
-using SelbeBex.ObjExtend;
 using HERO_UnitText;
 using System.Windows.Forms;
 

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using SelbeBex;
-using SelbeBex.ObjExtend;
 using HERO_UnitText;
 using HERO_UnitText.FileNames;
 using HERO_UnitText.DbDescriptions;
@@ -13,7 +12,9 @@ namespace VelvoVex
     {
         Ascendent,
         Descendent,
-        None
+        None,
+        SortingOrderByMLs,
+        Type
     }
     /// <summary>
     /// Tipo de cálculo a aplicar para determinar la tolerancia

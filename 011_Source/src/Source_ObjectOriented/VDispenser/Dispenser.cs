@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading;
 using HERO_Translater;
 using SelbeBex;
-using HERO_Controls;
 using System.Runtime.CompilerServices;
 
 namespace VelvoVex

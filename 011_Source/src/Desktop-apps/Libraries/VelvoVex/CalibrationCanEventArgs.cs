@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace VelvoVex
 {
+	public delegate void CalibrationCanEventHandler(object sender, CalibrationCanEventArgs e);
 	/// <summary>
 	/// Provides information regarding the level of the operation canister.
 	/// </summary>

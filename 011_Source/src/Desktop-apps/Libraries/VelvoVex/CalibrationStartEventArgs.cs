@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace VelvoVex
 {
+	public delegate void CalibrationStartEventHandler(object sender, CalibrationStartEventArgs e);
 	/// <summary>
 	/// Stores the information related to a calibration start event.
 	/// </summary>

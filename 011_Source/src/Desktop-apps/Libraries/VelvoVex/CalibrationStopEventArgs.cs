@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace VelvoVex
 {
+	public delegate void CalibrationStopEventHandler(object sender, CalibrationStopEventArgs e);
 	/// <summary>
 	/// Provides information about a finished calibration.
 	/// </summary>

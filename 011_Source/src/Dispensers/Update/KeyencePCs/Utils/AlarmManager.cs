@@ -1479,6 +1479,7 @@ namespace VelvoVex
         }
     }
     
+    public delegate void AlarmGridItemEventHandler(object sender, AlarmGridItemEventArgs e);
     /// <summary>
     /// Argomenti degli eventi di operazione sugli elementi della griglia
     /// degli allarmi
