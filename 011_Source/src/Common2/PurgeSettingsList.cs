@@ -47,7 +47,7 @@ namespace VelvoVex
             {
                 try
                 {
-                    return _Parent.DataPath + "\\Settings";
+                    return System.IO.Path.Combine(_Parent.DataPath, "Settings");
                 }
                 catch (Exception ex)
                 {
@@ -339,7 +339,7 @@ namespace VelvoVex
             }
             catch
             {
-                retVal = true;
+                retVal = false;
             }
             return retVal;
         }

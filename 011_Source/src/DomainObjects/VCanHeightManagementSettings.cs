@@ -281,7 +281,7 @@ namespace VelvoVex
             {
                 if (this._Parent != null)
                 {
-                    return Path.Combine(this._Parent.DataPath, "Settings\\CanHeightManagement");
+                    return Path.Combine(this._Parent.DataPath, "Settings", "CanHeightManagement");
                 }
                 return "C:\\ALNONOR_SW\\DefaultCanHeightManagement";
             }

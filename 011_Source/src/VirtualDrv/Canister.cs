@@ -311,7 +311,7 @@ namespace VelvoVex
 
                 if (_Parent != null && _Parent.DataPath != "")
                 {
-                    vXmlPath = _Parent.DataPath + "\\";
+                    vXmlPath = _Parent.DataPath + System.IO.Path.DirectorySeparatorChar;
                     switch (pDataType)
                     {
                         case E_CanisterDataType.CanisterSettings:
@@ -348,7 +348,7 @@ namespace VelvoVex
                         break;
                 }
 
-                return GetXmlPath(pDataType) + "\\" + vFileCode + _Circuit.ToString() + ".xml";
+                return System.IO.Path.Combine(GetXmlPath(pDataType), vFileCode + _Circuit.ToString() + ".xml");
             }
             catch (Exception eee) { throw eee; }
         }

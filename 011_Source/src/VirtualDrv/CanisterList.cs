@@ -447,10 +447,10 @@ namespace VelvoVex
             try
             {
                 int vNumberCanister = 0;
-                if (System.IO.File.Exists(DataPath + @"\Settings\Settings.xml"))
+                if (System.IO.File.Exists(System.IO.Path.Combine(DataPath, "Settings", "Settings.xml")))
                 {
                     System.Xml.Serialization.XmlSerializer sr = new System.Xml.Serialization.XmlSerializer(typeof(int));
-                    System.IO.TextReader tr = new System.IO.StreamReader(DataPath + @"\Settings\Settings.xml");
+                    System.IO.TextReader tr = new System.IO.StreamReader(System.IO.Path.Combine(DataPath, "Settings", "Settings.xml"));
                     vNumberCanister = (int)sr.Deserialize(tr);
                     tr.Close();
                 }
@@ -505,12 +505,12 @@ namespace VelvoVex
                 vResult = true;
                 if (pSettings)
                 {
-                    if (!System.IO.Directory.Exists(DataPath + @"\Settings"))
+                    if (!System.IO.Directory.Exists(System.IO.Path.Combine(DataPath, "Settings")))
                     {
-                        System.IO.Directory.CreateDirectory(DataPath + @"\Settings");
+                        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(DataPath, "Settings"));
                     }
                     System.Xml.Serialization.XmlSerializer sr = new System.Xml.Serialization.XmlSerializer(typeof(int));
-                    System.IO.TextWriter tw = new System.IO.StreamWriter(DataPath + @"\Settings\Settings.xml");
+                    System.IO.TextWriter tw = new System.IO.StreamWriter(System.IO.Path.Combine(DataPath, "Settings", "Settings.xml"));
                     sr.Serialize(tw, this.Count);
                     tw.Close();
                 }

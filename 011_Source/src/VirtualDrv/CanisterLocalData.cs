@@ -551,7 +551,8 @@ namespace VelvoVex
                         }
                         System.Xml.Serialization.XmlSerializer sr = new System.Xml.Serialization.XmlSerializer(typeof(CanisterLocalData));
                         System.IO.TextWriter tr = new System.IO.StreamWriter(_Parent.GetXmlFullFileName(E_CanisterDataType.CanisterLocalData));
-                        sr.Serialize(tr, this);
+                        CanisterLocalData vTempInfo = (CanisterLocalData)this.Clone(); vTempInfo.Parent = null; // il livello salvato e' quello memorizzato, non quello calcolato
+                        sr.Serialize(tr, vTempInfo);
                         tr.Close();
                         vResult = true;
                     }

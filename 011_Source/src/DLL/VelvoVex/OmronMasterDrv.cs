@@ -1387,7 +1387,7 @@ namespace VelvoVex
                 {
                     string lResponseString = lRetValue.MsgDataSlaveResponse.MsgString;
 
-                    if (lResponseString.Length <= _FinsStopHeaderPosition + 14)
+                    if (lResponseString.Length >= _FinsStopHeaderPosition + 14)
                     {
                         lRetValue.Year = int.Parse(lResponseString.Substring(_FinsStopHeaderPosition, 2));
                         lRetValue.Month = int.Parse(lResponseString.Substring(_FinsStopHeaderPosition + 2, 2));

@@ -104,6 +104,7 @@ namespace VelvoVex
 					//------------------
 					_AutoRefreshThread = new Thread(new ThreadStart(AutoRefresh));
 					_AutoRefreshThread.Start();
+					OK = true;
 				}
 			}
 			catch
@@ -135,6 +136,7 @@ namespace VelvoVex
 					_AutoRefreshEnabled = false;
 					//------------------
 					_AutoRefreshThread.Abort();
+					OK = true;
 				}
 			}
 			catch

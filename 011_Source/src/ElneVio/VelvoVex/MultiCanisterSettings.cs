@@ -98,11 +98,11 @@ namespace VelvoVex
                 {
                     if (_Parent != null)
                     {
-                        if (System.IO.File.Exists(_Parent.CalibrationPath + "\\MultiCanister.xml"))
+                        if (System.IO.File.Exists(System.IO.Path.Combine(_Parent.CalibrationPath, "MultiCanister.xml")))
                         {
                             //Deserialize an existing Calibration File.
                             XmlSerializer serializer = new XmlSerializer(typeof(MultiCanisterSettings));
-                            TextReader reader = new StreamReader(_Parent.CalibrationPath + "\\MultiCanister.xml");
+                            TextReader reader = new StreamReader(System.IO.Path.Combine(_Parent.CalibrationPath, "MultiCanister.xml"));
                             MultiCanisterSettings dummy = (MultiCanisterSettings)serializer.Deserialize(reader);
                             reader.Close();
                             this.CloneInfoFrom(dummy);
@@ -179,7 +179,7 @@ namespace VelvoVex
                         }
 
                         XmlSerializer serializer = new XmlSerializer(typeof(MultiCanisterSettings));
-                        TextWriter textWriter = new StreamWriter(filePath + "\\MultiCanister.xml");
+                        TextWriter textWriter = new StreamWriter(System.IO.Path.Combine(filePath, "MultiCanister.xml"));
                         serializer.Serialize(textWriter, this);
                         textWriter.Close();
                         toReturn = true;

@@ -226,7 +226,7 @@ namespace VelvoVex
                 string retValue = "";
                 if (_Parent != null)
                 {
-                    retValue = _Parent.CalibrationPath + "\\";
+                    retValue = _Parent.CalibrationPath + System.IO.Path.DirectorySeparatorChar;
                 }
                 retValue = retValue + "C" + _Circuit.ToString() + ".cal";
                 return retValue;

@@ -557,7 +557,7 @@ namespace VelvoVex
             string vResult = "";
             try
             {
-                vResult = this._Parent.PurgeSettingsPath + "\\P" + (this._Parent.IndexOf(this) + 1).ToString() + ".pur";
+                vResult = System.IO.Path.Combine(this._Parent.PurgeSettingsPath, "P" + (this._Parent.IndexOf(this) + 1).ToString() + ".pur");
             }
             catch (Exception ex)
             {

@@ -2314,9 +2314,8 @@ namespace VelvoVex
             }
             catch
             {
-                _AsyncControlAndDispenseFormulaResult = new ControlAndDispenseFormulaResult();
-                _AsyncControlAndDispenseFormulaResult.TotalDispensed = 0;
-                _AsyncControlAndDispenseFormulaResult.Interrupted = 0;
+                _AsyncDispenseFormulaResult = new DispensingFormulaReport(_AsyncDispenseFormulaArgs);
+                _AsyncDispenseFormulaResult.eResult = E_DispenseResult.RunTimeError;
             }
             OnAsyncDispenseFormulaResult(new AsyncDispenseFormulaResultEventArgs(_AsyncDispenseFormulaArgs, _AsyncDispenseFormulaResult));
 

@@ -51,7 +51,7 @@ namespace VelvoVex
 			{
 				if (_Parent != null)
 				{
-					return _Parent.DataPath + @"\" + "CAL";
+					return System.IO.Path.Combine(_Parent.DataPath, "CAL");
 				}
 				else
 				{
