@@ -91,7 +91,10 @@ def serve_serial(path):
             if len(frame) < 32 or frame[3:5] != "FA":
                 continue
             unit, text = frame[1:3], frame[6:-2]
-            resp = answer(bytes.fromhex(text[:20]), bytes.fromhex(text[20:]))
+            try:
+                resp = answer(bytes.fromhex(text[:20]), bytes.fromhex(text[20:]))
+            except (ValueError, IndexError):
+                continue
             out = "@" + unit + "FA00" + resp.hex().upper()
             os.write(fd, (out + fcs(out) + "*\r").encode("ascii"))
 
