@@ -420,7 +420,7 @@ namespace VelvoVex
                                 _FINSHeader.DA1 = 0;
                                 _FINSHeader.SA1 = 0;
 
-                                MsgAddress = new SPMessage(_SPStringMode, Conversion.GetHexStringFromInt(_PLCUnitNumber, 2) + "FA0" + _FINSHeader.HeaderString);
+                                MsgAddress = new SPMessage(_SPStringMode, Conversion.ResizeHexString(_PLCUnitNumber.ToString(), 2) + "FA0" + _FINSHeader.HeaderString);
                                 MsgStop = new SPMessage(_SPStringMode, "*\r");
                                 MsgStart = new SPMessage(_SPStringMode, "@");
                                 _FinsStopHeaderPosition = (MsgAddress.MsgString.Length + 9);
