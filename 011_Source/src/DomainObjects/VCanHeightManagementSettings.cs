@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.IO;
 using SelbeBex.BaseClasses;
-using SelbeBex.Delegates;
-using ALNONOR_UnitText;
+using HERO_UnitText;
 using SelbeBex;
 
 namespace VelvoVex
@@ -282,7 +281,7 @@ namespace VelvoVex
             {
                 if (this._Parent != null)
                 {
-                    return Path.Combine(this._Parent.DataPath, "Settings\\CanHeightManagement");
+                    return Path.Combine(this._Parent.DataPath, "Settings", "CanHeightManagement");
                 }
                 return "C:\\ALNONOR_SW\\DefaultCanHeightManagement";
             }
@@ -1029,6 +1028,7 @@ namespace VelvoVex
         #endregion
     }
 
+    public delegate void CanHeightItemNotFoundEventHandler(object sender, CanHeightItemNotFoundEventArgs e);
     public class CanHeightItemNotFoundEventArgs : EventArgs
     {
         private CanHeightItem _Item = null;
@@ -1166,6 +1166,7 @@ namespace VelvoVex
         #endregion
     }
 
+    public delegate void CanHeightItemCheckFailedEventHandler(object sender, CanHeightItemCheckFailedEventArgs e);
     public class CanHeightItemCheckFailedEventArgs
     {
         #region "Member variables"

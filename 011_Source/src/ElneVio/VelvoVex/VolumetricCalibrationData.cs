@@ -134,6 +134,16 @@ namespace VelvoVex
             set { _SharedComponentRules = value; }
         }
 
+        public virtual double MaxSpeed
+        {
+            get { throw new NotSupportedException(); }
+        }
+
+        public virtual double DefaultVolumetricCalibration
+        {
+            get { throw new NotSupportedException(); }
+        }
+
         public virtual bool Load()
         {
             bool toReturn = false;
@@ -216,7 +226,7 @@ namespace VelvoVex
                 string retValue = "";
                 if (_Parent != null)
                 {
-                    retValue = _Parent.CalibrationPath + "\\";
+                    retValue = _Parent.CalibrationPath + System.IO.Path.DirectorySeparatorChar;
                 }
                 retValue = retValue + "C" + _Circuit.ToString() + ".cal";
                 return retValue;
