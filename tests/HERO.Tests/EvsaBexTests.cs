@@ -169,7 +169,7 @@ namespace HERO.Tests
         }
 
         // 009-3
-        [Fact(Skip = "TEMP: needs the Path.Combine joins of 002 WebFileManager (w002)")]
+        [Fact]
         public void ShopCutsNewRowsOfTheLogAndUploadsThemByFtp()
         {
             string dir = NewDir(), log = Path.Combine(dir, "Log", "Dispenser.log"), staging = Path.Combine(dir, "LogUpload1"), server = Path.Combine(dir, "server");
@@ -198,7 +198,7 @@ namespace HERO.Tests
         }
 
         // 009-4
-        [Fact(Skip = "TEMP: needs the Path.Combine joins of 002 WebFileManager (w002)")]
+        [Fact]
         public void OfficeSyncsTheCustomerFolderAndTheFilesLeaveTheServer()
         {
             string dir = NewDir(), server = Path.Combine(dir, "server"), local = Path.Combine(dir, "local");
