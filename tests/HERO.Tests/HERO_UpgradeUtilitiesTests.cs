@@ -61,8 +61,6 @@ namespace HERO.Tests
 
     public class HERO_UpgradeUtilitiesTests : IClassFixture<UpgradeServerFixture>
     {
-        // TEMP: until main has WebFileManager's path joins (w002)
-        private const string NeedsIni = "needs 002's WebFileManager path joins";
         private readonly UpgradeServerFixture _Srv;
         private readonly string _Dir;
 
@@ -139,7 +137,7 @@ namespace HERO.Tests
         }
 
         // 010-2
-        [Fact(Skip = NeedsIni)]
+        [Fact]
         public void Check_FindsNewerVersion_OrReportsUpToDate()
         {
             UpgradeDownloader d = NewDownloader(PutInfoFile(true));
@@ -156,7 +154,7 @@ namespace HERO.Tests
         }
 
         // 010-2 / 010-4: the password gate through the manager's password form (answered by a timer)
-        [Fact(Skip = NeedsIni)]
+        [Fact]
         public void Check_WithUserPassword_AsksItThroughThePasswordForm()
         {
             UpgradeDownloader d = NewDownloader(PutInfoFile(false, "secret"));
@@ -184,7 +182,7 @@ namespace HERO.Tests
         }
 
         // 010-3
-        [Fact(Skip = NeedsIni)]
+        [Fact]
         public void Download_UnzipsTheUpdate_AndExecuteUpgradeRunsTheSetup()
         {
             UpgradeDownloader d = NewDownloader(PutInfoFile(false));
@@ -198,7 +196,7 @@ namespace HERO.Tests
         }
 
         // 010-3: a download that fails is not taken for a setup ready to install
-        [Fact(Skip = NeedsIni)]
+        [Fact]
         public void Download_ThatFails_DoesNotReachSetupReady()
         {
             UpgradeDownloader d = NewDownloader(PutInfoFile(false, "", "missing.exe"));
@@ -209,7 +207,7 @@ namespace HERO.Tests
         }
 
         // 010-4 (and 010-3: hand over to HERO_UpgradeLauncher)
-        [Fact(Skip = NeedsIni)]
+        [Fact]
         public void Manager_AskBeforeDownload_AsksTheHost_AndActsOnTheReply()
         {
             UpgradeDownloader d = NewDownloader(PutInfoFile(false));
@@ -241,7 +239,7 @@ namespace HERO.Tests
         }
 
         // 010-4
-        [Fact(Skip = NeedsIni)]
+        [Fact]
         public void ProgressForm_Opens_AndDrivesTheCheck()
         {
             UpgradeDownloader d = NewDownloader(PutInfoFile(false));
