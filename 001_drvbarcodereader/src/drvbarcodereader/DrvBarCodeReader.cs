@@ -1,6 +1,5 @@
 using System;
 using System.IO.Ports;
-using HERO.Utility;
 
 namespace AlbeVel
 {	
@@ -85,7 +84,7 @@ namespace AlbeVel
 					if (_BarCodeMode == E_BarCodeReaderMode.SeriaPort)
 					{
 						if (value) {
-							if (!SP.IsOpen) SP.Open();
+							if (!SP.IsOpen) { SP.Open(); if (Type.GetType("Mono.Runtime") != null) StartSPReadThread(); }
 						}	else
 						{
 							if (SP.IsOpen) SP.Close();
@@ -288,6 +287,26 @@ namespace AlbeVel
 
 			}
 
+		}
+
+		// Mono non solleva DataReceived: un thread legge la porta aperta e chiama lo stesso gestore
+		private void StartSPReadThread()
+		{
+			SerialPort sp = SP;
+			System.Threading.Thread t = new System.Threading.Thread(delegate()
+			{
+				while (sp.IsOpen)
+				{
+					try
+					{
+						if (sp.BytesToRead > 0) OnSPDataReceived(sp, EventArgs.Empty);
+						else System.Threading.Thread.Sleep(10);
+					}
+					catch { System.Threading.Thread.Sleep(10); }
+				}
+			});
+			t.IsBackground = true;
+			t.Start();
 		}
 
 		#endregion

@@ -366,7 +366,9 @@ namespace AlbeVel
                 _Timer.Dispose();
                 if (_MsgByteArray.Length >= _MinBytes)
                     OnBufferChanged();
-                this.Clear();
+                // svuota senza ReSetTimer (Clear() farebbe ripartire il timer)
+                _MsgString = "";
+                _MsgByteArray = new byte[] { };
             }
             catch { }
         }
