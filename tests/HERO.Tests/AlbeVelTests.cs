@@ -23,13 +23,13 @@ namespace HERO.Tests
                 BlockingCollection<string> codes = new BlockingCollection<string>();
                 reader.NewBarCode += (s, e) => codes.Add(e.Sbuffer);
                 reader.Enabled = true;
-                Type(host, "8001234"); Thread.Sleep(800);
+                Wedge(host, "8001234"); Thread.Sleep(800);
                 Assert.True(codes.TryTake(out string code, 2000));
                 Assert.Equal("8001234", code);
                 Assert.True(reader.Result);
-                Type(host, "12"); Thread.Sleep(800);                // shorter than 3 chars: dropped
+                Wedge(host, "12"); Thread.Sleep(800);                // shorter than 3 chars: dropped
                 reader.AllowAlphanumericChars = false;
-                Type(host, "12A45"); Thread.Sleep(800);             // digits only: the letter is dropped
+                Wedge(host, "12A45"); Thread.Sleep(800);             // digits only: the letter is dropped
                 Assert.True(codes.TryTake(out code, 2000));
                 Assert.Equal("1245", code);
                 Assert.False(reader.Result);
@@ -94,7 +94,7 @@ namespace HERO.Tests
 
         #region helpers
         // Keys as a keyboard-wedge scanner types them, all at once: each raises the form's KeyPress
-        static void Type(Form form, string text)
+        static void Wedge(Form form, string text)
         {
             MethodInfo onKeyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (char c in text) onKeyPress.Invoke(form, new object[] { new KeyPressEventArgs(c) });
@@ -109,7 +109,7 @@ namespace HERO.Tests
             timer.Tick += (s, e) =>
             {
                 frmCheckBarCode dialog = Application.OpenForms.OfType<frmCheckBarCode>().FirstOrDefault();
-                if (dialog != null && ticks++ == 0) Type(dialog, code);
+                if (dialog != null && ticks++ == 0) Wedge(dialog, code);
                 else if (dialog != null && ticks > 50) dialog.Close();
             };
             timer.Start();
@@ -119,7 +119,7 @@ namespace HERO.Tests
         static string FreeComPort()
         {
             int n = 40;
-            while (File.Exists("COM" + n) || Directory.Exists("COM" + n) || new FileInfo("COM" + n).Attributes != (FileAttributes)(-1)) n++;
+            while (File.Exists("COM" + n) || Directory.Exists("COM" + n)) n++;
             return "COM" + n;
         }
 

@@ -293,20 +293,14 @@ namespace AlbeVel
 		private void StartSPReadThread()
 		{
 			SerialPort sp = SP;
-			System.Threading.Thread t = new System.Threading.Thread(delegate()
+			new System.Threading.Thread(delegate()
 			{
 				while (sp.IsOpen)
 				{
-					try
-					{
-						if (sp.BytesToRead > 0) OnSPDataReceived(sp, EventArgs.Empty);
-						else System.Threading.Thread.Sleep(10);
-					}
+					try { if (sp.BytesToRead > 0) OnSPDataReceived(sp, EventArgs.Empty); else System.Threading.Thread.Sleep(10); }
 					catch { System.Threading.Thread.Sleep(10); }
 				}
-			});
-			t.IsBackground = true;
-			t.Start();
+			}) { IsBackground = true }.Start();
 		}
 
 		#endregion
