@@ -56,7 +56,7 @@ namespace TelbeLia
                 try
                 {
                     if (_Settings != null)
-                        return _Settings.DispensingType;
+                        return (E_DispensingType)_Settings.DispensingType;
                     else
                     return _DefaultDispensingType;
                 }

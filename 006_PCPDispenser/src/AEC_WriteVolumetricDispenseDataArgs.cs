@@ -383,7 +383,7 @@ namespace TelbeLia
                             }
                             for (int i = 0; i < 10; i++)
                             {
-                                if (_CompControlWord[i].Direction == (E_Direction.Backward))
+                                if (_CompControlWord[i].Direction == (E_AECMotorDirection.Reverse))
                                 {
                                     lResult.AddDoubleWord((-_SuckBackSteps[i])); 
                                 }
@@ -468,7 +468,7 @@ namespace TelbeLia
                             for (int i = 0; i < 10; i++)
                             {
                                 lResult.SetIntInSubByteArray(_SuckBackWaitingTime[i], (10 * i), 4);
-                                if (_CompControlWord[i].Direction == (E_Direction.Backward))
+                                if (_CompControlWord[i].Direction == (E_AECMotorDirection.Reverse))
                                 {
                                     lResult.SetIntInSubByteArray(-(_SuckBackSteps[i]), 4 + (10 * i), 4);  
                                 }

@@ -1299,7 +1299,6 @@ namespace VelvoVex
         PC_Exception,
         IOException,
         NoDriver,
-        NoAck,
         MasterSendNack,
         CmdNotSet,
         BadReturnedValue,
@@ -1315,7 +1314,8 @@ namespace VelvoVex
         Executed = Ok,
         CommandExecuted = Ok,
         Nessuno_Errore = Ok,
-        E_OK = Ok
+        E_OK = Ok,
+        NoAck = Ok
     }
 
     /// <summary>

@@ -20,12 +20,12 @@ namespace TelbeLia
         /// <summary>
         ///     Current version
         /// </summary>
-        private GARDENIAGetVersionResult _CurrentVersion = new GARDENIAGetVersionResult();
+        private AECGetVersionResult _CurrentVersion = new AECGetVersionResult();
 
         /// <summary>
         ///     Hex file firmware version
         /// </summary>
-        private GARDENIAGetVersionResult _HexFileFirmwareVersion = new GARDENIAGetVersionResult();
+        private AECGetVersionResult _HexFileFirmwareVersion = new AECGetVersionResult();
 
         /// <summary>
         ///     Indicates if there are more then one board 
@@ -98,7 +98,7 @@ namespace TelbeLia
         /// <summary>
         ///     Current version
         /// </summary>
-        public GARDENIAGetVersionResult CurrentVersion
+        public AECGetVersionResult CurrentVersion
         {
             get { return _CurrentVersion; }
             set { _CurrentVersion = value; }
@@ -108,7 +108,7 @@ namespace TelbeLia
         /// <summary>
         ///     Hex file firmware version
         /// </summary>
-        public GARDENIAGetVersionResult HexFileVersion
+        public AECGetVersionResult HexFileVersion
         {
             get { return _HexFileFirmwareVersion; }
             set { _HexFileFirmwareVersion = value; }

@@ -85,12 +85,12 @@ namespace TelbeLia
         /// <summary>
         ///     Gravimetric with weight control end step first step data
         /// </summary>
-        public GARDENIAGetVolumetricCalibrationResult GravimetricWithWeightControlFirstStep = null; 
+        public AECGetVolumetricCalibrationResult GravimetricWithWeightControlFirstStep = null; 
 
         /// <summary>
         ///     Gravimetric with weight control end step second step data
         /// </summary>
-        public GARDENIAGetVolumetricCalibrationResult GravimetricWithWeightControlSecondStep = null; 
+        public AECGetVolumetricCalibrationResult GravimetricWithWeightControlSecondStep = null; 
 
         /// <summary>
         ///     Constructor
@@ -153,8 +153,8 @@ namespace TelbeLia
         /// <param name="pFormulaComp">Dispensing formula component</param>
         /// <param name="pDispG">Dispensed grams</param>
         /// <param name="pDispML">Dispensed millilitres</param>
-        public PCPCombinedDispenseData(GARDENIAGetVolumetricCalibrationResult pGravimetricWithWeightControlFirstStep,
-                                        GARDENIAGetVolumetricCalibrationResult pGravimetricWithWeightControlSecondStep,
+        public PCPCombinedDispenseData(AECGetVolumetricCalibrationResult pGravimetricWithWeightControlFirstStep,
+                                        AECGetVolumetricCalibrationResult pGravimetricWithWeightControlSecondStep,
                                         DispensingFormulaComp pFormulaComp,
                                         Double pDispG,
                                         Double pDispML)
@@ -430,8 +430,8 @@ namespace TelbeLia
                                     newStepData.Circuit = CanisterList[i].Circuit;
                                     newStepData.SpeedPerc = GravimetricWithWeightControlFirstStep.SpeedPercList[i];
                                     newStepData.Steps = GravimetricWithWeightControlFirstStep.StepsList[i];
-                                    newStepData.SuckBackSpeed = (int)(((GARDENIACalibrationData)GravimetricWithWeightControlFirstStep.ThresholdDataList[i].Parent.Parent).SuckBackSpeedPerc * GARDENIADefault.MaxSpeed/100d);
-                                    newStepData.SuckBackSteps = ((GARDENIACalibrationData)GravimetricWithWeightControlFirstStep.ThresholdDataList[i].Parent.Parent).SuckBackSteps;
+                                    newStepData.SuckBackSpeed = (int)(((AECCalibrationData)GravimetricWithWeightControlFirstStep.ThresholdDataList[i].Parent.Parent).SuckBackSpeedPerc * AECDefault.MaxSpeed/100d);
+                                    newStepData.SuckBackSteps = ((AECCalibrationData)GravimetricWithWeightControlFirstStep.ThresholdDataList[i].Parent.Parent).SuckBackSteps;
                                     newStepData.SuckBackWaitingTime = GravimetricWithWeightControlFirstStep.ThresholdDataList[i].SuckBackWaitingTimeMSec;
                                     if ((GravimetricWithWeightControlSecondStep != null) && (i < GravimetricWithWeightControlSecondStep.Count))
                                     {
@@ -449,8 +449,8 @@ namespace TelbeLia
                                     newStepData.Circuit = CanisterList[i].Circuit;
                                     newStepData.SpeedPerc = GravimetricWithWeightControlFirstStep.SpeedPercList[i];
                                     newStepData.Steps = GravimetricWithWeightControlFirstStep.StepsList[i];
-                                    newStepData.SuckBackSpeed = (int)(((GARDENIACalibrationData)GravimetricWithWeightControlFirstStep.ThresholdDataList[i].Parent.Parent).SuckBackSpeedPerc * GARDENIADefault.MaxSpeed / 100d);
-                                    newStepData.SuckBackSteps = ((GARDENIACalibrationData)GravimetricWithWeightControlFirstStep.ThresholdDataList[i].Parent.Parent).SuckBackSteps;
+                                    newStepData.SuckBackSpeed = (int)(((AECCalibrationData)GravimetricWithWeightControlFirstStep.ThresholdDataList[i].Parent.Parent).SuckBackSpeedPerc * AECDefault.MaxSpeed / 100d);
+                                    newStepData.SuckBackSteps = ((AECCalibrationData)GravimetricWithWeightControlFirstStep.ThresholdDataList[i].Parent.Parent).SuckBackSteps;
                                     newStepData.SuckBackWaitingTime = GravimetricWithWeightControlFirstStep.ThresholdDataList[i].SuckBackWaitingTimeMSec;
                                     SetFormulaIndexes(ref newStepData, pFormula, pFormulaIndex, FormulaComp.IsMultiCanister ? i : -1);
                                     retVal.Step1.Add(newStepData);
@@ -461,8 +461,8 @@ namespace TelbeLia
                                     newStepData.Circuit = CanisterList[i].Circuit;
                                     newStepData.SpeedPerc = GravimetricWithWeightControlSecondStep.SpeedPercList[i];
                                     newStepData.Steps = GravimetricWithWeightControlSecondStep.StepsList[i];
-                                    newStepData.SuckBackSpeed = (int)(((GARDENIACalibrationData)GravimetricWithWeightControlSecondStep.ThresholdDataList[i].Parent.Parent).SuckBackSpeedPerc * GARDENIADefault.MaxSpeed / 100d);
-                                    newStepData.SuckBackSteps = ((GARDENIACalibrationData)GravimetricWithWeightControlSecondStep.ThresholdDataList[i].Parent.Parent).SuckBackSteps;
+                                    newStepData.SuckBackSpeed = (int)(((AECCalibrationData)GravimetricWithWeightControlSecondStep.ThresholdDataList[i].Parent.Parent).SuckBackSpeedPerc * AECDefault.MaxSpeed / 100d);
+                                    newStepData.SuckBackSteps = ((AECCalibrationData)GravimetricWithWeightControlSecondStep.ThresholdDataList[i].Parent.Parent).SuckBackSteps;
                                     newStepData.SuckBackWaitingTime = GravimetricWithWeightControlSecondStep.ThresholdDataList[i].SuckBackWaitingTimeMSec;
                                     SetFormulaIndexes(ref newStepData, pFormula, pFormulaIndex, FormulaComp.IsMultiCanister ? i : -1);
                                     retVal.Step2.Add(newStepData);

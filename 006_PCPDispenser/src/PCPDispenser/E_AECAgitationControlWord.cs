@@ -5,6 +5,7 @@ namespace TelbeLia
         IsInAutomaticMode = 0,
         ManualEnabled = 1,
         AutomaticEnabled = 2,
-        UnlockPumpUtilityEnabled = 3
+        UnlockPumpUtilityEnabled = 3,
+        Maintainment = UnlockPumpUtilityEnabled
     }
 }

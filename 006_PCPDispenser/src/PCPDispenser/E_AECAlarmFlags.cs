@@ -8,6 +8,13 @@ namespace TelbeLia
         TimeOutElevatorUp = 3,
         TimeOutClosingCup = 4,
         TimeOutElevatorDown = 5,
-        GravimetricDispensingAlarm = 6
+        GravimetricDispensingAlarm = 6,
+
+        Stopped = DispenserInStop,
+        OpeningCup = TimeOutOpeningCup,
+        ElevatorUp = TimeOutElevatorUp,
+        ClosingCup = TimeOutClosingCup,
+        ElevatorDown = TimeOutElevatorDown,
+        GravimetricDispensing = GravimetricDispensingAlarm
     }
 }

@@ -12,6 +12,12 @@ namespace TelbeLia
         ElevatorUpCmd = 11,
         ElevatorDownCmd = 12,
         ElevatorEncoderEnabled = 13,
-        ElevatorGoToCmd = 14
+        ElevatorGoToCmd = 14,
+
+        ElevatorUp = ElevatorUpCmd,
+        ElevatorDown = ElevatorDownCmd,
+        ElevatorEncoderEnable = ElevatorEncoderEnabled,
+        DispenserInStopped = DispenserInStop,
+        UnlockPumpsAfterCompletation = UnlockingPumpsEnabled
     }
 }

@@ -3,6 +3,6 @@ namespace TelbeLia
     public interface ISaetAecReadableArea : IGetSaetAecAddress, IGetAECAddress, IGetSAETAddress
     {
         bool FromMemoryWordList(VelvoVex.MemoryWordList pWordList);
-        bool FromMPUSBByteArray(ALNONOR_MPUSBDrv.MPUSBReadAreaResult pMPUSBResult);
+        bool FromMPUSBByteArray(HERO_MPUSBDrv.MPUSBReadAreaResult pMPUSBResult);
     }
 }

@@ -3,6 +3,6 @@ namespace TelbeLia
     public interface ISaetAecWriteableArea : IGetSaetAecAddress, IGetAECAddress, IGetSAETAddress
     {
         VelvoVex.MemoryWordList ToAECMemoryWordList();
-        ALNONOR_MPUSBDrv.MPUSBWriteAreaArgs ToMPUSBWriteAreaArgs();
+        HERO_MPUSBDrv.MPUSBWriteAreaArgs ToMPUSBWriteAreaArgs();
     }
 }

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ALNONOR_Translater;
-using ALNONOR_UnitText;
+using HERO_Translater;
+using HERO_UnitText;
 using SelbeBex;
 using VelvoVex;
 
@@ -720,14 +720,14 @@ namespace TelbeLia
         private System.Windows.Forms.DataGridView dgExtOutputs;
         private System.Windows.Forms.Button btnValidate;
         private System.Windows.Forms.TabPage tabPage1;
-        private ALNONOR_UnitText.UnitRichTextBox utCombinedThr;
-        private ALNONOR_UnitText.UnitRichTextBox utGravimetricSec;
-        private ALNONOR_UnitText.UnitRichTextBox utGravimetricThr;
+        private HERO_UnitText.UnitRichTextBox utCombinedThr;
+        private HERO_UnitText.UnitRichTextBox utGravimetricSec;
+        private HERO_UnitText.UnitRichTextBox utGravimetricThr;
         private System.Windows.Forms.Label lblGravimetricSecurity;
         private System.Windows.Forms.Label lblCombinedThreshold;
         private System.Windows.Forms.Label lblGravimetricThreshold;
         private System.Windows.Forms.Label lblVolumetricThreshold;
-        private ALNONOR_UnitText.UnitRichTextBox utVolumetricThr;
+        private HERO_UnitText.UnitRichTextBox utVolumetricThr;
 
         /// <summary>
         /// Clean up any resources being used.
@@ -763,14 +763,14 @@ namespace TelbeLia
             this.btnValidate = new System.Windows.Forms.Button();
             this.dgExtOutputs = new System.Windows.Forms.DataGridView();
             this.tabPage1 = new System.Windows.Forms.TabPage();
-            this.utCombinedThr = new ALNONOR_UnitText.UnitRichTextBox();
-            this.utGravimetricSec = new ALNONOR_UnitText.UnitRichTextBox();
-            this.utGravimetricThr = new ALNONOR_UnitText.UnitRichTextBox();
+            this.utCombinedThr = new HERO_UnitText.UnitRichTextBox();
+            this.utGravimetricSec = new HERO_UnitText.UnitRichTextBox();
+            this.utGravimetricThr = new HERO_UnitText.UnitRichTextBox();
             this.lblGravimetricSecurity = new System.Windows.Forms.Label();
             this.lblCombinedThreshold = new System.Windows.Forms.Label();
             this.lblGravimetricThreshold = new System.Windows.Forms.Label();
             this.lblVolumetricThreshold = new System.Windows.Forms.Label();
-            this.utVolumetricThr = new ALNONOR_UnitText.UnitRichTextBox();
+            this.utVolumetricThr = new HERO_UnitText.UnitRichTextBox();
             this.tabControl1.SuspendLayout();
             this.tpCircuits.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dgCanisters)).BeginInit();
@@ -958,7 +958,7 @@ namespace TelbeLia
             this.utCombinedThr.FixedHeight = false;
             this.utCombinedThr.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.utCombinedThr.ForeColor = System.Drawing.Color.DodgerBlue;
-            this.utCombinedThr.LimitType = ALNONOR_UnitText.E_UnitLimitType.None;
+            this.utCombinedThr.LimitType = HERO_UnitText.E_UnitLimitType.None;
             this.utCombinedThr.Location = new System.Drawing.Point(240, 282);
             this.utCombinedThr.MaxLimit = 0;
             this.utCombinedThr.MaxLimitEnable = false;
@@ -988,7 +988,7 @@ namespace TelbeLia
             this.utGravimetricSec.FixedHeight = false;
             this.utGravimetricSec.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.utGravimetricSec.ForeColor = System.Drawing.Color.DodgerBlue;
-            this.utGravimetricSec.LimitType = ALNONOR_UnitText.E_UnitLimitType.None;
+            this.utGravimetricSec.LimitType = HERO_UnitText.E_UnitLimitType.None;
             this.utGravimetricSec.Location = new System.Drawing.Point(240, 188);
             this.utGravimetricSec.MaxLimit = 0;
             this.utGravimetricSec.MaxLimitEnable = false;
@@ -1018,7 +1018,7 @@ namespace TelbeLia
             this.utGravimetricThr.FixedHeight = false;
             this.utGravimetricThr.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.utGravimetricThr.ForeColor = System.Drawing.Color.DodgerBlue;
-            this.utGravimetricThr.LimitType = ALNONOR_UnitText.E_UnitLimitType.None;
+            this.utGravimetricThr.LimitType = HERO_UnitText.E_UnitLimitType.None;
             this.utGravimetricThr.Location = new System.Drawing.Point(240, 132);
             this.utGravimetricThr.MaxLimit = 0;
             this.utGravimetricThr.MaxLimitEnable = false;
@@ -1100,7 +1100,7 @@ namespace TelbeLia
             this.utVolumetricThr.FixedHeight = false;
             this.utVolumetricThr.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.utVolumetricThr.ForeColor = System.Drawing.Color.DodgerBlue;
-            this.utVolumetricThr.LimitType = ALNONOR_UnitText.E_UnitLimitType.None;
+            this.utVolumetricThr.LimitType = HERO_UnitText.E_UnitLimitType.None;
             this.utVolumetricThr.Location = new System.Drawing.Point(240, 42);
             this.utVolumetricThr.MaxLimit = 0;
             this.utVolumetricThr.MaxLimitEnable = false;

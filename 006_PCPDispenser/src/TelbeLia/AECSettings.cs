@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using SelbeBex.BaseClasses;
 using VelvoVex;
 using ZalbeTro;
 

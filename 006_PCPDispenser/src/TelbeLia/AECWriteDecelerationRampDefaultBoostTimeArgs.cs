@@ -1,9 +1,8 @@
 using System;
 using System.Windows.Forms;
-using ALNONOR_MPUSBDrv;
+using HERO_MPUSBDrv;
 using VelvoVex;
 using SelbeBex;
-using SelbeBex.Com;
 
 namespace TelbeLia
 {

@@ -4,9 +4,9 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
 using VelvoVex;
-using ALNONOR_MPUSBDrv;
+using HERO_MPUSBDrv;
 using SelbeBex;
-using ALNONOR_UnitText;
+using HERO_UnitText;
 using ZalbeTro;
 using System.IO.Ports;
 using System.Runtime.InteropServices.ComTypes;
@@ -28,7 +28,7 @@ namespace TelbeLia
         }
         E_PCPfrmSettingsMode _Mode;
 
-        ALNONOR_Translater.TranslaterDrv _Translater = new ALNONOR_Translater.TranslaterDrv();
+        HERO_Translater.TranslaterDrv _Translater = new HERO_Translater.TranslaterDrv();
 
         public FrmSettings(AECDispenser pDrv):this(pDrv, E_PCPfrmSettingsMode.Normal)
         {

@@ -1,6 +1,5 @@
 using System;
 using VelvoVex;
-using VelvoVex.Utilities;
 using System.IO.Ports;
 using HERO_MPUSBDrv;
 

@@ -1,5 +1,4 @@
 using System;
-using VelvoVex.Utilities;
 using System.IO.Ports;
 using VelvoVex;
 

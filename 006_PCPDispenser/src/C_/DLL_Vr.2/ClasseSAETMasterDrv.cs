@@ -1,8 +1,6 @@
 using System;
 using VelvoVex;
 using HERO_MPUSBDrv;
-using VelvoVex.Utilities;
-using SelbeBex.Utilities;
 
 namespace TelbeLia
 {

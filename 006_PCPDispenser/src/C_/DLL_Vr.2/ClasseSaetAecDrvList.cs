@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SelbeBex.Utilities;
 using VelvoVex;
 using System.IO.Ports;
 

@@ -665,7 +665,7 @@ namespace TelbeLia
                 {
                     AECCmdResult mResWGDD = null;
                     PCPGetGravimetricCalibrationResult mP =
-                        ((PCPGravimentricCalibrationData)pThr.GravimetricCalibrationData).
+                        pThr.GravimetricCalibrationData.
                         GetDataForCalibration(pSW);
 
                     if (mDrv.CheckForStartScale())
@@ -702,7 +702,7 @@ namespace TelbeLia
                                     {
                                         if (mDrv.RefreshStatus())
                                         {
-                                            if (mDrv.Status.StatusEnum != AECDispenserStatus.EDispenserStatus.Available)
+                                            if (mDrv.Status.StatusEnum != E_AECStatus.StandBy)
                                             {
                                                 mStillWorking = false;
                                             }

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 
 using SelbeBex;
-using ALNONOR_MPUSBDrv;
+using HERO_MPUSBDrv;
 
 namespace TelbeLia
 {

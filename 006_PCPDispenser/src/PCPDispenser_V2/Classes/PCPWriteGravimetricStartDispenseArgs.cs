@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-using ALNONOR_MPUSBDrv;
+using HERO_MPUSBDrv;
 
 namespace TelbeLia
 {

@@ -1,6 +1,6 @@
 using System;
 
-using ALNONOR_MPUSBDrv;
+using HERO_MPUSBDrv;
 
 namespace TelbeLia
 {

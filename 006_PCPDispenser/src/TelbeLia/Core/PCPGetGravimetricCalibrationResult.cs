@@ -133,7 +133,7 @@ namespace TelbeLia
                     bHighSpeed = false;
                 }
                 AECVolumetricThresholdData arrLSTh = arrCalibrationData.VolumetricThresholds[0];
-                if (arrCalibrationData.GravimetricCalibrationData.LowSpeedSelectionMode == AECEditStatus.Increased)
+                if (arrCalibrationData.GravimetricCalibrationData.LowSpeedSelectionMode == E_PCPGravimetricLowSpeedSelectionMode.ToleranceBased)
                 {
                     bool bLSTHFind = false;
                     double nTmpTolerance = nTolerance / arrCalibrationData.GravimetricCalibrationData.LowSpeedThresholdSelectorFactor;

@@ -9,7 +9,7 @@ namespace TelbeLia
     ///     Purge settings
     /// </summary>
     [Serializable()]
-    public class GARDENIAPurgeSettings : PurgeSettings
+    public class AECPurgeSettings : PurgeSettings
     {
 
         #region Constructors
@@ -17,7 +17,7 @@ namespace TelbeLia
         /// <summary>
         /// Constructor
         /// </summary>
-        public GARDENIAPurgeSettings()
+        public AECPurgeSettings()
             : this(null)
         {
         }
@@ -26,7 +26,7 @@ namespace TelbeLia
         /// Constructor specifying the parent
         /// </summary>
         /// <param name="pParent"></param>
-        public GARDENIAPurgeSettings(GARDENIAPurgeSettingsList pParent)
+        public AECPurgeSettings(AECPurgeSettingsList pParent)
             : base(pParent)
         {
             _Parent = pParent;
@@ -40,9 +40,9 @@ namespace TelbeLia
         ///     Parent settings list
         /// </summary>
         [XmlIgnore()]
-        new public GARDENIAPurgeSettingsList Parent
+        new public AECPurgeSettingsList Parent
         {
-            get { return (GARDENIAPurgeSettingsList)_Parent; }
+            get { return (AECPurgeSettingsList)_Parent; }
             set { _Parent = value; }
         }
 
@@ -53,15 +53,15 @@ namespace TelbeLia
         /// <returns></returns>
         protected override IPurgeSettings GetNewOfThis(IPurgeSettingsList pParent)
         {
-            return new GARDENIAPurgeSettings((GARDENIAPurgeSettingsList)pParent);
+            return new AECPurgeSettings((AECPurgeSettingsList)pParent);
         }
 
         /// <summary>
         ///     Returns the step associated to the specified phase index
         /// </summary>
-        new public GARDENIAPurgeStepList this[int index]
+        new public AECPurgeStepList this[int index]
         {
-            get { return (GARDENIAPurgeStepList)base[index]; }
+            get { return (AECPurgeStepList)base[index]; }
             set { base[index] = value; }
         }
 
@@ -73,7 +73,7 @@ namespace TelbeLia
         {
             try
             {
-                if (item is GARDENIAPurgeStepList)
+                if (item is AECPurgeStepList)
                 {
                     base.Add(item);
                 }
@@ -101,7 +101,7 @@ namespace TelbeLia
         ///     Adds the specified step
         /// </summary>
         /// <param name="item"></param>
-        public void Add(GARDENIAPurgeStepList item)
+        public void Add(AECPurgeStepList item)
         {
             base.Add(item);
         }
@@ -115,7 +115,7 @@ namespace TelbeLia
         {
             try
             {
-                if (item is GARDENIAPurgeStepList)
+                if (item is AECPurgeStepList)
                 {
                     base.Insert(index, item);
                 }
@@ -145,7 +145,7 @@ namespace TelbeLia
         /// </summary>
         /// <param name="index"></param>
         /// <param name="item"></param>
-        public void Insert(int index, GARDENIAPurgeStepList item)
+        public void Insert(int index, AECPurgeStepList item)
         {
             base.Insert(index, item);
         }
@@ -164,15 +164,15 @@ namespace TelbeLia
 
                 if (Count == 0)
                 {
-                    Add(new GARDENIAPurgeStepList(this, "Normal", new TimeSpan(12, 0, 0)));
-                    this[0].Add(new GARDENIAPurgeStep(this[0], "Unblock", 0.0, 0.2, 1, false, true, 14, 14));
-                    this[0].Add(new GARDENIAPurgeStep(this[0], "Purge", 0.500, 25, 1, true));
-                    Add(new GARDENIAPurgeStepList(this, "Advanced", new TimeSpan(72, 0, 0)));
-                    this[1].Add(new GARDENIAPurgeStep(this[1], "Unblock", 0.0, 0.2, 3, false, true, 14, 14));
-                    this[1].Add(new GARDENIAPurgeStep(this[1], "Purge", 1.0, 25, 1, true));
-                    Add(new GARDENIAPurgeStepList(this, "Restore", new TimeSpan(10 * 24, 0, 0)));
-                    this[2].Add(new GARDENIAPurgeStep(this[2], "Unblock", 0.0, 0.2, 5, false, true, 14, 14));
-                    this[2].Add(new GARDENIAPurgeStep(this[2], "Purge", 3.0, 50, 1, true));
+                    Add(new AECPurgeStepList(this, "Normal", new TimeSpan(12, 0, 0)));
+                    this[0].Add(new AECPurgeStep(this[0], "Unblock", 0.0, 0.2, 1, false, true, 14, 14));
+                    this[0].Add(new AECPurgeStep(this[0], "Purge", 0.500, 25, 1, true));
+                    Add(new AECPurgeStepList(this, "Advanced", new TimeSpan(72, 0, 0)));
+                    this[1].Add(new AECPurgeStep(this[1], "Unblock", 0.0, 0.2, 3, false, true, 14, 14));
+                    this[1].Add(new AECPurgeStep(this[1], "Purge", 1.0, 25, 1, true));
+                    Add(new AECPurgeStepList(this, "Restore", new TimeSpan(10 * 24, 0, 0)));
+                    this[2].Add(new AECPurgeStep(this[2], "Unblock", 0.0, 0.2, 5, false, true, 14, 14));
+                    this[2].Add(new AECPurgeStep(this[2], "Purge", 3.0, 50, 1, true));
                 }
             }
             catch (Exception ex)
@@ -192,7 +192,7 @@ namespace TelbeLia
                 Clear();
                 for (int i = 0; i < pSource.Count; i++)
                 {
-                    Add((GARDENIAPurgeStepList)((ICloneable)pSource[i]).Clone());
+                    Add((AECPurgeStepList)((ICloneable)pSource[i]).Clone());
                 }
 
             }

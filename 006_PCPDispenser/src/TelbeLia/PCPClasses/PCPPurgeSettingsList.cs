@@ -8,7 +8,7 @@ namespace TelbeLia
     ///     Purge settings list
     /// </summary>
     [Serializable()]
-    public class GARDENIAPurgeSettingsList : PurgeSettingsList
+    public class AECPurgeSettingsList : PurgeSettingsList
     {
 
         #region Constructors
@@ -16,7 +16,7 @@ namespace TelbeLia
         /// <summary>
         /// Constructor
         /// </summary>
-        public GARDENIAPurgeSettingsList()
+        public AECPurgeSettingsList()
             : this(null)
         { }
 
@@ -24,7 +24,7 @@ namespace TelbeLia
         /// Constructor specifying the parent
         /// </summary>
         /// <param name="pParent"></param>
-        public GARDENIAPurgeSettingsList(GARDENIADispenser pParent)
+        public AECPurgeSettingsList(AECDispenser pParent)
             : base(pParent)
         { }
 
@@ -33,7 +33,7 @@ namespace TelbeLia
         /// </summary>
         /// <param name="pParent"></param>
         /// <param name="pNumberOfCircuits"></param>
-        public GARDENIAPurgeSettingsList(GARDENIADispenser pParent, int pNumberOfCircuits)
+        public AECPurgeSettingsList(AECDispenser pParent, int pNumberOfCircuits)
             : base(pParent, pNumberOfCircuits)
         { }
 
@@ -45,18 +45,18 @@ namespace TelbeLia
         ///     Parent definition list
         /// </summary>
         [XmlIgnore()]
-        new public GARDENIADispenser Parent
+        new public AECDispenser Parent
         {
-            get { return (GARDENIADispenser)_Parent; }
+            get { return (AECDispenser)_Parent; }
             set { _Parent = value; }
         }
 
         /// <summary>
         ///     Returns a purge settins given its index
         /// </summary>
-        new public GARDENIAPurgeSettings this[int index]
+        new public AECPurgeSettings this[int index]
         {
-            get { return (GARDENIAPurgeSettings)base[index]; }
+            get { return (AECPurgeSettings)base[index]; }
             set { base[index] = value; }
         }
 
@@ -68,7 +68,7 @@ namespace TelbeLia
         {
             try
             {
-                if (item is GARDENIAPurgeSettings)
+                if (item is AECPurgeSettings)
                 {
                     base.Add(item);
                 }
@@ -96,7 +96,7 @@ namespace TelbeLia
         ///     Adds the specified phase
         /// </summary>
         /// <param name="item"></param>
-        public void Add(GARDENIAPurgeSettings item)
+        public void Add(AECPurgeSettings item)
         {
             base.Add(item);
         }
@@ -109,7 +109,7 @@ namespace TelbeLia
         {
             try
             {
-                if (item is GARDENIAPurgeSettings)
+                if (item is AECPurgeSettings)
                 {
                     base.Insert(index, item);
                 }
@@ -139,7 +139,7 @@ namespace TelbeLia
         /// </summary>
         /// <param name="index"></param>
         /// <param name="item"></param>
-        public void Insert(int index, GARDENIAPurgeSettings item)
+        public void Insert(int index, AECPurgeSettings item)
         {
             base.Insert(index, item);
         }
@@ -153,7 +153,7 @@ namespace TelbeLia
         /// </summary>
         public override void Add()
         {
-            Add(new GARDENIAPurgeSettings());
+            Add(new AECPurgeSettings());
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace TelbeLia
                         {
                             iAddedFormulaTimes = 0;
                             iCurrCircuit = ((DispensingFormulaComp)pFormula[i]).Circuit;
-                            iBoardIndexMultiplayer = new GARDENIABoardIndexCircuits(iCurrCircuit).BoardIndex * 1000;
+                            iBoardIndexMultiplayer = new AECBoardIndexCircuits(iCurrCircuit).BoardIndex * 1000;
                         }
                         else
                         {

@@ -6,7 +6,7 @@ namespace TelbeLia
   /******************************************************/
   // Command result for GetFreeRunningCounter
   /******************************************************/
-  public class AECGetFreeRunningCounterResult : AECCmdResult, IGetFreeRunningCounterResult, ITelrevexAecReadableArea, IGetTelrevexAecAddress, IGetAECAddress, IGetTELREVEXAddress
+  public class AECGetFreeRunningCounterResult : AECCmdResult, IGetFreeRunningCounterResult, ISaetAecReadableArea, IGetSaetAecAddress, IGetAECAddress, IGetSAETAddress
   {
     #region Properties
 
@@ -30,7 +30,7 @@ namespace TelbeLia
 
     #endregion
 
-    #region ITelrevexAecReadableArea Members
+    #region ISaetAecReadableArea Members
 
     /// <summary>
     /// Creates an instance of the class using the word list gotten via ModBus.
@@ -77,11 +77,11 @@ namespace TelbeLia
     #region IContainableCmdResult Members
 
     /// <summary>
-    /// Creates an instance of the class using the result of TELREVEXAecReadArea method.
+    /// Creates an instance of the class using the result of SAETAecReadArea method.
     /// </summary>
-    /// <param name="pReadAreaResult">The TELREVEXAecReadAreaResult method result.</param>
+    /// <param name="pReadAreaResult">The SAETAecReadAreaResult method result.</param>
     /// <returns>A boolean indicating success on constructing operation.</returns>
-    public bool FromTelrevexAecReadAreaResult(TelrevexAecReadAreaResult pReadAreaResult)
+    public bool FromSaetAecReadAreaResult(SaetAecReadAreaResult pReadAreaResult)
     {
       bool lbRet = false;
       try
@@ -96,11 +96,11 @@ namespace TelbeLia
         {
           switch (pReadAreaResult.CommunicationType)
           {
-            case E_TelrevexAecCommunicationType.AEC_ModBus:
+            case E_SaetAecCommunicationType.AEC_ModBus:
               lbRet = FromMemoryWordList(pReadAreaResult.WordList);
               break;
-            case E_TelrevexAecCommunicationType.TELREVEX_MPUSB:
-              lbRet = FromMPUSBByteArray(pReadAreaResult.TelrevexResult);
+            case E_SaetAecCommunicationType.SAET_MPUSB:
+              lbRet = FromMPUSBByteArray(pReadAreaResult.SaetResult);
               break;
           }
         }
@@ -172,7 +172,7 @@ namespace TelbeLia
     /// <value>
     ///   <c>true</c> if this instance is TELREVEX available; otherwise, <c>false</c>.
     /// </value>
-    public bool TELREVEXAvailable
+    public bool SAETAvailable
     {
       get { return true; }
     }
@@ -181,7 +181,7 @@ namespace TelbeLia
     /// Address used in MPUSB communcation
     /// </summary>
     /// <value>The TELREVEX Address.</value>
-    public int TELREVEXAddress
+    public int SAETAddress
     {
       get { return 243; }
     }

@@ -8,7 +8,7 @@ namespace TelbeLia
 {
   // Command result for GetLevelsStatusWord
   /******************************************************/
-  public class AECGetLevelsStatusWordResult : AECCmdResult, ITelrevexAecReadableArea, IGetTelrevexAecAddress, IGetAECAddress, IGetTELREVEXAddress
+  public class AECGetLevelsStatusWordResult : AECCmdResult, ISaetAecReadableArea, IGetSaetAecAddress, IGetAECAddress, IGetSAETAddress
   {
     #region Properties
 
@@ -268,7 +268,7 @@ namespace TelbeLia
 
     #endregion
 
-    #region ITelrevexAecReadableArea Members
+    #region ISaetAecReadableArea Members
 
     /// <summary>
     /// Creates an instance of the class using the word list gotten via ModBus.
@@ -316,11 +316,11 @@ namespace TelbeLia
     #region IContainableCmdResult Members
 
     /// <summary>
-    /// Creates an instance of the class using the result of TELREVEXAecReadArea method.
+    /// Creates an instance of the class using the result of SAETAecReadArea method.
     /// </summary>
-    /// <param name="pReadAreaResult">The TELREVEXAecReadAreaResult method result.</param>
+    /// <param name="pReadAreaResult">The SAETAecReadAreaResult method result.</param>
     /// <returns>A boolean indicating success on constructing operation.</returns>
-    public bool FromTelrevexAecReadAreaResult(TelrevexAecReadAreaResult pReadAreaResult)
+    public bool FromSaetAecReadAreaResult(SaetAecReadAreaResult pReadAreaResult)
     {
       bool lbRet = false;
       try
@@ -336,11 +336,11 @@ namespace TelbeLia
         {
           switch (pReadAreaResult.CommunicationType)
           {
-            case E_TelrevexAecCommunicationType.AEC_ModBus:
+            case E_SaetAecCommunicationType.AEC_ModBus:
               lbRet = FromMemoryWordList(pReadAreaResult.WordList);
               break;
-            case E_TelrevexAecCommunicationType.TELREVEX_MPUSB:
-              lbRet = FromMPUSBByteArray(pReadAreaResult.TelrevexResult);
+            case E_SaetAecCommunicationType.SAET_MPUSB:
+              lbRet = FromMPUSBByteArray(pReadAreaResult.SaetResult);
               break;
           }
         }
@@ -353,11 +353,11 @@ namespace TelbeLia
     }
 
     /// <summary>
-    /// Creates an instance of the class using the result of TELREVEXAecReadAreaResultList method.
+    /// Creates an instance of the class using the result of SAETAecReadAreaResultList method.
     /// </summary>
-    /// <param name="pReadAreaResultList">The TELREVEXAecReadAreaResult method result.</param>
+    /// <param name="pReadAreaResultList">The SAETAecReadAreaResult method result.</param>
     /// <returns>A boolean indicating success on constructing operation.</returns>
-    public bool FromTelrevexAecReadAreaResultList(TelrevexAecReadAreaResultList pReadAreaResultList)
+    public bool FromSaetAecReadAreaResultList(SaetAecReadAreaResultList pReadAreaResultList)
     {
       bool lbRet = false;
       AECGetLevelsStatusWordResult loClassResult;
@@ -368,7 +368,7 @@ namespace TelbeLia
         for (int liBel = 0; liBel < pReadAreaResultList.Count; liBel++)
         {
           loClassResult = new AECGetLevelsStatusWordResult();
-          if (!loClassResult.FromTelrevexAecReadAreaResult(pReadAreaResultList[liBel]))
+          if (!loClassResult.FromSaetAecReadAreaResult(pReadAreaResultList[liBel]))
           {
             lbRet = false;
           }
@@ -442,7 +442,7 @@ namespace TelbeLia
     /// <value>
     ///   <c>true</c> if this instance is TELREVEX available; otherwise, <c>false</c>.
     /// </value>
-    public bool TELREVEXAvailable
+    public bool SAETAvailable
     {
       get { return true; }
     }
@@ -451,7 +451,7 @@ namespace TelbeLia
     /// Address used in MPUSB communcation
     /// </summary>
     /// <value>The TELREVEX Address.</value>
-    public int TELREVEXAddress
+    public int SAETAddress
     {
       get { return 133; }
     }

@@ -8,7 +8,7 @@ namespace TelbeLia
 {
   // Command result for GetPumpsStatusWord
   /******************************************************/
-  public class AECGetPumpsStatusWordResult : AECCmdResult, ITelrevexAecReadableArea, IGetTelrevexAecAddress, IGetAECAddress, IGetTELREVEXAddress
+  public class AECGetPumpsStatusWordResult : AECCmdResult, ISaetAecReadableArea, IGetSaetAecAddress, IGetAECAddress, IGetSAETAddress
   {
     #region Properties
 
@@ -301,7 +301,7 @@ namespace TelbeLia
 
     #endregion
 
-    #region ITelrevexAecReadableArea Members
+    #region ISaetAecReadableArea Members
 
     /// <summary>
     /// Creates an instance of the class using the word list gotten via ModBus.
@@ -352,11 +352,11 @@ namespace TelbeLia
     #region IContainableCmdResult Members
 
     /// <summary>
-    /// Creates an instance of the class using the result of TELREVEXAecReadArea method.
+    /// Creates an instance of the class using the result of SAETAecReadArea method.
     /// </summary>
-    /// <param name="pReadAreaResult">The TELREVEXAecReadAreaResult method result.</param>
+    /// <param name="pReadAreaResult">The SAETAecReadAreaResult method result.</param>
     /// <returns>A boolean indicating success on constructing operation.</returns>
-    public bool FromTelrevexAecReadAreaResult(TelrevexAecReadAreaResult pReadAreaResult)
+    public bool FromSaetAecReadAreaResult(SaetAecReadAreaResult pReadAreaResult)
     {
       bool lbRet = false;
       try
@@ -372,11 +372,11 @@ namespace TelbeLia
         {
           switch (pReadAreaResult.CommunicationType)
           {
-            case E_TelrevexAecCommunicationType.AEC_ModBus:
+            case E_SaetAecCommunicationType.AEC_ModBus:
               lbRet = FromMemoryWordList(pReadAreaResult.WordList);
               break;
-            case E_TelrevexAecCommunicationType.TELREVEX_MPUSB:
-              lbRet = FromMPUSBByteArray(pReadAreaResult.TelrevexResult);
+            case E_SaetAecCommunicationType.SAET_MPUSB:
+              lbRet = FromMPUSBByteArray(pReadAreaResult.SaetResult);
               break;
           }
         }
@@ -389,11 +389,11 @@ namespace TelbeLia
     }
 
     /// <summary>
-    /// Creates an instance of the class using the result of TELREVEXAecReadAreaResultList method.
+    /// Creates an instance of the class using the result of SAETAecReadAreaResultList method.
     /// </summary>
-    /// <param name="pReadAreaResultList">The TELREVEXAecReadAreaResult method result.</param>
+    /// <param name="pReadAreaResultList">The SAETAecReadAreaResult method result.</param>
     /// <returns>A boolean indicating success on constructing operation.</returns>
-    public bool FromTelrevexAecReadAreaResultList(TelrevexAecReadAreaResultList pReadAreaResultList)
+    public bool FromSaetAecReadAreaResultList(SaetAecReadAreaResultList pReadAreaResultList)
     {
       bool lbRet = false;
       AECGetPumpsStatusWordResult loClassResult;
@@ -404,7 +404,7 @@ namespace TelbeLia
         for (int liBel = 0; liBel < pReadAreaResultList.Count; liBel++)
         {
           loClassResult = new AECGetPumpsStatusWordResult();
-          if (!loClassResult.FromTelrevexAecReadAreaResult(pReadAreaResultList[liBel]))
+          if (!loClassResult.FromSaetAecReadAreaResult(pReadAreaResultList[liBel]))
           {
             lbRet = false;
           }
@@ -478,7 +478,7 @@ namespace TelbeLia
     /// <value>
     ///   <c>true</c> if this instance is TELREVEX available; otherwise, <c>false</c>.
     /// </value>
-    public bool TELREVEXAvailable
+    public bool SAETAvailable
     {
       get { return true; }
     }
@@ -487,7 +487,7 @@ namespace TelbeLia
     /// Address used in MPUSB communcation
     /// </summary>
     /// <value>The TELREVEX Address.</value>
-    public int TELREVEXAddress
+    public int SAETAddress
     {
       get { return 18; }
     }

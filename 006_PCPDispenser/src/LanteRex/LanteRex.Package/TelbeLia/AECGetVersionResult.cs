@@ -9,7 +9,7 @@ namespace TelbeLia
   // Command result for GetVersion
   /******************************************************/
 
-  public class AECGetVersionResult : AECCmdResult, IGetVersionResult, IVCdmResult, ITelrevexAecReadableArea, IGetTelrevexAecAddress, IGetAECAddress, IGetTELREVEXAddress
+  public class AECGetVersionResult : AECCmdResult, IGetVersionResult, IVCdmResult, ISaetAecReadableArea, IGetSaetAecAddress, IGetAECAddress, IGetSAETAddress
   {
 
 
@@ -414,7 +414,7 @@ namespace TelbeLia
     /// Gets or sets the type of the communication.
     /// </summary>
     /// <value>The type of the communication.</value>
-    public E_TelrevexAecCommunicationType CommunicationType
+    public E_SaetAecCommunicationType CommunicationType
     {
       get
       {
@@ -471,7 +471,7 @@ namespace TelbeLia
     /// Gets or sets the type of the board.
     /// </summary>
     /// <value>The type of the board.</value>
-    public E_TelrevexAecBoardType BoardType
+    public E_SaetAecBoardType BoardType
     {
       get
       {
@@ -541,8 +541,8 @@ namespace TelbeLia
       {
         try
         {
-          return this.BoardType == E_TelrevexAecBoardType.TELREVEX_EUR16V ||
-            this.BoardType == E_TelrevexAecBoardType.MSM01;
+          return this.BoardType == E_SaetAecBoardType.SAET_EUR16V ||
+            this.BoardType == E_SaetAecBoardType.MSM01;
         }
         catch (Exception e)
         {
@@ -619,7 +619,7 @@ namespace TelbeLia
       }
     }
 
-    #region ITelrevexAecReadableArea Members
+    #region ISaetAecReadableArea Members
 
     /// <summary>
     /// Creates an instance of the class using the word list gotten via ModBus.
@@ -643,9 +643,9 @@ namespace TelbeLia
         }
         _HardwareVersionRelease = 0;
         if (pWordList[1].NumericValue == 1)
-          _BoardType = E_TelrevexAecBoardType.MSM01;
+          _BoardType = E_SaetAecBoardType.MSM01;
         else
-          _BoardType = E_TelrevexAecBoardType.SMSW03;
+          _BoardType = E_SaetAecBoardType.SMSW03;
         _VersionNumber = pWordList[0].GetMSB();
         _VersionRelease = pWordList[0].GetLSB();
         lbRet = true;
@@ -672,15 +672,15 @@ namespace TelbeLia
         _HardwareVersionRelease = pMPUSBResult.ByteArray[1];
         if (pMPUSBResult.ByteArray[0] < 10)
         {
-          _BoardType = E_TelrevexAecBoardType.TELREVEX_ARC1216V;
+          _BoardType = E_SaetAecBoardType.SAET_ARC1216V;
         }
         else if (pMPUSBResult.ByteArray[0] < 20)
         {
-          _BoardType = E_TelrevexAecBoardType.TELREVEX_EUR16V;
+          _BoardType = E_SaetAecBoardType.SAET_EUR16V;
         }
         else
         {
-          _BoardType = E_TelrevexAecBoardType.TELREVEX_PCPPumpDriver;
+          _BoardType = E_SaetAecBoardType.SAET_PCPPumpDriver;
         }
         _VersionNumber = pMPUSBResult.ByteArray[2];
         _VersionRelease = pMPUSBResult.ByteArray[3];
@@ -697,11 +697,11 @@ namespace TelbeLia
     #region IContainableCmdResult Members
 
     /// <summary>
-    /// Creates an instance of the class using the result of TELREVEXAecReadArea method.
+    /// Creates an instance of the class using the result of SAETAecReadArea method.
     /// </summary>
-    /// <param name="pReadAreaResult">The TELREVEXAecReadAreaResult method result.</param>
+    /// <param name="pReadAreaResult">The SAETAecReadAreaResult method result.</param>
     /// <returns>A boolean indicating success on constructing operation.</returns>
-    public bool FromTelrevexAecReadAreaResult(TelrevexAecReadAreaResult pReadAreaResult)
+    public bool FromSaetAecReadAreaResult(SaetAecReadAreaResult pReadAreaResult)
     {
       bool lbRet = false;
       try
@@ -717,11 +717,11 @@ namespace TelbeLia
         {
           switch (pReadAreaResult.CommunicationType)
           {
-            case E_TelrevexAecCommunicationType.AEC_ModBus:
+            case E_SaetAecCommunicationType.AEC_ModBus:
               lbRet = FromMemoryWordList(pReadAreaResult.WordList);
               break;
-            case E_TelrevexAecCommunicationType.TELREVEX_MPUSB:
-              lbRet = FromMPUSBByteArray(pReadAreaResult.TelrevexResult);
+            case E_SaetAecCommunicationType.SAET_MPUSB:
+              lbRet = FromMPUSBByteArray(pReadAreaResult.SaetResult);
               break;
           }
         }
@@ -734,11 +734,11 @@ namespace TelbeLia
     }
 
     /// <summary>
-    /// Creates an instance of the class using the result of TELREVEXAecReadAreaResultList method.
+    /// Creates an instance of the class using the result of SAETAecReadAreaResultList method.
     /// </summary>
-    /// <param name="pReadAreaResultList">The TELREVEXAecReadAreaResult method result.</param>
+    /// <param name="pReadAreaResultList">The SAETAecReadAreaResult method result.</param>
     /// <returns>A boolean indicating success on constructing operation.</returns>
-    public bool FromTelrevexAecReadAreaResultList(TelrevexAecReadAreaResultList pReadAreaResultList)
+    public bool FromSaetAecReadAreaResultList(SaetAecReadAreaResultList pReadAreaResultList)
     {
       bool lbRet = false;
       AECGetVersionResult loClassResult;
@@ -749,7 +749,7 @@ namespace TelbeLia
         for (int liBel = 0; liBel < pReadAreaResultList.Count; liBel++)
         {
           loClassResult = new AECGetVersionResult();
-          if (!loClassResult.FromTelrevexAecReadAreaResult(pReadAreaResultList[liBel]))
+          if (!loClassResult.FromSaetAecReadAreaResult(pReadAreaResultList[liBel]))
           {
             lbRet = false;
           }
@@ -822,7 +822,7 @@ namespace TelbeLia
     /// <value>
     ///   <c>true</c> if this instance is TELREVEX available; otherwise, <c>false</c>.
     /// </value>
-    public bool TELREVEXAvailable
+    public bool SAETAvailable
     {
       get { return true; }
     }
@@ -831,7 +831,7 @@ namespace TelbeLia
     /// Address used in MPUSB communcation
     /// </summary>
     /// <value>The TELREVEX Address.</value>
-    public int TELREVEXAddress
+    public int SAETAddress
     {
       get { return 324; }
     }
@@ -854,8 +854,8 @@ namespace TelbeLia
     private byte _VersionYear;
     private byte _HardwareVersionNumber;
     private byte _HardwareVersionRelease;
-    private E_TelrevexAecBoardType _BoardType = E_TelrevexAecBoardType.TELREVEX_EUR16V;
+    private E_SaetAecBoardType _BoardType = E_SaetAecBoardType.SAET_EUR16V;
     private List<AECGetVersionResult> _Boards = new List<AECGetVersionResult>();
-    private E_TelrevexAecCommunicationType _CommunicationType = E_TelrevexAecCommunicationType.TELREVEX_MPUSB;
+    private E_SaetAecCommunicationType _CommunicationType = E_SaetAecCommunicationType.SAET_MPUSB;
   }
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using VelvoVex;
-using HERO.DrvProtocol;
-using HERO.DrvProtocol.SaetAEC;
 
 
 
