@@ -338,7 +338,7 @@ namespace TelbeLia
         /// </summary>
         public string GetXmlFullFileName
         {
-            get { return _Parent.DataPath + "\\Settings\\AECAgitation.xml"; }
+            get { return Path.Combine(_Parent.DataPath, "Settings", "AECAgitation.xml"); }
         }
 
         /// <summary>
@@ -465,9 +465,9 @@ namespace TelbeLia
             {
                 if (this.Parent != null && this.GetXmlFullFileName != "")
                 {
-                    if (!Directory.Exists(this.Parent.DataPath + "\\Settings"))
+                    if (!Directory.Exists(Path.Combine(this.Parent.DataPath, "Settings")))
                     {
-                        Directory.CreateDirectory(this.Parent.DataPath + "\\Settings");
+                        Directory.CreateDirectory(Path.Combine(this.Parent.DataPath, "Settings"));
                     }
 
                     System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(AECAgitation));

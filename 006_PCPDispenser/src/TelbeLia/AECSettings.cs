@@ -82,7 +82,7 @@ namespace TelbeLia
         {
             get
             {
-                return _Parent.DataPath + "\\Settings" + "\\AECSettings.xml";
+                return Path.Combine(_Parent.DataPath, "Settings", "AECSettings.xml");
             }
         }
         /// <summary>
@@ -165,7 +165,7 @@ namespace TelbeLia
         {
             get
             {
-                return _Parent.DataPath + "\\Settings" + "\\Scales";
+                return Path.Combine(_Parent.DataPath, "Settings", "Scales");
             }
         }
         /// <summary>
@@ -721,9 +721,9 @@ namespace TelbeLia
             {
                 if (_Parent != null && GetXmlFullFileName != "")
                 {
-                    if (!Directory.Exists(_Parent.DataPath + "\\Settings"))
+                    if (!Directory.Exists(Path.Combine(_Parent.DataPath, "Settings")))
                     {
-                        Directory.CreateDirectory(_Parent.DataPath + "\\Settings");
+                        Directory.CreateDirectory(Path.Combine(_Parent.DataPath, "Settings"));
                     }
                     XmlSerializer lsXmlSerializer = new XmlSerializer(typeof(AECSettings));
                     System.IO.TextWriter ltextWriter = new StreamWriter(GetXmlFullFileName);

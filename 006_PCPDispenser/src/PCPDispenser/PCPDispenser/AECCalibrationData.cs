@@ -291,7 +291,7 @@ namespace TelbeLia
                     CultureInfo.CurrentCulture.NumberFormat.Clone();
                 mNfi.NumberDecimalSeparator = ".";
 
-                string mCalCircuitFilePath = pTintWiseDataPath + @"\C" + _Circuit.ToString() + @"\Circuit.cal";
+                string mCalCircuitFilePath = Path.Combine(pTintWiseDataPath, "C" + _Circuit.ToString(), "Circuit.cal");
 
                 DirectoryInfo mInfo = new DirectoryInfo(pTintWiseDataPath);
 
@@ -343,8 +343,8 @@ namespace TelbeLia
 
                         for (int c1 = 0; c1 < mNThrs; c1++)
                         {
-                            string mThrFile = pTintWiseDataPath + @"\C" + _Circuit.ToString() +
-                                @"\Threshold" + (c1 + 1).ToString() + ".CAL";
+                            string mThrFile = Path.Combine(pTintWiseDataPath, "C" + _Circuit.ToString(),
+                                "Threshold" + (c1 + 1).ToString() + ".CAL");
                             if (File.Exists(mThrFile))
                             {
                                 AECVolumetricThresholdData m1Thr = new AECVolumetricThresholdData();
@@ -395,7 +395,7 @@ namespace TelbeLia
                                 {
                                     case 1:
                                     case 2:
-                                        string mDBPath = pTintWiseDataPath + @"\C" + _Circuit.ToString() + @"\Cal.mdb";
+                                        string mDBPath = Path.Combine(pTintWiseDataPath, "C" + _Circuit.ToString(), "Cal.mdb");
                                         if (File.Exists(mDBPath))
                                         {
                                             OleDbConnection mConnection = new OleDbConnection();
@@ -448,7 +448,7 @@ namespace TelbeLia
                     try
                     {
                         string mSettingsFile =
-                            (new FileInfo(pTintWiseDataPath + @"\..\Settings\NIT_MLArchimede.INI")).FullName;
+                            (new FileInfo(Path.Combine(pTintWiseDataPath, "..", "Settings", "NIT_MLArchimede.INI"))).FullName;
                         if (File.Exists(mSettingsFile))
                         {
                             string mVal = "";
