@@ -1,8 +1,7 @@
 // Stand-in for the serial line of AEC pump boards (not the product's code): a ModBus RTU slave on one end of a
 // pseudo-terminal pair made by socat (`socat pty,link=<cwd>/COM<n>,raw,echo=0 pty,link=<dir>/board,raw,echo=0`); the
 // driver opens the other end as COM<n>. Slave address n answers for Boards[n-1]: function 3 (read registers),
-// 16 (write registers), 5 (write coil); CRC16 0xA001 low byte first. A frame's data is the area's words from the
-// last register to the first, each high byte first (the order the driver's MemoryWordList.ModBusByteArray sends).
+// 16 (write registers), 5 (write coil); CRC16 0xA001 low byte first; registers high byte first.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -86,13 +85,13 @@ namespace HERO_MPUSBDrv
                     {
                         ushort[] regs = board.ReadRegisters(address, count);
                         r.Add((byte)(2 * count));
-                        for (int i = count - 1; i >= 0; i--) { r.Add((byte)(regs[i] >> 8)); r.Add((byte)regs[i]); }
+                        for (int i = 0; i < count; i++) { r.Add((byte)(regs[i] >> 8)); r.Add((byte)regs[i]); }
                         break;
                     }
                 case 16:
                     {
                         ushort[] regs = new ushort[count];
-                        for (int i = 0; i < count; i++) regs[count - 1 - i] = (ushort)(f[7 + 2 * i] << 8 | f[8 + 2 * i]);
+                        for (int i = 0; i < count; i++) regs[i] = (ushort)(f[7 + 2 * i] << 8 | f[8 + 2 * i]);
                         board.WriteRegisters(address, regs);
                         for (int i = 2; i < 6; i++) r.Add(f[i]);
                         break;

@@ -25,7 +25,7 @@ namespace HERO_MPUSBDrv
                   SaetStart = 0x7E, SaetLevels = 133, SaetBoardIndex = 254, SaetPumpSteps = 256, SaetVersion = 324,
                   SaetScaleWeight = 424, SaetGravData = 428, SaetGravStart = 492, SaetGravReport = 512, SaetElevatorPos = 549;
         #endregion
-        #region AEC addresses (ModBus): AECV n = registers 2n (low word), 2n+1 (high word), 0-based
+        #region AEC addresses (ModBus): AECV n = registers 2n (high word), 2n+1 (low word), 0-based
         const int AecvAgitationTimeOff = 3, AecvStatus = 8, AecvPacketCount = 9, AecvPacketControl = 10, AecvStart = 21,
                   AecvSettings = 22, AecvActualComp = 25, AecvPacketSteps = 30, AecvPumpsLevels = 110;
         const int RegActualPumpSteps = 10, RegVersion = 242, RegPumpSteps = 244, CoilSaveEEProm = 0x23BC;
@@ -39,7 +39,7 @@ namespace HERO_MPUSBDrv
         readonly List<int[]> _Components = new List<int[]>(); // pump (1..16), steps
         long _StartMs = -1;
         bool _LastStart, _LastGravStart, _Gravimetric, _Alarm;
-        int _GravPumpMask, _GravTarget, _GravLastWeight;
+        int _GravPumpMask, _GravTarget, _GravLastWeight, _IdleComponent;
         readonly bool[] _Running = new bool[Pumps];
 
         /// <summary>A SAET board for USB (hardware 12.1 = EUR16V with gravimetric dispensing, firmware 2.10).</summary>
@@ -162,36 +162,36 @@ namespace HERO_MPUSBDrv
 
         public int GetDoubleWord(int pAECV)
         {
-            lock (this) return _Reg[2 * pAECV] | (_Reg[2 * pAECV + 1] << 16);
+            lock (this) return _Reg[2 * pAECV] << 16 | _Reg[2 * pAECV + 1];
         }
 
         void SetDoubleWord(int pAECV, int pValue)
         {
-            _Reg[2 * pAECV] = (ushort)pValue;
-            _Reg[2 * pAECV + 1] = (ushort)(pValue >> 16);
+            _Reg[2 * pAECV] = (ushort)(pValue >> 16);
+            _Reg[2 * pAECV + 1] = (ushort)pValue;
         }
 
         ushort ReadRegister(int pAddress)
         {
             int v;
-            if (pAddress == 2 * AecvStatus) v = StatusWord();
-            else if (pAddress == 2 * AecvStatus + 1) v = StatusWord() >> 16;
-            else if (pAddress == 2 * AecvActualComp) v = ActualComponent();
-            else if (pAddress == 2 * AecvActualComp + 1) v = 0;
-            else if (pAddress == 2 * AecvPumpsLevels) v = 0;
-            else if (pAddress == 2 * AecvPumpsLevels + 1) v = RunningMask();
+            if (pAddress == 2 * AecvStatus) v = StatusWord() >> 16;
+            else if (pAddress == 2 * AecvStatus + 1) v = StatusWord();
+            else if (pAddress == 2 * AecvActualComp) v = 0;
+            else if (pAddress == 2 * AecvActualComp + 1) v = ActualComponent();
+            else if (pAddress == 2 * AecvPumpsLevels) v = RunningMask();   // high word: pumps running
+            else if (pAddress == 2 * AecvPumpsLevels + 1) v = 0;           // low word: levels
             else if (pAddress == RegActualPumpSteps || pAddress == RegActualPumpSteps + 1)
             {
                 int c = Math.Min(ActualComponent(), _Components.Count - 1);
                 int steps = c >= 0 ? PumpSteps[_Components[c][0] - 1] : 0;
-                v = pAddress == RegActualPumpSteps ? steps : steps >> 16;
+                v = pAddress == RegActualPumpSteps ? steps >> 16 : steps;
             }
-            else if (pAddress == RegVersion) v = FirmwareVersion << 8 | FirmwareRelease;
-            else if (pAddress == RegVersion + 1) v = ModBusBoardType;
+            else if (pAddress == RegVersion) v = ModBusBoardType;
+            else if (pAddress == RegVersion + 1) v = FirmwareVersion << 8 | FirmwareRelease;
             else if (pAddress >= RegPumpSteps && pAddress < RegPumpSteps + 2 * Pumps)
             {
                 int p = (pAddress - RegPumpSteps) / 2;
-                v = (pAddress - RegPumpSteps) % 2 == 0 ? PumpSteps[p] : PumpSteps[p] >> 16;
+                v = (pAddress - RegPumpSteps) % 2 == 0 ? PumpSteps[p] >> 16 : PumpSteps[p];
             }
             else v = _Reg[pAddress];
             return (ushort)v;
@@ -233,7 +233,7 @@ namespace HERO_MPUSBDrv
         int ActualComponent()
         {
             if (_Gravimetric) return 0;
-            if (_StartMs < 0) return _Components.Count;           // the last dispense is done
+            if (_StartMs < 0) return _IdleComponent;              // where the last dispense ended
             long t = _Clock.ElapsedMilliseconds - _StartMs;
             for (int i = 0; i < _Components.Count; i++)
             {
@@ -285,10 +285,11 @@ namespace HERO_MPUSBDrv
             PumpRunning?.Invoke(this, pPump, pRunning);
         }
 
-        /// <summary>Moves the board on to now: starts/stops dispensing on the start bits, counts the steps.</summary>
+        /// <summary>Moves the board on to now: counts the steps, stops/starts dispensing on the settings and start bits.</summary>
         void Tick()
         {
             long now = _Clock.ElapsedMilliseconds;
+            if (Dispensing) Advance(now);
             bool start = IsModBus ? GetDoubleWord(AecvStart) != 0 : _Mem[SaetStart] != 0;
             bool gravStart = !IsModBus && _Mem[SaetGravStart] != 0;
             if (SettingsBit(7)) _Alarm = false;                     // alarm reset
@@ -298,33 +299,33 @@ namespace HERO_MPUSBDrv
             else if (gravStart && !_LastGravStart && !SettingsBit(8)) StartGravimetric(now);
             _LastStart = start;
             _LastGravStart = gravStart;
+            PublishSaet();
+        }
 
-            if (!Dispensing) { PublishSaet(); return; }
+        void Advance(long pNow)
+        {
             if (_Gravimetric)
             {
-                int steps = (int)((now - _StartMs) * StepsPerSecond / 4000);
+                int steps = (int)((pNow - _StartMs) * StepsPerSecond / 4000);
                 _GravLastWeight = GetSaetInt(SaetScaleWeight, 4) & 0x7FFFFFFF;
                 for (int p = 0; p < Pumps; p++)
                     if ((_GravPumpMask & (1 << p)) != 0) PumpSteps[p] = steps;
                 if (_GravLastWeight >= _GravTarget) StopGravimetric(steps);
-                else if (now - _StartMs > GravimetricTimeOutMs) { _Alarm = true; StopGravimetric(steps); }
+                else if (pNow - _StartMs > GravimetricTimeOutMs) { _Alarm = true; StopGravimetric(steps); }
+                return;
             }
-            else
+            long t = pNow - _StartMs;
+            for (int i = 0; i < _Components.Count; i++)
             {
-                long t = now - _StartMs;
-                for (int i = 0; i < _Components.Count; i++)
-                {
-                    int pump = _Components[i][0], steps = _Components[i][1];
-                    long ms = ComponentMs(i);
-                    int done = t >= ms ? steps : t <= 0 ? 0 : (int)(steps * t / ms);
-                    if (StopAfterSteps > 0) done = Math.Min(done, StopAfterSteps);
-                    PumpSteps[pump - 1] = done;
-                    SetRunning(pump, t > 0 && t < ms && done < steps);
-                    t -= ms;
-                }
-                if (t >= 0) EndVolumetric();
+                int pump = _Components[i][0], steps = _Components[i][1];
+                long ms = ComponentMs(i);
+                int done = t >= ms ? steps : t <= 0 ? 0 : (int)(steps * t / ms);
+                if (StopAfterSteps > 0) done = Math.Min(done, StopAfterSteps);
+                PumpSteps[pump - 1] = done;
+                SetRunning(pump, t > 0 && t < ms && done < steps);
+                t -= ms;
             }
-            PublishSaet();
+            if (t >= 0) EndVolumetric(_Components.Count);
         }
 
         void StartVolumetric(long pNow)
@@ -344,8 +345,9 @@ namespace HERO_MPUSBDrv
             StartedDispenses++;
         }
 
-        void EndVolumetric()
+        void EndVolumetric(int pLastComponent)
         {
+            _IdleComponent = pLastComponent;
             foreach (int[] c in _Components) TotalSteps[c[0] - 1] += PumpSteps[c[0] - 1];
             for (int p = 1; p <= Pumps; p++) SetRunning(p, false);
             _StartMs = -1;
@@ -380,7 +382,7 @@ namespace HERO_MPUSBDrv
         void StopAll()
         {
             if (_Gravimetric) { StopGravimetric(PumpSteps.Max()); return; }
-            EndVolumetric();
+            EndVolumetric(ActualComponent());
         }
 
         /// <summary>The board's own values in its USB memory.</summary>

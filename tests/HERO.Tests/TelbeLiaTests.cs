@@ -1,39 +1,161 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
 using HERO_MPUSBDrv;
 using TelbeLia;
 using VelvoVex;
 using Xunit;
-using Xunit.Abstractions;
+using ZalbeTro;
 
 namespace HERO.Tests
 {
+    /// <summary>
+    /// 006 TelbeLia: AECDispenser on the pump-board stand-in (stubs/PumpBoard), on USB (in process) and as a ModBus RTU
+    /// slave on a socat pty pair (COM&lt;n&gt; in the working folder); the scale is 007's stand-in on another pty.
+    /// </summary>
     public class TelbeLiaTests
     {
-        readonly ITestOutputHelper _Out;
-        public TelbeLiaTests(ITestOutputHelper o) { _Out = o; }
+        [DllImport("__Internal")]
+        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
 
-        [Fact]
-        public void Explore()
+        static readonly string Root = FindRoot();
+
+        static TelbeLiaTests()
+        {
+            // Mono's SerialPort.Open sets DTR, which a pty refuses: map set_signal to the modem-line stand-in (as 007's tests)
+            string so = Path.Combine(TempDir(), "libptymodem.so");
+            Run("gcc", "-shared -fPIC -O2 -o \"" + so + "\" \"" + Path.Combine(Root, "stubs", "SerialScale", "ptymodem.c") + "\"").WaitForExit();
+            mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", so, "set_signal");
+            mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
+        }
+
+        static string FindRoot()
+        {
+            for (string d = AppContext.BaseDirectory; d != null; d = Path.GetDirectoryName(d))
+                if (Directory.Exists(Path.Combine(d, "stubs", "PumpBoard"))) return d;
+            throw new DirectoryNotFoundException("stubs/PumpBoard");
+        }
+
+        static string TempDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
-            PumpBoard board = new PumpBoard();
-            lock (PumpBoard.Usb) { PumpBoard.Usb.Clear(); PumpBoard.Usb.Add(board); }
+            return dir;
+        }
+
+        static Process Run(string file, string args, bool stdin = false)
+        {
+            return Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardInput = stdin });
+        }
+
+        /// <summary>A socat pty pair: the driver opens COM&lt;n&gt; (a link in the working folder), the stand-in the other end.</summary>
+        sealed class Pty : IDisposable
+        {
+            readonly Process _Socat;
+            readonly string _Link;
+            public readonly int Number;
+            public readonly string End = Path.Combine(TempDir(), "device");
+
+            public Pty()
+            {
+                Number = new Random().Next(200, 9000);
+                while (File.Exists(Path.Combine(Environment.CurrentDirectory, "COM" + Number))) Number++;
+                _Link = Path.Combine(Environment.CurrentDirectory, "COM" + Number);
+                _Socat = Run("socat", "pty,link=\"" + _Link + "\",raw,echo=0 pty,link=\"" + End + "\",raw,echo=0");
+                for (int i = 0; i < 100 && !(File.Exists(_Link) && File.Exists(End)); i++) Thread.Sleep(20);
+            }
+
+            public void Dispose()
+            {
+                try { _Socat.Kill(); _Socat.WaitForExit(2000); } catch { }
+                File.Delete(_Link);
+            }
+        }
+
+        /// <summary>007's scale stand-in on a pty; the weight grows while a pump of the board runs (paint into the can).</summary>
+        sealed class Scale : IDisposable
+        {
+            readonly Pty _Pty = new Pty();
+            readonly Process _Proc;
+
+            public Scale(PumpBoard pBoard, double pGramsPerSecond)
+            {
+                _Proc = Run("python3", "\"" + Path.Combine(Root, "stubs", "SerialScale", "serial_scale.py") + "\" \"" + _Pty.End + "\" \"w 0\"", true);
+                pBoard.PumpRunning += (b, pump, on) => Send(on ? "r " + pGramsPerSecond : "r 0");
+            }
+
+            public int Number { get { return _Pty.Number; } }
+
+            void Send(string pCommand)
+            {
+                lock (_Proc) { _Proc.StandardInput.WriteLine(pCommand); _Proc.StandardInput.Flush(); }
+            }
+
+            public void Dispose()
+            {
+                try { _Proc.StandardInput.Close(); _Proc.WaitForExit(2000); } catch { }
+                _Pty.Dispose();
+            }
+        }
+
+        static void PlugUsb(params PumpBoard[] pBoards)
+        {
+            lock (PumpBoard.Usb) { PumpBoard.Usb.Clear(); PumpBoard.Usb.AddRange(pBoards); }
+        }
+
+        /// <summary>The host's part: a dispenser with its data folder, opened on the port, canisters filled, ready to use.</summary>
+        static AECDispenser Open(string pDir, int pPort)
+        {
             AECDispenser d = new AECDispenser();
-            bool ok = d.OpenConnection(-1, false, dir);
-            _Out.WriteLine("open " + ok + " mode " + d.Mode + " type " + d.BoardVersion.BoardType + " canisters " + d.Canisters.Count);
-            _Out.WriteLine("change " + d.ChangeMode(E_DispenserMode.ReadyToUse) + " " + d.Mode);
-            DispensingFormula f = new DispensingFormula(E_DispensingType.Volumetric);
-            f.AddItemValues(1, 10, false, 1.0);
-            f.AddItemValues(3, 5, false, 1.0);
-            DispensingFormulaReport r = d.DispenseFormula(f);
-            _Out.WriteLine("result " + r.eResult + " " + string.Join(",", r.Select(c => c.Circuit + ":" + c.ReqMl + "/" + c.DispMl + "/" + c.DispQty)));
-            _Out.WriteLine("steps " + string.Join(",", board.PumpSteps));
-            foreach (var f2 in Directory.GetFiles(dir, "*", SearchOption.AllDirectories)) _Out.WriteLine(f2);
-            d.CloseConnection();
+            Assert.True(d.OpenConnection(pPort, false, pDir));
+            foreach (Canister c in d.Canisters)
+            {
+                c.Association.ColorantCode = "C" + c.Circuit;
+                c.Settings.Capacity = 2000;
+                c.LocalData.CurrentLevel = 1000;
+            }
+            Assert.True(d.ChangeMode(E_DispenserMode.ReadyToUse));
+            return d;
+        }
+
+        static DispensingFormula Formula(E_DispensingType pType, bool pByWeight, params double[] pCircuitQty)
+        {
+            DispensingFormula f = new DispensingFormula(pType);
+            for (int i = 0; i < pCircuitQty.Length; i += 2) f.AddItemValues((int)pCircuitQty[i], pCircuitQty[i + 1], pByWeight, 1.2);
+            return f;
+        }
+
+        // 006-1: connect on USB (two boards, the one answering index 0 first) and on ModBus RTU; version and board type; close
+        [Fact]
+        public void ConnectsOnUsbAndOnModBusAndCloses()
+        {
+            PlugUsb(new PumpBoard(1), new PumpBoard(0) { FirmwareRelease = 12 });
+            AECDispenser usb = new AECDispenser { DataPath = TempDir() };
+            Assert.True(usb.OpenConnection(new System.Collections.Generic.List<int> { -1, -2 }, false));
+            Assert.Equal(E_DispenserMode.ConnectedInStandBy, usb.Mode);
+            Assert.Equal(E_SaetAecBoardType.SAET_EUR16V, usb.BoardVersion.BoardType);
+            Assert.Equal(-2, usb.BoardCmdDrv.SPDrv[0].PortNumber); // the board with index 0 leads
+            Assert.Equal(2.012, usb.BoardVersion.GetPrimaryBoardVersion());
+            Assert.True(usb.IsGravimetricSupported);
+            usb.CloseConnection();
+            Assert.Equal(E_DispenserMode.NotConnected, usb.Mode);
+
+            string dir = TempDir();
+            PumpBoard board = PumpBoard.ModBus();
+            using (Pty pty = new Pty())
+            using (ModBusSlave slave = new ModBusSlave(pty.End, board))
+            {
+                AECDispenser d = new AECDispenser();
+                Assert.True(d.OpenConnection(pty.Number, false, dir));
+                Assert.Equal(E_SaetAecBoardType.MSM01, d.BoardVersion.BoardType);
+                Assert.Equal(1, board.EEPromSaves); // agitation saved on EEPROM by coil 9149
+                d.CloseConnection();
+                Assert.False(d.BoardCmdDrv.SPDrv.IsConnected);
+            }
         }
     }
 }

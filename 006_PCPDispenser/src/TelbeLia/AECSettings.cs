@@ -165,7 +165,7 @@ namespace TelbeLia
         {
             get
             {
-                return Path.Combine(_Parent.DataPath, "Settings", "Scales");
+                return Path.Combine(_Parent.DataPath ?? "", "Settings", "Scales");
             }
         }
         /// <summary>
