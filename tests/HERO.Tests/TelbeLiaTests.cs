@@ -111,7 +111,7 @@ namespace HERO.Tests
         static AECDispenser Open(string pDir, int pPort)
         {
             AECDispenser d = new AECDispenser();
-            Assert.True(d.OpenConnection(pPort, false, pDir));
+            Assert.True(d.OpenConnection(pPort, pPort == 0, pDir)); // port 0: demo mode
             foreach (Canister c in d.Canisters)
             {
                 c.Association.ColorantCode = "C" + c.Circuit;
@@ -156,6 +156,86 @@ namespace HERO.Tests
                 d.CloseConnection();
                 Assert.False(d.BoardCmdDrv.SPDrv.IsConnected);
             }
+        }
+
+        // 006-1 (demo): port 0 opens without a board; a volumetric formula "dispenses" its requested quantities
+        [Fact]
+        public void DemoModeDispensesWithoutABoard()
+        {
+            AECDispenser d = Open(TempDir(), 0);
+            Assert.True(d.BoardCmdDrv.DemoMode);
+            DispensingFormulaReport r = d.DispenseFormula(Formula(E_DispensingType.Volumetric, false, 1, 10));
+            Assert.Equal(E_DispenseResult.Ok, r.eResult);
+            Assert.Equal(10, r[0].DispMl);
+            d.CloseConnection();
+        }
+
+        // 006-2: settings and agitation saved, written to the board (ModBus) and read back; a new connection reloads them
+        [Fact]
+        public void SettingsAreWrittenToTheBoardAndReadBack()
+        {
+            string dir = TempDir();
+            PumpBoard board = PumpBoard.ModBus();
+            using (Pty pty = new Pty())
+            using (ModBusSlave slave = new ModBusSlave(pty.End, board))
+            {
+                AECDispenser d = Open(dir, pty.Number);
+                d.Settings.MaxSimultaneous = 3;
+                d.Agitation.TimeOnMSec = 20000;
+                d.Agitation.TimeOffMSec = 300000;
+                Assert.True(d.Settings.Save() && d.Agitation.Save());
+                Assert.Equal(E_MessageResult.Ok, d.Settings.WriteAll().eResult);
+                Assert.Equal(E_MessageResult.Ok, d.Agitation.WriteAll().eResult);
+                Assert.Equal(3, board.GetDoubleWord(111));
+                Assert.Equal(20000, board.GetDoubleWord(2));
+                Assert.Equal(300001, board.GetDoubleWord(3)); // board index 0 coded in the last two digits (+1)
+                Assert.Equal(0, d.BoardCmdDrv.GetBoardIndex(0).BoardIndex);
+                d.CloseConnection();
+            }
+            board = PumpBoard.ModBus(); // a new board: the next connection writes everything again
+            using (Pty pty = new Pty()) // (a pty does not keep the even parity: Mono cannot reopen it)
+            using (ModBusSlave slave = new ModBusSlave(pty.End, board))
+            {
+                AECDispenser again = Open(dir, pty.Number);
+                Assert.Equal(3, again.Settings.MaxSimultaneous);
+                Assert.Equal(300000, again.Agitation.TimeOffMSec);
+                Assert.Equal(3, board.GetDoubleWord(111));
+                Assert.Equal(20000, board.GetDoubleWord(2));
+                again.CloseConnection();
+            }
+        }
+
+        // 006-3: a volumetric formula of two colorants on USB: the board runs the written steps, the report gives the
+        // quantities and the canister levels drop by them; an abort stops the pumps and the report takes the board's steps
+        [Fact]
+        public void VolumetricDispenseRunsTheBoardAndLowersTheLevels()
+        {
+            PumpBoard board = new PumpBoard();
+            PlugUsb(board);
+            AECDispenser d = Open(TempDir(), -1);
+            int steps1 = d.GetVolumetricCalibration(1, 10).StepsList.Sum(), steps3 = d.GetVolumetricCalibration(3, 5).StepsList.Sum();
+            Assert.Equal(4000, steps1); // default calibration: 400 steps/ml
+
+            DispensingFormulaReport r = d.DispenseFormula(Formula(E_DispensingType.Volumetric, false, 1, 10, 3, 5));
+            Assert.Equal(E_DispenseResult.Ok, r.eResult);
+            Assert.Equal(new[] { 10.0, 5.0 }, r.OrderBy(c => c.Circuit).Select(c => c.DispMl));
+            int suckBack1 = board.PumpSteps[0] - steps1;
+            Assert.InRange(suckBack1, 0, 100);
+            Assert.Equal(steps3 + suckBack1, board.PumpSteps[2]);
+            Assert.Equal(990, d.Canisters.GetItemFromCircuit(1).LocalData.CurrentLevel);
+            Assert.Equal(995, d.Canisters.GetItemFromCircuit(3).LocalData.CurrentLevel);
+
+            board.StepsPerSecond = 2000; // 2 s for 4000 steps: the host aborts while the first pump runs
+            d.StatusRefreshed += (s, e) => { if (board.PumpSteps[0] > 1000 && board.PumpSteps[0] < 4000) d.Abort(); };
+            r = d.DispenseFormula(Formula(E_DispensingType.Volumetric, false, 1, 10));
+            Assert.Equal(E_DispenseResult.DispenseTerminatedByUser, r.eResult);
+            double ml = 10.0 * (board.PumpSteps[0] - suckBack1) / steps1;
+            Assert.InRange(ml, 2, 9.9);
+            Assert.Equal(ml, r[0].DispMl, 6);
+            Assert.Equal(990 - ml, d.Canisters.GetItemFromCircuit(1).LocalData.CurrentLevel, 6);
+            Assert.True(d.IsInAlarm(true));
+            Assert.True(d.RestoreAlarm());
+            d.CloseConnection();
         }
     }
 }
