@@ -36,7 +36,7 @@ namespace HERO_MPUSBDrv
         readonly Stopwatch _Clock = Stopwatch.StartNew();
 
         // dispensing state
-        readonly List<int[]> _Components = new List<int[]>(); // pump (1..16), steps
+        readonly List<int[]> _Components = new List<int[]>(); // pump (1..16), steps, steps done
         long _StartMs = -1;
         bool _LastStart, _LastGravStart, _Gravimetric, _Alarm;
         int _GravPumpMask, _GravTarget, _GravLastWeight, _IdleComponent;
@@ -73,8 +73,6 @@ namespace HERO_MPUSBDrv
         public int StepsPerSecond { get; set; } = 40000;
         public int MinComponentMs { get; set; } = 60;
         public int GravimetricTimeOutMs { get; set; } = 20000;
-        /// <summary>Steps a pump does before stopping by itself (a jammed pump; 0 = none).</summary>
-        public int StopAfterSteps { get; set; }
 
         /// <summary>Step counters of the pumps in the last dispense (steps + suck-back as written).</summary>
         public readonly int[] PumpSteps = new int[Pumps];
@@ -315,17 +313,18 @@ namespace HERO_MPUSBDrv
                 return;
             }
             long t = pNow - _StartMs;
-            for (int i = 0; i < _Components.Count; i++)
+            for (int i = 0; i < _Components.Count && t > 0; i++)
             {
                 int pump = _Components[i][0], steps = _Components[i][1];
                 long ms = ComponentMs(i);
-                int done = t >= ms ? steps : t <= 0 ? 0 : (int)(steps * t / ms);
-                if (StopAfterSteps > 0) done = Math.Min(done, StopAfterSteps);
-                PumpSteps[pump - 1] = done;
-                SetRunning(pump, t > 0 && t < ms && done < steps);
+                int done = t >= ms ? steps : (int)(steps * t / ms);
+                PumpSteps[pump - 1] = done;                         // the counter restarts with each component
+                _Components[i][2] = done;
+                SetRunning(pump, t < ms && done < steps);
                 t -= ms;
             }
-            if (t >= 0) EndVolumetric(_Components.Count);
+            if (pNow - _StartMs >= Enumerable.Range(0, _Components.Count).Sum(i => ComponentMs(i)))
+                EndVolumetric(_Components.Count);
         }
 
         void StartVolumetric(long pNow)
@@ -337,7 +336,7 @@ namespace HERO_MPUSBDrv
                 int cw = IsModBus ? GetDoubleWord(AecvPacketControl + i) : GetSaetInt(SaetPacket + 1 + 7 * i, 3);
                 int steps = IsModBus ? GetDoubleWord(AecvPacketSteps + i) : GetSaetInt(SaetPacket + 4 + 7 * i, 4);
                 int pump = (cw & 0x0F) + 1;
-                _Components.Add(new[] { pump, Math.Abs(steps) });
+                _Components.Add(new[] { pump, Math.Abs(steps), 0 });
                 PumpSteps[pump - 1] = 0;
             }
             _Gravimetric = false;
@@ -348,7 +347,7 @@ namespace HERO_MPUSBDrv
         void EndVolumetric(int pLastComponent)
         {
             _IdleComponent = pLastComponent;
-            foreach (int[] c in _Components) TotalSteps[c[0] - 1] += PumpSteps[c[0] - 1];
+            foreach (int[] c in _Components) TotalSteps[c[0] - 1] += c[2];
             for (int p = 1; p <= Pumps; p++) SetRunning(p, false);
             _StartMs = -1;
         }

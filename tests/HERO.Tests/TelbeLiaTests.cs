@@ -237,5 +237,95 @@ namespace HERO.Tests
             Assert.True(d.RestoreAlarm());
             d.CloseConnection();
         }
+
+        // 006-3: gravimetric dispensing on the SAET board with the serial scale (007's stand-in): the PC sends each
+        // weight to the board, the board stops at the target, the report takes the board's weight
+        [Fact]
+        public void GravimetricDispenseStopsAtTheWeightFromTheScale()
+        {
+            PumpBoard board = new PumpBoard();
+            PlugUsb(board);
+            using (Scale scale = new Scale(board, 10))
+            {
+                AECDispenser d = Open(TempDir(), -1);
+                d.Settings.ScaleEnable = true;
+                d.Settings.ScalePlugin.SetSelectedScale(d.Settings.ScalePlugin.GetAvailableScales().Single(p => p.Scale.ScaleCode == "SerialScale"), true);
+                d.Settings.ScalePlugin.SerialScaleSettings.PortName = "COM" + scale.Number;
+                d.Settings.ScalePlugin.SerialScaleSettings.Parity = Parity.None;
+                d.Settings.ScalePlugin.SerialScaleSettings.DataBits = 8;
+                DispensingFormulaReport r = d.DispenseFormula(Formula(E_DispensingType.Gravimetric, true, 2, 6));
+                Assert.Equal(E_DispenseResult.Ok, r.eResult);
+                Assert.InRange(r[0].DispG, 6, 7); // a weight reading every 100 ms at 10 g/s
+                Assert.Equal(r[0].DispG, AECDefault.ConvertSAETDeviceWeightToGrams(board.GetSaetInt(512, 4)));
+                Assert.True(board.PumpSteps[1] > 0);
+                d.CloseConnection();
+            }
+        }
+
+        // 006-3: purge of a circuit (its purge programme, made by the driver when missing): unblock steps, then the purge
+        // quantity with its suck-back; the level drops by the purged ml
+        [Fact]
+        public void PurgeRunsTheCircuitsPurgeProgramme()
+        {
+            PumpBoard board = new PumpBoard();
+            PlugUsb(board);
+            AECDispenser d = Open(TempDir(), -1);
+            DispensingFormula purge = d.PurgeSettings.GetItemFromCircuit(2).GetDispensingFormula();
+            Assert.Equal(14, purge[0].FixedStepsForward);
+            Assert.Equal(0.5, purge[1].ReqMl);
+
+            Assert.True(((PurgeSettingsList)d.PurgeSettings).PurgeCanisterList(new System.Collections.Generic.List<int> { 2 }, false));
+            Assert.Equal(1, board.StartedDispenses);
+            Assert.Equal(d.GetVolumetricCalibration(2, 0.5).StepsList.Sum() + d.Calibration.GetItemFromCircuit(2).SuckBackSteps, board.PumpSteps[1]);
+            Assert.Equal(14 + board.PumpSteps[1], board.TotalSteps[1]);
+            Assert.Equal(999.5, d.Canisters.GetItemFromCircuit(2).LocalData.CurrentLevel);
+            d.CloseConnection();
+        }
+
+        // 006-4: ml -> steps through the circuit's calibration (saved in the data folder, loaded on connecting); the
+        // board gets the calibrated steps
+        [Fact]
+        public void CalibrationTurnsMlIntoSteps()
+        {
+            string dir = TempDir();
+            PumpBoard board = new PumpBoard();
+            PlugUsb(board);
+            AECDispenser d = Open(dir, -1);
+            Assert.Equal(4000, d.GetVolumetricCalibration(2, 10).StepsList.Sum());
+            d.Calibration.GetItemFromCircuit(2).VolumetricThresholds.GetThresholdFromML(10).Factor = 0.8; // 500 steps/ml
+            Assert.True(d.Calibration.SaveAll());
+            d.CloseConnection();
+
+            d = Open(dir, -1);
+            Assert.Equal(5000, d.GetVolumetricCalibration(2, 10).StepsList.Sum());
+            Assert.Equal(4000, d.GetVolumetricCalibration(3, 10).StepsList.Sum());
+            Assert.Equal(E_DispenseResult.Ok, d.DispenseFormula(Formula(E_DispensingType.Volumetric, false, 2, 10)).eResult);
+            Assert.Equal(5000 + d.Calibration.GetItemFromCircuit(2).SuckBackSteps, board.PumpSteps[1]);
+            d.CloseConnection();
+        }
+
+        // 006-5: the newest compatible firmware file of the board's family (hw 12 = "simultaneous") is chosen over USB
+        // and programmed; the board then runs it
+        [Fact]
+        public void FirmwareUpdateChoosesTheNewestCompatibleHexFile()
+        {
+            string hex = TempDir();
+            foreach (string name in new[] { "simultaneous V2.9.hex", "simultaneous V2.15.hex", "simultaneous V2.4.hex", "sequential V3.1.hex", "notes.txt" })
+                File.WriteAllText(Path.Combine(hex, name), ":020000040000FA\n:00000001FF\n");
+            PumpBoard board = new PumpBoard(); // firmware 2.10
+            PlugUsb(board);
+            AECDispenser d = Open(TempDir(), -1);
+            CheckForSAETUpdateFirmwareResult check = d.CheckForFirmwareUpdate(hex);
+            Assert.Equal(E_CheckForUpdateFirmwareResult.UpdateRequired, check.Result);
+            Assert.Equal(Path.Combine(hex, "simultaneous V2.15.hex"), check.LatestFirmwareHexFileName);
+            Assert.True(d.UpdateBoardFirmware(check));
+            Assert.Equal("simultaneous V2.15.hex", board.ProgrammedHexFile);
+            d.CloseConnection();
+
+            d = Open(TempDir(), -1);
+            Assert.Equal(2.015, d.BoardVersion.GetPrimaryBoardVersion());
+            Assert.Equal(E_CheckForUpdateFirmwareResult.CurrentVersionOk, d.CheckForFirmwareUpdate(hex).Result);
+            d.CloseConnection();
+        }
     }
 }
