@@ -148,7 +148,7 @@ namespace TelbeLia
             }// end of DemoMode get
             set
             {
-                _Drv.DemoMode = true;
+                _Drv.DemoMode = value;
             }// end of DemoMode set
         }// end of DemoMode property
 

@@ -257,7 +257,7 @@ namespace TelbeLia
                 _StepsEndRamp = pMPUSBResult.GetIntFromSubByteArray(12, 4);
                 _StepsStartDrops = pMPUSBResult.GetIntFromSubByteArray(16, 4);
 
-                if (_StepsEndRamp > _StepsTotal) _StepsEndRamp = _StepsStartRamp;
+                if (_StepsEndRamp > _StepsTotal) _StepsEndRamp = _StepsTotal;
                 if (_StepsStartDrops > _StepsTotal) _StepsStartDrops = _StepsTotal;
 
                 if (_StepsStartRamp > _StepsTotal) _StepsStartRamp = _StepsTotal;

@@ -353,7 +353,7 @@ namespace TelbeLia
                                     }
                                     else if (AECGetStatusResult.IsFirstBoardStatusWordFlag(j))
                                     {
-                                        if (j == 0)
+                                        if (tBoardStatus == Boards[0])
                                         {
                                             this._StatusWordFlag[j] = tBoardStatus._StatusWordFlag[j];
                                         }
