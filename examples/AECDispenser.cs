@@ -13,8 +13,7 @@ namespace Examples
     /// two colorants, purges a circuit, prints the status and the report, closes.
     ///   AECDispenser [usb] [dataFolder]                  a SAET board on USB instance 0 (in this process)
     ///   AECDispenser modbus n boardPty [dataFolder]      an AEC board as ModBus slave on boardPty; the driver opens COMn,
-    ///       the other end of a socat pair (`socat pty,link=COMn,raw,echo=0 pty,link=boardPty,raw,echo=0`; run mono with
-    ///       LD_PRELOAD of stubs/PtyModemLines/ptymodem.c built as a library: a pty has no modem lines)
+    ///       the other end of a socat pair (`socat pty,link=COMn,raw,echo=0 pty,link=boardPty,raw,echo=0`)
     /// </summary>
     public static class AECDispenser
     {

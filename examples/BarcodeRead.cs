@@ -7,8 +7,7 @@ namespace Examples
 {
     /// <summary>
     /// 001 AlbeVel: reads bar-codes from a serial scanner and prints them.
-    /// Usage: BarcodeRead &lt;port&gt; [seconds=10] (e.g. COM41, the link that stubs/BarcodeScanner/scanner.sh makes;
-    /// on a pty, run with LD_PRELOAD=ptyserial.so, see the README).
+    /// Usage: BarcodeRead &lt;port&gt; [seconds=10] (e.g. COM41, the link that stubs/BarcodeScanner/scanner.sh makes).
     /// </summary>
     public static class BarcodeRead
     {

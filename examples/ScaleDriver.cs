@@ -1,7 +1,6 @@
 using System;
 using System.IO.Ports;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using ZalbeTro;
 
@@ -10,20 +9,12 @@ namespace Examples
     /// <summary>
     /// The host's part for the 007 scale driver, as 006 does it: picks the serial scale with SerialScalePluginSelector,
     /// connects, shows the readings, tares, waits for a steady weight, disconnects.
-    /// Args: &lt;port, e.g. COM5&gt; [libptymodem.so: on Mono with a pty, stubs/SerialScale/ptymodem.c built with gcc].
+    /// Args: &lt;port, e.g. COM5&gt;.
     /// </summary>
     public static class ScaleDriver
     {
-        [DllImport("__Internal")]
-        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
         public static int Run(string[] args)
         {
-            if (args.Length > 1)
-            {
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", args[1], "set_signal");
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
-            }
             SerialScalePluginSelector selector = new SerialScalePluginSelector();
             selector.SetSelectedScale(selector.GetAvailableScales().First(p => p.Scale.ScaleCode == "SerialScale"), true);
             selector.SerialScaleSettings.PortName = args.Length > 0 ? args[0] : "COM1";

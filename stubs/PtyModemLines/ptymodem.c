@@ -1,33 +1,33 @@
-/* Stand-in for the modem lines (DTR, RTS, CTS, DSR, CD) of a real serial port, for a pseudo-terminal.
- * Mono's SerialPort.Open sets DTR/RTS through ioctl(TIOCMGET/TIOCMSET/TIOCMBIS/TIOCMBIC); a Linux pty has no
- * modem lines and answers ENOTTY, so Open throws "Inappropriate ioctl for device". Preloaded into a mono process
- * (LD_PRELOAD=libptymodem.so), this ioctl lets those four requests succeed on a pty (lines read as all set) and
- * hands every other request to the C library.  Build: gcc -shared -fPIC -o libptymodem.so ptymodem.c -ldl */
-#define _GNU_SOURCE
-#include <dlfcn.h>
+/*
+ * Stand-in for the modem lines (DTR/RTS) of a serial port when the port is a pseudo-terminal (not the
+ * product's code). Mono's SerialPort.Open sets DTR/RTS through MonoPosixHelper's set_signal, which fails
+ * with "Inappropriate ioctl for device" on a Linux pty (ENOTTY; Mono only lets EINVAL through). This is
+ * Mono's set_signal with ENOTTY let through as well. PtyModemLines.cs beside it builds it with gcc and maps
+ * MonoPosixHelper:set_signal to it (mono_dllmap_insert) before a driver opens COM<n>.
+ */
 #include <errno.h>
-#include <stdarg.h>
 #include <sys/ioctl.h>
 
-int ioctl(int fd, unsigned long request, ...)
+/* Mono's SerialSignal: Cd = 1, Cts = 2, Dsr = 4, Dtr = 8, Rts = 16 */
+static int signal_code(int signal)
 {
-    static int (*real_ioctl)(int, unsigned long, ...) = 0;
-    va_list ap;
-    void *arg;
-    int result;
-
-    va_start(ap, request);
-    arg = va_arg(ap, void *);
-    va_end(ap);
-    if (!real_ioctl)
-        real_ioctl = (int (*)(int, unsigned long, ...))dlsym(RTLD_NEXT, "ioctl");
-    result = real_ioctl(fd, request, arg);
-    if (result == -1 && errno == ENOTTY &&
-        (request == TIOCMGET || request == TIOCMSET || request == TIOCMBIS || request == TIOCMBIC)) {
-        if (request == TIOCMGET && arg)
-            *(int *)arg = TIOCM_DTR | TIOCM_RTS | TIOCM_CTS | TIOCM_DSR | TIOCM_CD;
-        errno = 0;
-        result = 0;
+    switch (signal) {
+    case 1: return TIOCM_CAR;
+    case 2: return TIOCM_CTS;
+    case 4: return TIOCM_DSR;
+    case 8: return TIOCM_DTR;
+    case 16: return TIOCM_RTS;
+    default: return 0;
     }
-    return result;
+}
+
+int set_signal(int fd, int signal, int value)
+{
+    int signals, expected = signal_code(signal);
+    if (ioctl(fd, TIOCMGET, &signals) == -1)
+        return (errno == EINVAL || errno == ENOTTY) ? 1 : -1; /* pseudo-terminal: no modem lines */
+    if (((signals & expected) != 0) == (value != 0))
+        return 1;
+    signals = value ? (signals | expected) : (signals & ~expected);
+    return ioctl(fd, TIOCMSET, &signals) == -1 ? -1 : 1;
 }

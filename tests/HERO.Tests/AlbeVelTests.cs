@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -37,33 +38,27 @@ namespace HERO.Tests
             }
         }
 
-        // 001-1: a code from the serial scanner stand-in (socat pty pair). A pty lacks the modem-control lines that
-        // Mono's SerialPort.Open sets, so the host (the BarcodeRead example) runs in a child process with their
-        // stand-in (ptyserial.c) preloaded.
+        // 001-1: a code from the serial scanner stand-in (socat pty pair), read by the reader on COM<n>
         [Fact]
         public void SerialScannerCodeIsRead()
         {
-            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), root = RepoRoot();
-            Directory.CreateDirectory(dir);
-            File.Copy(typeof(DrvBarCodeReader).Assembly.Location, Path.Combine(dir, "AlbeVel.dll"));
-            File.WriteAllText(Path.Combine(dir, "Main.cs"), "static class M { static int Main(string[] a) { return Examples.BarcodeRead.Run(a); } }");
-            Exec("gcc", "-shared -fPIC -o \"" + dir + "/ptyserial.so\" \"" + root + "/stubs/BarcodeScanner/ptyserial.c\" -ldl");
-            Exec("mcs", "-out:\"" + dir + "/BarcodeRead.exe\" -r:\"" + dir + "/AlbeVel.dll\" -r:System.Windows.Forms \"" + root + "/examples/BarcodeRead.cs\" \"" + dir + "/Main.cs\"");
+            PtyModemLines.Ensure();
             string port = FreeComPort();
+            List<string> codes = new List<string>();
             using (Process scanner = StartScanner(port))
+            using (Form host = new Form())
             {
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + dir + "/BarcodeRead.exe\" " + port + " 3") { UseShellExecute = false, RedirectStandardOutput = true };
-                psi.EnvironmentVariables["LD_PRELOAD"] = dir + "/ptyserial.so";
-                using (Process host = Process.Start(psi))
-                {
-                    Assert.Equal("reading " + port, host.StandardOutput.ReadLine());
-                    scanner.StandardInput.WriteLine("8001234567890");
-                    Assert.Equal("8001234567890", host.StandardOutput.ReadLine());
-                    host.WaitForExit(10000);
-                }
+                DrvBarCodeReader reader = new DrvBarCodeReader(host);
+                reader.NewBarCode += (s, e) => { lock (codes) codes.Add(e.Sbuffer); };
+                reader.SP.PortName = port;
+                reader.BarCodeMode = DrvBarCodeReader.E_BarCodeReaderMode.SeriaPort;
+                reader.Enabled = true;
+                scanner.StandardInput.WriteLine("8001234567890");
+                for (int i = 0; i < 100 && codes.Count == 0; i++) Thread.Sleep(50);
+                reader.Enabled = false;
                 StopScanner(scanner);
             }
-            Directory.Delete(dir, true);
+            Assert.Equal(new[] { "8001234567890" }, codes);
         }
 
         // 001-2: CheckBarCode's modal dialog, fed with a scanned code through the dialog's reader
@@ -128,15 +123,6 @@ namespace HERO.Tests
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "HERO.sln"))) root = Path.GetDirectoryName(root);
             return root;
-        }
-
-        static void Exec(string file, string args)
-        {
-            using (Process p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false }))
-            {
-                p.WaitForExit();
-                Assert.Equal(0, p.ExitCode);
-            }
         }
 
         static Process StartScanner(string port)

@@ -19,18 +19,11 @@ namespace HERO.Tests
     /// </summary>
     public class TelbeLiaTests
     {
-        [DllImport("__Internal")]
-        static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
         static readonly string Root = FindRoot();
 
         static TelbeLiaTests()
         {
-            // Mono's SerialPort.Open sets DTR, which a pty refuses: map set_signal to the modem-line stand-in (as 007's tests)
-            string so = Path.Combine(TempDir(), "libptymodem.so");
-            Run("gcc", "-shared -fPIC -O2 -o \"" + so + "\" \"" + Path.Combine(Root, "stubs", "SerialScale", "ptymodem.c") + "\"").WaitForExit();
-            mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", so, "set_signal");
-            mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
+            PtyModemLines.Ensure();
         }
 
         static string FindRoot()

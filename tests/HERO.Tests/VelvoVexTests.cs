@@ -266,49 +266,39 @@ namespace HERO.Tests
             finally { Stop(plc); }
         }
 
-        // 011-7: OmronMasterDrv over Host Link FINS on a serial port reached as COM<n> (socat pty pair). The example runs in
-        // its own mono process with the pty modem-line stand-in preloaded (a pty refuses Mono's DTR/RTS ioctls).
+        // 011-7: OmronMasterDrv over Host Link FINS on a serial port reached as COM<n> (socat pty pair, link in the working folder)
         [Fact]
         public void OmronPlcOverHostLinkSerial()
         {
+            PtyModemLines.Ensure();
             string dir = TempDir();
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            string root = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(StandIn())));
-            string output;
-            File.WriteAllText(Path.Combine(dir, "Main.cs"), "static class M { static int Main(string[] a) { return Examples.OmronPLC.Run(a); } }");
-            Assert.Equal(0, Run("mcs", "-out:\"" + Path.Combine(dir, "omron.exe") + "\" -r:\"" + Path.Combine(bin, "VelvoVex.dll") + "\" -r:\"" + Path.Combine(bin, "SelbeBex.dll") + "\" \"" + Path.Combine(root, "examples", "OmronPLC.cs") + "\" \"" + Path.Combine(dir, "Main.cs") + "\"", dir, null, out output));
-            Assert.Equal(0, Run("gcc", "-shared -fPIC -o libptymodem.so \"" + Path.Combine(root, "stubs", "PtyModemLines", "ptymodem.c") + "\" -ldl", dir, null, out output));
-            Process socat = Start("socat", "pty,link=" + Path.Combine(dir, "COM61") + ",raw,echo=0 pty,link=" + Path.Combine(dir, "plc") + ",raw,echo=0");
+            int n = 61;
+            while (File.Exists(Path.Combine(Environment.CurrentDirectory, "COM" + n))) n++;
+            string link = Path.Combine(Environment.CurrentDirectory, "COM" + n);
+            Process socat = Start("socat", "pty,link=" + link + ",raw,echo=0 pty,link=" + Path.Combine(dir, "plc") + ",raw,echo=0");
             Process plc = null;
             try
             {
-                for (int i = 0; i < 100 && !File.Exists(Path.Combine(dir, "plc")); i++) Thread.Sleep(50);
+                for (int i = 0; i < 100 && !(File.Exists(link) && File.Exists(Path.Combine(dir, "plc"))); i++) Thread.Sleep(50);
                 plc = Start("python3", "\"" + StandIn() + "\" serial " + Path.Combine(dir, "plc"));
                 Assert.Equal("ready", plc.StandardOutput.ReadLine());
-                Assert.Equal(0, Run("mono", "omron.exe serial 61 20 5", dir, bin, out output));
-                Assert.Contains("CJ2M-CPU31 (CS_CJ, FINS)", output);
-                Assert.Contains("DM24 = 1004", output);
+                OmronMasterDrv drv = new OmronMasterDrv();
+                Assert.True(drv.OpenConnection(n));
+                Assert.Equal("CJ2M-CPU31", drv.PLCModel.PLCModelFullString);
+                MemoryWordList words = new MemoryWordList();
+                for (int i = 0; i < 5; i++) words.Add(new MemoryWord(1000 + i));
+                Assert.Equal(E_MessageResult.Ok, drv.WriteArea(new OmronWriteAreaArgs(E_PLCAreaType.DM, 20, words)).eResult);
+                OmronReadAreaResult read = drv.ReadArea(new OmronReadAreaArgs(E_PLCAreaType.DM, 20, 5));
+                Assert.Equal(E_MessageResult.Ok, read.eResult);
+                Assert.Equal(1004, read.WordList[4].NumericValue);
+                drv.CloseConnection();
             }
             finally
             {
                 if (plc != null) Stop(plc);
                 Stop(socat);
+                File.Delete(link);
             }
-        }
-
-        /// <summary>Runs a tool in a folder to its end (mono with the pty stand-in preloaded and the test's assemblies).</summary>
-        static int Run(string file, string args, string dir, string monoPath, out string output)
-        {
-            ProcessStartInfo psi = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir };
-            if (monoPath != null)
-            {
-                psi.EnvironmentVariables["MONO_PATH"] = monoPath;
-                psi.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(dir, "libptymodem.so");
-            }
-            Process p = Process.Start(psi);
-            output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit(60000);
-            return p.ExitCode;
         }
 
         // 011-1: the connection dialog opens (non-modally under Xvfb), lists the ports and saves Connection.xml

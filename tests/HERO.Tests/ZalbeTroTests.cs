@@ -27,18 +27,9 @@ namespace HERO.Tests
             readonly Process _Socat, _Scale;
             public readonly string PortName;
 
-            [DllImport("__Internal")]
-            static extern void mono_dllmap_insert(IntPtr assembly, string dll, string func, string tdll, string tfunc);
-
             static ScalePty()
             {
-                // Mono's SerialPort.Open sets DTR, which fails on a pty: map set_signal to stubs/SerialScale/ptymodem.c
-                string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-                Directory.CreateDirectory(dir);
-                string so = Path.Combine(dir, "libptymodem.so");
-                Run("gcc", "-shared -fPIC -O2 -o \"" + so + "\" \"" + Path.Combine(Stubs, "ptymodem.c") + "\"").WaitForExit();
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", so, "set_signal");
-                mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", null, "libMonoPosixHelper.so", null);
+                PtyModemLines.Ensure();
             }
 
             static string FindStubs()
