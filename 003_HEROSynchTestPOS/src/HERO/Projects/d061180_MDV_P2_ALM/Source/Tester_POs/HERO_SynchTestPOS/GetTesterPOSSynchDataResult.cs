@@ -122,12 +122,12 @@ namespace HERO_SynchTestPOS
                 {
                     switch (pReadAreaResult.CommunicationType)
                     {
-                        case E_SaetAecCommunicationType.Modbus:
+                        case E_SaetAecCommunicationType.AEC_ModBus:
                             {
                                 ret=FromMemoryWordList(pReadAreaResult.WordList);
                             }
                             break;
-                        case E_SaetAecCommunicationType.Saet:
+                        case E_SaetAecCommunicationType.SAET_MPUSB:
                             {
                                 ret=FromMPUSBByteArray(pReadAreaResult.SaetResult);
                             }

@@ -17,5 +17,6 @@ namespace HERO_SynchTestPOS
         RunTimeError,
         ConnectionError,
         DataEmpty,
+        DataReadSuccessfully = Ok,
     }
 }

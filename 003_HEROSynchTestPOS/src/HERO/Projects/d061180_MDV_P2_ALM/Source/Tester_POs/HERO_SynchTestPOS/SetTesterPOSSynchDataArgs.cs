@@ -105,5 +105,20 @@ namespace HERO_SynchTestPOS
         }
 
         #endregion
+
+        public int ModBusStartingAddress
+        {
+            get { return 0x148; }
+        }
+
+        public int ModBusNOfWords
+        {
+            get { return 5; }
+        }
+
+        public int ModBusAECVStartingAddress
+        {
+            get { return 0x148; }
+        }
     }
 }

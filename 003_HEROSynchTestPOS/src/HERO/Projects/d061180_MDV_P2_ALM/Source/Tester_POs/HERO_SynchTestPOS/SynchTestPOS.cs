@@ -171,21 +171,22 @@ namespace HERO_SynchTestPOS
             {
                 if (pBoardIndex < _Drv.BoardVersion.Boards.Count)
                 {
-                    double val = 0;
-                    if (_Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.MasterAec ||
-                        _Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SlaveAec)
+                    Version val = null;
+                    if (_Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.MSM01 ||
+                        _Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SMSW03)
                     {
-                        val = double.Parse(_Drv.BoardVersion.Boards[pBoardIndex].GetVersionString(), System.Globalization.CultureInfo.InvariantCulture);
-                        if (val >= 1.9)
+                        val = new Version(_Drv.BoardVersion.Boards[pBoardIndex].GetVersionString());
+                        if (val >= new Version(1, 9))
                             ret = true;
                         else
                             ret = false;
                     }
-                    else if (_Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.MasterAV3001 ||
-                             _Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SlaveAV3001)
+                    else if (_Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SAET_ARC1216V ||
+                             _Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SAET_EUR16V ||
+                             _Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SAET_PCPPumpDriver)
                     {
-                        val = double.Parse(_Drv.BoardVersion.Boards[pBoardIndex].GetVersionString(), System.Globalization.CultureInfo.InvariantCulture);
-                        if (val >= 2)
+                        val = new Version(_Drv.BoardVersion.Boards[pBoardIndex].GetVersionString());
+                        if (val >= new Version(2, 0))
                             ret = true;
                         else
                             ret = false;
