@@ -30,7 +30,7 @@ namespace HERO_SynchTestPOS
                 {
 
                     this.Add(new TesterPOSSynchData(i,this));
-                    res = this[i].Load();
+                    res = !System.IO.File.Exists(this[i].XmlFullFileName) || this[i].Load();
                 }
 
             }

@@ -171,12 +171,12 @@ namespace HERO_SynchTestPOS
             {
                 if (pBoardIndex < _Drv.BoardVersion.Boards.Count)
                 {
-                    Version val = null;
+                    double val = 0;
                     if (_Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.MSM01 ||
                         _Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SMSW03)
                     {
-                        val = new Version(_Drv.BoardVersion.Boards[pBoardIndex].GetVersionString());
-                        if (val >= new Version(1, 9))
+                        val = double.Parse(_Drv.BoardVersion.Boards[pBoardIndex].GetVersionString(), System.Globalization.CultureInfo.InvariantCulture);
+                        if (val >= 1.9)
                             ret = true;
                         else
                             ret = false;
@@ -185,8 +185,8 @@ namespace HERO_SynchTestPOS
                              _Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SAET_EUR16V ||
                              _Drv.BoardVersion.Boards[pBoardIndex].BoardType == E_SaetAecBoardType.SAET_PCPPumpDriver)
                     {
-                        val = new Version(_Drv.BoardVersion.Boards[pBoardIndex].GetVersionString());
-                        if (val >= new Version(2, 0))
+                        val = double.Parse(_Drv.BoardVersion.Boards[pBoardIndex].GetVersionString(), System.Globalization.CultureInfo.InvariantCulture);
+                        if (val >= 2)
                             ret = true;
                         else
                             ret = false;
