@@ -1,8 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Text;
+using System.Threading.Tasks;
 using HERO_SynchTestPOS;
 using Xunit;
 
@@ -13,17 +12,17 @@ namespace HERO.Tests
         // OpenConnection's autodetect saves the ports it found in TelbeLia's user settings (user.config under
         // $XDG_DATA_HOME, a path Mono fixes at a process's first settings access): each job runs in a child process
         // (Mono's csharp shell) whose XDG folders, registry and working folder are in the test's temp folder.
-        // The script plugs the stand-in boards (stubs/PumpBoard) on "USB": board 0 answers board index 0, board 1
-        // index 1; a firmware "n.r" is written at SAET byte 326/327, the licence area at 328 (10 bytes).
+        // The script plugs the stand-in SAET boards (stubs/PumpBoard) on "USB" with a board index, a firmware n.r and
+        // the licence area (SAET byte 328, 10 bytes: canisters, dispenser type, 8-byte serial number).
         static string RunJob(string dir, string boards, string job)
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory, script = Path.Combine(dir, "job.cs");
             File.WriteAllText(script,
                 "using HERO_MPUSBDrv; using HERO_SynchTestPOS;\n" +
                 "Action<int, int, int, int, int, string> Plug = (index, version, release, canisters, type, serial) => {\n" +
-                "  PumpBoard b = new PumpBoard(); b.Memory[254] = (byte)index; b.Memory[326] = (byte)version; b.Memory[327] = (byte)release;\n" +
-                "  b.Memory[328] = (byte)canisters; b.Memory[329] = (byte)type; System.Text.Encoding.ASCII.GetBytes(serial).CopyTo(b.Memory, 330);\n" +
-                "  PumpBoard.Usb.Add(b); };\n" + boards +
+                "  PumpBoard b = new PumpBoard(index) { FirmwareVersion = (byte)version, FirmwareRelease = (byte)release };\n" +
+                "  byte[] area = new byte[10]; area[0] = (byte)canisters; area[1] = (byte)type; System.Text.Encoding.ASCII.GetBytes(serial).CopyTo(area, 2);\n" +
+                "  b.WriteBytes(328, area); PumpBoard.Usb.Add(b); };\n" + boards +
                 "SynchTestPOS s = new SynchTestPOS(32, @\"" + dir + "\");\n" +
                 "Console.WriteLine(\"open \" + s.OpenConnection());\n" + job +
                 "Console.WriteLine(\"dispose \" + s.Dispose());\n");
@@ -33,11 +32,12 @@ namespace HERO.Tests
             psi.EnvironmentVariables["MONO_PATH"] = bin;
             psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "registry");
             psi.EnvironmentVariables["XDG_DATA_HOME"] = psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(dir, "home");
+            psi.EnvironmentVariables.Remove("DISPLAY"); // an error's MessageBox then throws instead of waiting for a click
             using (Process p = Process.Start(psi))
             {
-                string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
-                Assert.True(p.WaitForExit(60000));
-                return output.Replace("\r", "");
+                Task<string> output = p.StandardOutput.ReadToEndAsync(), error = p.StandardError.ReadToEndAsync();
+                if (!p.WaitForExit(60000)) p.Kill();
+                return (output.Result + error.Result).Replace("\r", "");
             }
         }
 
@@ -73,8 +73,8 @@ namespace HERO.Tests
                 "for (int i = 0; i < 2; i++) { s.DataList[i].CanistersNumber = 32; s.DataList[i].DispenserType = 7; s.DataList[i].SerialNumber = \"00042817\"; }\n" +
                 "List<E_ReadWriteResult> r = s.Write();\n" +
                 "Console.WriteLine(\"write \" + (r[0] == E_ReadWriteResult.Ok) + \" \" + r[1]);\n" +
-                "Console.WriteLine(\"board0 \" + BitConverter.ToString(PumpBoard.Usb[0].Memory, 328, 10) + \" \" + (PumpBoard.Usb[0].EEPromSaves > 0));\n" +
-                "Console.WriteLine(\"board1 \" + BitConverter.ToString(PumpBoard.Usb[1].Memory, 328, 10));\n");
+                "Console.WriteLine(\"board0 \" + BitConverter.ToString(PumpBoard.Usb[0].ReadBytes(328, 10)) + \" \" + (PumpBoard.Usb[0].EEPromSaves > 0));\n" +
+                "Console.WriteLine(\"board1 \" + BitConverter.ToString(PumpBoard.Usb[1].ReadBytes(328, 10)));\n");
             Assert.Equal("open True\nwrite True NotSupported\n" +
                 "board0 20-07-30-30-30-34-32-38-31-37 True\nboard1 00-00-00-00-00-00-00-00-00-00\ndispose True\n", output);
             SynchDataList saved = new SynchDataList(true, 32, dir);

@@ -122,12 +122,12 @@ namespace HERO_SynchTestPOS
                 {
                     switch (pReadAreaResult.CommunicationType)
                     {
-                        case E_SaetAecCommunicationType.AEC_ModBus:
+                        case E_SaetAecCommunicationType.Modbus:
                             {
                                 ret=FromMemoryWordList(pReadAreaResult.WordList);
                             }
                             break;
-                        case E_SaetAecCommunicationType.SAET_MPUSB:
+                        case E_SaetAecCommunicationType.Saet:
                             {
                                 ret=FromMPUSBByteArray(pReadAreaResult.SaetResult);
                             }
