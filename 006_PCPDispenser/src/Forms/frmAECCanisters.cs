@@ -1,17 +1,25 @@
+#region Using directives
+
 using System;
-using System.Windows.Forms;
+
+#endregion
 
 namespace TelbeLia
 {
     /// <summary>
-    /// Dialogo: canister del dispenser. Il file originale manca; qui solo il costruttore che i chiamanti usano
-    /// (il dialogo vero è compito di un'altra issue).
+    /// Canister del dispenser (AECDispenser.ShowCanisters). Il file originale manca: stessi argomenti di frmAdvCanisters
+    /// (driver, modifica del codice colorante permessa), di cui è la forma più semplice: circuiti, uscite esterne e
+    /// soglie multicanister, salvati da frmAdvCanisters.
     /// </summary>
-    public class frmAECCanisters : Form
+    public class frmAECCanisters : frmAdvCanisters
     {
-        public frmAECCanisters(AECDispenser pDrv, bool pAllowEditCode)
+        #region Constructor
+        public frmAECCanisters(AECDispenser pDrv, Boolean pAllowEditCode)
+            : base(pDrv, pAllowEditCode)
         {
-            Text = "frmAECCanisters";
+            this.Name = "frmAECCanisters";
+            this.Text = "Canisters";
         }
+        #endregion
     }
 }

@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using HERO_MPUSBDrv;
+using TelbeLia;
+
+namespace Examples
+{
+    /// <summary>
+    /// The host's part for the 006 dialogs: opens AECDispenser on the pump board stand-in (stubs/PumpBoard, "plugged" on
+    /// USB in this process) and shows one dialog through the driver's call, as the host does. Run under Xvfb.
+    /// Args: Settings | DedicatedPumpBoostTime | AdvCanisters | ServiceWindow | ManualCommands | Canisters [data folder]
+    /// (DedicatedPumpBoostTime and AdvCanisters are opened by FrmSettings' buttons, pressed here once FrmSettings shows).
+    /// </summary>
+    public static class AECDialogs
+    {
+        public static int Run(string[] args)
+        {
+            string dialog = args.Length > 0 ? args[0] : "Settings";
+            string dir = args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+
+            PumpBoard board = new PumpBoard();
+            board.Memory[324] = 15;     // hardware 15.1 (EUR16V), firmware 2.0
+            board.Memory[325] = 1;
+            board.Memory[326] = 2;
+            PumpBoard.Usb.Add(board);
+            AECDispenser drv = new AECDispenser();
+            drv.DataPath = dir;
+            if (!drv.OpenConnection(-PumpBoard.Usb.Count, false))
+            {
+                Console.WriteLine("dispenser not connected");
+                return 1;
+            }
+            Console.WriteLine("connected: " + drv.BoardVersion.BoardType + ", " + drv.Canisters.Count + " canisters, data in " + dir);
+
+            string button = dialog == "DedicatedPumpBoostTime" ? "btnDedicatedPump" : dialog == "AdvCanisters" ? "btnAdvancedCanisters" : null;
+            Timer press = new Timer { Interval = 500 };
+            press.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f is FrmSettings)
+                    {
+                        press.Stop();
+                        Control b = f.Controls.Find(button, true)[0];
+                        for (Control p = b.Parent; p != null; p = p.Parent)
+                            if (p is TabPage) ((TabControl)p.Parent).SelectedTab = (TabPage)p;     // a button on a hidden tab does not click
+                        ((Button)b).PerformClick();
+                        return;
+                    }
+            };
+            if (button != null) press.Start();
+
+            switch (dialog)
+            {
+                case "ServiceWindow": drv.ShowAdvancedSettings(true); break;
+                case "ManualCommands": drv.ShowManualCommands(); break;
+                case "Canisters": drv.ShowCanisters(); break;
+                default: drv.ShowSettings(); break;
+            }
+            press.Stop();
+
+            Console.WriteLine("settings file: " + drv.Settings.GetXmlFullFileName + (File.Exists(drv.Settings.GetXmlFullFileName) ? "" : " (not saved)"));
+            Console.WriteLine("board: default boost " + BitConverter.ToUInt16(board.Memory, 92) + " ms, pump 1 boost " + BitConverter.ToUInt16(board.Memory, 94)
+                + " ms, manual control word 0x" + board.Memory[0x80].ToString("X2"));
+            drv.CloseConnection();
+            return 0;
+        }
+    }
+}
