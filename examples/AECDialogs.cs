@@ -20,14 +20,10 @@ namespace Examples
             string dir = args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
 
-            PumpBoard board = new PumpBoard();
-            board.Memory[324] = 15;     // hardware 15.1 (EUR16V), firmware 2.0
-            board.Memory[325] = 1;
-            board.Memory[326] = 2;
+            PumpBoard board = new PumpBoard();     // SAET EUR16V: gravimetric, external outputs, elevator encoder
             PumpBoard.Usb.Add(board);
             AECDispenser drv = new AECDispenser();
-            drv.DataPath = dir;
-            if (!drv.OpenConnection(-PumpBoard.Usb.Count, false))
+            if (!drv.OpenConnection(-PumpBoard.Usb.Count, false, dir))
             {
                 Console.WriteLine("dispenser not connected");
                 return 1;
@@ -61,8 +57,8 @@ namespace Examples
             press.Stop();
 
             Console.WriteLine("settings file: " + drv.Settings.GetXmlFullFileName + (File.Exists(drv.Settings.GetXmlFullFileName) ? "" : " (not saved)"));
-            Console.WriteLine("board: default boost " + BitConverter.ToUInt16(board.Memory, 92) + " ms, pump 1 boost " + BitConverter.ToUInt16(board.Memory, 94)
-                + " ms, manual control word 0x" + board.Memory[0x80].ToString("X2"));
+            Console.WriteLine("board: cup time-out " + board.GetSaetInt(0xF8, 2) + " ms, pump 1 boost " + board.GetSaetInt(94, 2)
+                + " ms, manual control word 0x" + board.GetSaetInt(0x80, 1).ToString("X2"));
             drv.CloseConnection();
             return 0;
         }

@@ -648,7 +648,7 @@ namespace TelbeLia
         {
             try
             {
-                if (!_Loading)
+                if (!_Loading && !this.Disposing) // Mono: the grid removes its rows when the form is disposed
                 {
                     _NeedToSaveExtOutputs = true;
                     for (int i = e.RowIndex + e.RowCount - 1; i >= e.RowIndex; i--)

@@ -438,7 +438,6 @@ namespace TelbeLia
         /// <summary>
         /// Get or set a pumps boost time list.
         /// </summary>
-        [XmlIgnore]
         public int[] PumpBoostTime
         {
             get
