@@ -22,7 +22,7 @@ namespace Examples
 
             PumpBoard board = new PumpBoard();     // SAET EUR16V: gravimetric, external outputs, elevator encoder
             PumpBoard.Usb.Add(board);
-            AECDispenser drv = new AECDispenser();
+            TelbeLia.AECDispenser drv = new TelbeLia.AECDispenser();    // (Examples.AECDispenser is the driver example)
             if (!drv.OpenConnection(-PumpBoard.Usb.Count, false, dir))
             {
                 Console.WriteLine("dispenser not connected");

@@ -11,10 +11,15 @@ using Xunit;
 
 namespace HERO.Tests
 {
+    /// <summary>Dialog tests run alone, after the others: another test's form would be on top (and some close the first open form).</summary>
+    [CollectionDefinition("Dialogs", DisableParallelization = true)]
+    public class TelbeLiaDialogsCollection { }
+
     /// <summary>
     /// 006 dialogs, each opened through the driver's call (modal) on the USB board stand-in: a timer does the user's
     /// part on the dialog on top, one step per tick, and closes whatever is left open after a deadline.
     /// </summary>
+    [Collection("Dialogs")]
     public class TelbeLiaDialogsTests
     {
         static AECDispenser Open(out PumpBoard pBoard)
@@ -22,12 +27,9 @@ namespace HERO.Tests
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             pBoard = new PumpBoard();
+            PumpBoard.Usb.Add(pBoard);
             AECDispenser drv = new AECDispenser();
-            lock (PumpBoard.Usb)    // other tests re-plug the USB boards: the driver takes its board when it connects
-            {
-                PumpBoard.Usb.Add(pBoard);
-                Assert.True(drv.OpenConnection(-PumpBoard.Usb.Count, false, dir));
-            }
+            Assert.True(drv.OpenConnection(-PumpBoard.Usb.Count, false, dir));
             return drv;
         }
 
@@ -42,7 +44,7 @@ namespace HERO.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    Form[] open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray();
+                    Form[] open = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !f.InvokeRequired).ToArray();
                     if (failed != null || clock.ElapsedMilliseconds > 20000)
                         for (int i = open.Length - 1; i >= 0; i--) open[i].Close();
                     else if (step < pSteps.Length && open.Length > 0)
