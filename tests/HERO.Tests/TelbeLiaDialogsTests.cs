@@ -45,8 +45,12 @@ namespace HERO.Tests
                 timer.Tick += (s, e) =>
                 {
                     Form[] open = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !f.InvokeRequired).ToArray();
-                    if (failed != null || clock.ElapsedMilliseconds > 20000)
-                        for (int i = open.Length - 1; i >= 0; i--) open[i].Close();
+                    if (open.Length > 0 && (failed != null || clock.ElapsedMilliseconds > 20000))
+                    {
+                        Form top = open[open.Length - 1];       // a "Save data?" box is answered No, any other form closed
+                        Button no = top.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "No");
+                        top.BeginInvoke(no != null ? (Action)no.PerformClick : top.Close);
+                    }
                     else if (step < pSteps.Length && open.Length > 0)
                     {
                         try { if (pSteps[step](open[open.Length - 1])) step++; }
