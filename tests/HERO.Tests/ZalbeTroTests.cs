@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Xml.Serialization;
 using HERO_UnitText;
