@@ -56,7 +56,7 @@ namespace TelbeLia
                 try
                 {
                     if (_Settings != null)
-                        return _Settings.DispensingType;
+                        return (E_DispensingType)_Settings.DispensingType;
                     else
                     return _DefaultDispensingType;
                 }
@@ -148,7 +148,7 @@ namespace TelbeLia
             }// end of DemoMode get
             set
             {
-                _Drv.DemoMode = true;
+                _Drv.DemoMode = value;
             }// end of DemoMode set
         }// end of DemoMode property
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using SelbeBex.BaseClasses;
 using VelvoVex;
 using ZalbeTro;
 
@@ -83,7 +82,7 @@ namespace TelbeLia
         {
             get
             {
-                return _Parent.DataPath + "\\Settings" + "\\AECSettings.xml";
+                return Path.Combine(_Parent.DataPath, "Settings", "AECSettings.xml");
             }
         }
         /// <summary>
@@ -166,7 +165,7 @@ namespace TelbeLia
         {
             get
             {
-                return _Parent.DataPath + "\\Settings" + "\\Scales";
+                return Path.Combine(_Parent.DataPath ?? "", "Settings", "Scales");
             }
         }
         /// <summary>
@@ -439,7 +438,6 @@ namespace TelbeLia
         /// <summary>
         /// Get or set a pumps boost time list.
         /// </summary>
-        [XmlIgnore]
         public int[] PumpBoostTime
         {
             get
@@ -722,9 +720,9 @@ namespace TelbeLia
             {
                 if (_Parent != null && GetXmlFullFileName != "")
                 {
-                    if (!Directory.Exists(_Parent.DataPath + "\\Settings"))
+                    if (!Directory.Exists(Path.Combine(_Parent.DataPath, "Settings")))
                     {
-                        Directory.CreateDirectory(_Parent.DataPath + "\\Settings");
+                        Directory.CreateDirectory(Path.Combine(_Parent.DataPath, "Settings"));
                     }
                     XmlSerializer lsXmlSerializer = new XmlSerializer(typeof(AECSettings));
                     System.IO.TextWriter ltextWriter = new StreamWriter(GetXmlFullFileName);

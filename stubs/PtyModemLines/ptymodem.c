@@ -2,8 +2,8 @@
  * Stand-in for the modem lines (DTR/RTS) of a serial port when the port is a pseudo-terminal (not the
  * product's code). Mono's SerialPort.Open sets DTR/RTS through MonoPosixHelper's set_signal, which fails
  * with "Inappropriate ioctl for device" on a Linux pty (ENOTTY; Mono only lets EINVAL through). This is
- * Mono's set_signal with ENOTTY let through as well. The tests build it with gcc and map
- * MonoPosixHelper:set_signal to it (mono_dllmap_insert) before the driver opens COM<n>.
+ * Mono's set_signal with ENOTTY let through as well. PtyModemLines.cs beside it builds it with gcc and maps
+ * MonoPosixHelper:set_signal to it (mono_dllmap_insert) before a driver opens COM<n>.
  */
 #include <errno.h>
 #include <sys/ioctl.h>
