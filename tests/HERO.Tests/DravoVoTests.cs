@@ -94,6 +94,7 @@ namespace HERO.Tests
             Directory.CreateDirectory(Path.Combine(_Data, "Translation"));
             Directory.CreateDirectory(Path.Combine(_Data, "TWITmp"));
             Directory.CreateDirectory(Path.Combine(_Data, "MAIN", "AppData"));
+            Directory.CreateDirectory(Path.Combine(_Data, "Driver", "ARCHI", "Settings"));
             File.WriteAllText(Path.Combine(_Data, "Translation", "TintWiseLanguageCodes.txt"),
                 "Name\tNativeName\tEnglishName\tDisplayName\tTintWiseName\nen-GB\tEnglish\tEnglish\tEnglish\tEnglish\n");
             File.WriteAllText(HEROPathIni, "[Settings]\r\nLanguage=English\r\neMachineType=0\r\n");   // an Archimede
@@ -273,6 +274,13 @@ namespace HERO.Tests
         {
             NewMachine(pRoot);
             File.WriteAllText(HEROPathIni, "[Settings]\r\nLanguage=English\r\n");
+            // one SAET board on USB (006's stand-in) with its licence area: 24 canisters, dispenser type 5, serial 12345678
+            HERO_MPUSBDrv.PumpBoard board = new HERO_MPUSBDrv.PumpBoard(0) { FirmwareVersion = 2, FirmwareRelease = 3 };
+            byte[] area = new byte[10] { 24, 5, 0, 0, 0, 0, 0, 0, 0, 0 };
+            System.Text.Encoding.ASCII.GetBytes("12345678").CopyTo(area, 2);
+            board.WriteBytes(328, area);
+            HERO_MPUSBDrv.PumpBoard.Usb.Add(board);
+            int shownMatricola = 0;
             using (System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 200 })
             {
                 t.Tick += (o, e) =>
@@ -280,20 +288,22 @@ namespace HERO.Tests
                     frmDispenserInfo f = Application.OpenForms.OfType<frmDispenserInfo>().FirstOrDefault();
                     if (f == null) { return; }
                     t.Stop();
-                    ((ComboBox)f.Controls["cmbDispenserFamily"]).SelectedItem = DravoVo.E_TintWiseDispenserFamily.Newton;
-                    ((NumericUpDown)f.Controls["nudMatricola"]).Value = 815;
+                    shownMatricola = (int)((NumericUpDown)f.Controls["nudMatricola"]).Value;
                     ((Button)f.Controls["btnOk"]).PerformClick();
                 };
                 t.Start();
                 Start();
             }
             Assert.False(_Starter._ShuttingDown);
-            Assert.Equal(DravoVo.E_TintWiseDispenserFamily.Newton, _Starter.Settings.Instances[0].DispenserFamily);
-            Assert.Equal(815, _Starter.Settings.Instances[0].Matricola);
-            Assert.Equal("1", INIFile.ReadINIValue(HEROPathIni, "Settings", "eMachineType", ""));
-            string log = File.ReadAllText(DispenserLog);
-            Assert.Contains("OpenDispenserInfoPage", log);
-            Assert.Contains("LoadLicenseDataFromBoard: Connection failed", log);
+            InstanceSettings instance = _Starter.Settings.Instances[0];
+            Assert.Equal(12345678, shownMatricola);
+            Assert.Equal(E_TintWisePosSubID.PROF_NMPI100, instance.DispenserType);
+            Assert.Equal(24, instance.DispenserCanisters);
+            Assert.Equal(DravoVo.E_TintWiseDispenserFamily.Archimede, instance.DispenserFamily);
+            Assert.Equal("0", INIFile.ReadINIValue(HEROPathIni, "Settings", "eMachineType", ""));
+            Assert.Equal("24", INIFile.ReadINIValue(HEROPath.TintWiseARCHIDriverINIConfigurationPath, "Parameters", "NumberOfCircuits", ""));
+            Assert.Equal("0", INIFile.ReadINIValue(HEROPath.TintWiseARCHIDriverINIConfigurationPath, "Parameters", "IsEureka", ""));
+            Assert.Contains("OpenDispenserInfoPage", File.ReadAllText(DispenserLog));
         }
 
         /// <summary>the tinting database TestDB with its update information (UpdateData/Update.xml) on the server pUrl</summary>
