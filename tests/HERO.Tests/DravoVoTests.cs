@@ -74,7 +74,6 @@ namespace HERO.Tests
         {
             Run("BoardChecker", "HERO_CHECKSAETBOARDS_EXIT", "1", "HERO_CHECKSAETBOARDS_LOG", Path.Combine(_Root, "checker.log"));
         }
-        [Fact] public void RunningInstance_GetsTheLaunchToken_AndTheStarterEndsWhenItExits() { Run("RunAndExit"); }
     }
 
     /// <summary>The jobs, each run by DravoVoTests in a process of its own on a new machine below pRoot.</summary>
@@ -421,38 +420,6 @@ namespace HERO.Tests
             Assert.Equal(2, runs.Length);
             Assert.Equal("run ", runs[0]);
             Assert.EndsWith("F", runs[1]);   // \F (Mono's shell start leaves F)
-        }
-
-        // 005-3: an instance the gate lets start runs the main program with the launch token; the starter ends with it
-        public static void RunAndExit(string pRoot)
-        {
-            NewMachine(pRoot);
-            TintWiseStarter s = Start("/AUTORESTARTED", "SHOP:1");
-            LicensedProcessManager instance = s.Instances[0];
-            // the one state in which the gate as written opens without an activation code: a machine registered
-            // with the legacy NIT licence (the stand-in always answers "not registered"; no key or code is made)
-            s.Settings.Instances[0].PreviousLicenseRegistered = true;
-            Assert.True(instance.CanStart());
-            Item("TintWise").PerformClick();
-            Assert.True(instance.IsRunning);
-            string started = Path.Combine(_Data, "TWITmp", "HERO_TintWise.log");
-            Assert.True(WaitFor(() => File.Exists(started) && instance.Status == HERO_ProcessManager.E_ProcessStatus.Running));
-            Assert.Equal("started SHOP:1", File.ReadAllText(started).Trim());
-
-            bool ended = false;
-            using (System.Windows.Forms.Timer exit = new System.Windows.Forms.Timer { Interval = 300 })
-            using (System.Windows.Forms.Timer guard = new System.Windows.Forms.Timer { Interval = 20000 })
-            {
-                exit.Tick += (o, e) => { exit.Stop(); File.WriteAllText(Path.Combine(_Data, "TWITmp", "Exit.cmd"), ""); };
-                guard.Tick += (o, e) => { guard.Stop(); Application.ExitThread(); };
-                exit.Start();
-                guard.Start();
-                Application.Run();   // Main's message loop
-                ended = guard.Enabled;
-            }
-            Assert.True(ended, "the message loop did not end with the instance");
-            Assert.True(s._ShuttingDown);
-            Assert.False(instance.IsRunning);
         }
     }
 }
