@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -301,26 +302,31 @@ namespace HERO.Tests
             }
         }
 
-        // 011-1: the connection dialog opens (non-modally under Xvfb), lists the ports and saves Connection.xml
+        // 011-1: the connection dialog opens from VDispenser.ShowConnectionSettings (under Xvfb), lists the ports and saves Connection.xml
         [Fact]
         public void ConnectionDialogSavesConnectionSettings()
         {
             string dir = TempDir();
             DataDispenser drv = Dispenser(dir, 1);
             drv.ConnectionSettings.XmlPath = Path.Combine(dir, "Connection");
-            frmConnectionSettingsArgs args = new frmConnectionSettingsArgs(drv);
-            using (frmConnectionSettings frm = new frmConnectionSettings(args))
+            int ports = -1;
+            using (System.Windows.Forms.Timer user = new System.Windows.Forms.Timer { Interval = 200 })
             {
-                frm.Show();
-                Application.DoEvents();
-                ComboBox ports = (ComboBox)frm.Controls.Find("cboSerialPort", true)[0];
-                Assert.Equal(System.IO.Ports.SerialPort.GetPortNames().Length, ports.Items.Count);
-                ports.Text = "COM7";
-                ((Button)frm.Controls.Find("btnSave", true)[0]).PerformClick();
-                Application.DoEvents();
-                Assert.Equal(DialogResult.OK, frm.DialogResult);
-                frm.Close();
+                user.Tick += (o, e) =>
+                {
+                    Form frm = Application.OpenForms.OfType<frmConnectionSettings>().FirstOrDefault(f => f.Visible);
+                    if (frm == null) return;
+                    user.Stop();
+                    ComboBox port = (ComboBox)frm.Controls.Find("cboSerialPort", true)[0];
+                    ports = port.Items.Count;
+                    port.Text = "COM7";
+                    ((Button)frm.Controls.Find("btnSave", true)[0]).PerformClick();
+                    if (frm.Visible) frm.Close();
+                };
+                user.Start();
+                Assert.Equal(DialogResult.OK, drv.ShowConnectionSettings());
             }
+            Assert.Equal(System.IO.Ports.SerialPort.GetPortNames().Length, ports);
             VConnectionSettings saved = new VConnectionSettings(Path.Combine(dir, "Connection"));
             Assert.True(saved.Load());
             Assert.Equal(7, saved.ComPortNumber);
