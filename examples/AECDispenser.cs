@@ -27,6 +27,7 @@ namespace Examples
             ModBusSlave slave = null;
             if (modBus)
             {
+                PtyModemLines.Ensure();
                 port = int.Parse(args[1]);
                 slave = new ModBusSlave(args[2], PumpBoard.ModBus());
             }

@@ -14,6 +14,7 @@ namespace Examples
         public static int Run(string[] args)
         {
             if (args.Length < 1) { Console.WriteLine("Usage: BarcodeRead <port> [seconds]"); return 1; }
+            PtyModemLines.Ensure();
             using (Form host = new Form())
             {
                 DrvBarCodeReader reader = new DrvBarCodeReader(host);

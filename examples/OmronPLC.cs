@@ -20,7 +20,11 @@ namespace Examples
             int count = args.Length > 3 ? int.Parse(args[3]) : 8;
 
             OmronMasterDrv drv = new OmronMasterDrv();
-            if (!serial)
+            if (serial)
+            {
+                PtyModemLines.Ensure();
+            }
+            else
             {
                 drv.PortType = E_OmronCommunicationPortType.EthernetUDP;
                 drv.SocketSettings.ServerIPAddressString = ip;

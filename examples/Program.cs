@@ -19,7 +19,6 @@ namespace Examples
                 Console.WriteLine("Examples: " + string.Join(", ", examples.Select(t => t.Name)));
                 return 1;
             }
-            PtyModemLines.Ensure();
             object result = example.GetMethod("Run").Invoke(null, new object[] { args.Skip(1).ToArray() });
             return result is int ? (int)result : 0;
         }

@@ -15,6 +15,7 @@ namespace Examples
     {
         public static int Run(string[] args)
         {
+            PtyModemLines.Ensure();
             SerialScalePluginSelector selector = new SerialScalePluginSelector();
             selector.SetSelectedScale(selector.GetAvailableScales().First(p => p.Scale.ScaleCode == "SerialScale"), true);
             selector.SerialScaleSettings.PortName = args.Length > 0 ? args[0] : "COM1";
