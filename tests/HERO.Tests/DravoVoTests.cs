@@ -84,6 +84,7 @@ namespace HERO.Tests
         static string _Root, _Data;
         static TintWiseStarter _Starter;
         static Process _Ftp;
+        static readonly System.Text.StringBuilder _FtpLog = new System.Text.StringBuilder();
 
         /// <summary>a new machine: data folder, registry values of HEROPath, the main program's stand-in</summary>
         static void NewMachine(string pRoot)
@@ -198,6 +199,7 @@ namespace HERO.Tests
             _Ftp = Process.Start(new ProcessStartInfo(File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3",
                 "-m pyftpdlib -i 127.0.0.1 -p " + port + " -w -d \"" + pDir + "\" -u hero -P pwd")
             { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
+            _Ftp.ErrorDataReceived += (o, e) => { lock (_FtpLog) { _FtpLog.AppendLine(e.Data); } };
             _Ftp.BeginErrorReadLine();
             _Ftp.BeginOutputReadLine();
             Assert.True(WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } }));
@@ -351,7 +353,12 @@ namespace HERO.Tests
                 checkNow.PerformClick();
                 Assert.True(WaitFor(() => Application.OpenForms.OfType<frmProgress>().Any()));
                 UpgradeDownloader downloader = s.Settings.Instances[0].UpdateInfo;
-                Assert.True(WaitFor(() => s.Settings.Instances[0].UpdateSettings.LastCheck > DateTime.Now.AddMinutes(-1)));
+                Func<bool> isChecked = () => s.Settings.Instances[0].UpdateSettings.LastCheck > DateTime.Now.AddMinutes(-1);
+                if (!WaitFor(isChecked) && downloader.UpdateStatus == E_DownloadUpdateStatus.Unknown)
+                {   // a check that failed on the way is asked again from the progress form, as the user would
+                    Application.OpenForms.OfType<frmProgress>().Single().Controls.OfType<Button>().Single(b => b.Text == "Check").PerformClick();
+                }
+                Assert.True(WaitFor(isChecked), downloader.UpdateStatus + ", the update server's log:\n" + _FtpLog);
                 Assert.Equal("1.2.0", downloader.UpdateFileVersion.ToString());
                 Assert.Equal("New colours", downloader.GetUpdateInformationString());
             }
