@@ -15,6 +15,7 @@ using HERO_UpgradeUtilities;
 using Microsoft.Win32;
 using SelbeBex.Statics;
 using Xunit;
+using static HERO.Tests.HERO_UpgradeUtilitiesTests;
 
 namespace HERO.Tests
 {
@@ -83,8 +84,7 @@ namespace HERO.Tests
         static readonly string Bin = Path.GetDirectoryName(typeof(DravoVoScenarios).Assembly.Location);
         static string _Root, _Data;
         static TintWiseStarter _Starter;
-        static Process _Ftp;
-        static readonly System.Text.StringBuilder _FtpLog = new System.Text.StringBuilder();
+        static FtpServer _Ftp;
 
         /// <summary>a new machine: data folder, registry values of HEROPath, the main program's stand-in</summary>
         static void NewMachine(string pRoot)
@@ -110,7 +110,7 @@ namespace HERO.Tests
         {
             try { if (_Starter != null && !_Starter._ShuttingDown) { typeof(TintWiseStarter).GetMethod("ExitProgram", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_Starter, null); } } catch { }
             try { File.WriteAllText(Path.Combine(_Data, "TWITmp", "Exit.cmd"), ""); } catch { }
-            try { _Ftp.Kill(); _Ftp.WaitForExit(); } catch { }
+            if (_Ftp != null) { _Ftp.Dispose(); }
         }
 
         static string HEROPathIni { get { return Path.Combine(_Data, "MAIN", "AppData", "NIT_Config.ini"); } }
@@ -130,18 +130,6 @@ namespace HERO.Tests
         }
 
         static MenuItem Item(string pText) { return Tray.Cast<MenuItem>().Single(m => m.Text == pText); }
-
-        static bool WaitFor(Func<bool> pCondition, int pTimeOutMs = 20000)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!pCondition())
-            {
-                if (sw.ElapsedMilliseconds > pTimeOutMs) { return false; }
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return true;
-        }
 
         /// <summary>clicks pItem; while its handler waits on a modal form, pOnForm acts on the first open form of type T</summary>
         static void ClickWithForm<T>(MenuItem pItem, Action<T> pOnForm) where T : Form
@@ -192,18 +180,8 @@ namespace HERO.Tests
         /// <summary>the FTP server (python3-pyftpdlib) on 127.0.0.1 serving pDir; returns its URL</summary>
         static string StartFtp(string pDir)
         {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            _Ftp = Process.Start(new ProcessStartInfo(File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3",
-                "-m pyftpdlib -i 127.0.0.1 -p " + port + " -w -d \"" + pDir + "\" -u hero -P pwd")
-            { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
-            _Ftp.ErrorDataReceived += (o, e) => { lock (_FtpLog) { _FtpLog.AppendLine(e.Data); } };
-            _Ftp.BeginErrorReadLine();
-            _Ftp.BeginOutputReadLine();
-            Assert.True(WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } }));
-            return "ftp://127.0.0.1:" + port;
+            _Ftp = new FtpServer(pDir);
+            return _Ftp.Url;
         }
 
         // 005-1, 005-3 (refused), 005-4 (balloon): a legacy MidaVia trial with 20 days left is taken over
@@ -316,8 +294,8 @@ namespace HERO.Tests
             File.WriteAllText(Path.Combine(_Data, "DB", "NIT_AVDB.ini"), "[General]\r\nSelectedIndex=1\r\n[DB1]\r\nDBName=TestDB\r\n");
             UpgradeDownloader info = new UpgradeDownloader { XmlPath = Path.Combine(db, "UpdateData"), InfoFileName = "Info.ini", SectionName = "HERO_DB" };
             info.InfoWFM.WebAddress = pUrl;
-            info.InfoWFM.UserName = "hero";
-            info.InfoWFM.Password = "pwd";
+            info.InfoWFM.UserName = FtpServer.User;
+            info.InfoWFM.Password = FtpServer.Password;
             Assert.True(info.Save());
         }
 
@@ -328,7 +306,7 @@ namespace HERO.Tests
             string ftp = Directory.CreateDirectory(Path.Combine(_Root, "ftp")).FullName;
             string url = StartFtp(ftp);
             File.WriteAllText(Path.Combine(ftp, "Info.ini"), "[HERO_DB]\r\nMajor=1\r\nMinor=2\r\nPrivate=0\r\nIsCrypted=0\r\nWebAddress=" + url +
-                "\r\nUserName=hero\r\nPassword=pwd\r\nFileName=update.zip\r\nSetupFileName=setup.exe\r\nIsUpdateZipped=1\r\nUserPassword=\r\nUpdateInformationCount=1\r\nUpdateInformation_0=New colours\r\n");
+                "\r\nUserName=" + FtpServer.User + "\r\nPassword=" + FtpServer.Password + "\r\nFileName=update.zip\r\nSetupFileName=setup.exe\r\nIsUpdateZipped=1\r\nUserPassword=\r\nUpdateInformationCount=1\r\nUpdateInformation_0=New colours\r\n");
             MakeDatabaseWithUpdateInfo(url);
 
             TintWiseStarter s = Start();
@@ -358,7 +336,7 @@ namespace HERO.Tests
                 {   // a check that failed on the way is asked again from the progress form, as the user would
                     Application.OpenForms.OfType<frmProgress>().Single().Controls.OfType<Button>().Single(b => b.Text == "Check").PerformClick();
                 }
-                Assert.True(WaitFor(isChecked), downloader.UpdateStatus + ", the update server's log:\n" + _FtpLog);
+                Assert.True(WaitFor(isChecked), downloader.UpdateStatus + ", the update server's log:\n" + _Ftp.Log);
                 Assert.Equal("1.2.0", downloader.UpdateFileVersion.ToString());
                 Assert.Equal("New colours", downloader.GetUpdateInformationString());
             }
@@ -408,8 +386,8 @@ namespace HERO.Tests
         {
             EvsaBex.LogTintWiseProcessingSettings l = new EvsaBex.LogTintWiseProcessingSettings();
             l.WebAddress = pUrl;
-            l.UserName = "hero";
-            l.Password = "pwd";
+            l.UserName = FtpServer.User;
+            l.Password = FtpServer.Password;
             return l;
         }
 

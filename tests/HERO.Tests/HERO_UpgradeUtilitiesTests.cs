@@ -22,11 +22,11 @@ namespace HERO.Tests
     /// </summary>
     public sealed class UpgradeServerFixture : IDisposable
     {
-        public const string User = "upduser", Password = "updpwd", Section = "HERO_Test";
+        public const string Section = "HERO_Test";
         public readonly string Root = Path.Combine(Path.GetTempPath(), "hero010_" + Guid.NewGuid().ToString("N"));
         public readonly string FtpDir;
         public readonly string Url;
-        private readonly Process _Server;
+        private readonly FtpServer _Server;
 
         public UpgradeServerFixture()
         {
@@ -39,22 +39,13 @@ namespace HERO.Tests
             Assert.False(cr.Errors.HasErrors);
             ZipFile.CreateFromDirectory(build, Path.Combine(FtpDir, "update.zip"));
 
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            Url = "ftp://127.0.0.1:" + port;
-            _Server = Process.Start(new ProcessStartInfo(File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3",
-                "-m pyftpdlib -i 127.0.0.1 -p " + port + " -w -d \"" + FtpDir + "\" -u " + User + " -P " + Password)
-            { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
-            _Server.BeginErrorReadLine();
-            _Server.BeginOutputReadLine();
-            HERO_UpgradeUtilitiesTests.WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } });
+            _Server = new FtpServer(FtpDir);
+            Url = _Server.Url;
         }
 
         public void Dispose()
         {
-            try { _Server.Kill(); _Server.WaitForExit(); } catch { }
+            _Server.Dispose();
             try { Directory.Delete(Root, true); } catch { }
         }
     }
@@ -88,8 +79,8 @@ namespace HERO.Tests
             Func<string, string> c = v => pCrypted ? StringCrypter.Crypt(v) : v;
             string name = "Info" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".ini";
             File.WriteAllText(Path.Combine(_Srv.FtpDir, name), "[" + UpgradeServerFixture.Section + "]\r\nMajor=1\r\nMinor=2\r\nPrivate=0\r\n" +
-                "IsCrypted=" + (pCrypted ? 1 : 0) + "\r\nWebAddress=" + c(_Srv.Url) + "\r\nUserName=" + c(UpgradeServerFixture.User) +
-                "\r\nPassword=" + c(UpgradeServerFixture.Password) + "\r\nFileName=" + c(pUpdateFile) + "\r\nSetupFileName=" + c("setup.exe") +
+                "IsCrypted=" + (pCrypted ? 1 : 0) + "\r\nWebAddress=" + c(_Srv.Url) + "\r\nUserName=" + c(FtpServer.User) +
+                "\r\nPassword=" + c(FtpServer.Password) + "\r\nFileName=" + c(pUpdateFile) + "\r\nSetupFileName=" + c("setup.exe") +
                 "\r\nIsUpdateZipped=" + (pUpdateFile.EndsWith(".zip") ? 1 : 0) + "\r\nUserPassword=" + (pUserPassword == "" ? "" : c(pUserPassword)) +
                 "\r\nUpdateInformationCount=1\r\nUpdateInformation_0=" + c("New colours") + "\r\n");
             return name;
@@ -102,8 +93,8 @@ namespace HERO.Tests
             d.XmlPath = _Dir;
             d.TempPath = Path.Combine(_Dir, "Temp");
             d.InfoWFM.WebAddress = _Srv.Url;
-            d.InfoWFM.UserName = UpgradeServerFixture.User;
-            d.InfoWFM.Password = UpgradeServerFixture.Password;
+            d.InfoWFM.UserName = FtpServer.User;
+            d.InfoWFM.Password = FtpServer.Password;
             d.InfoFileName = pInfoFile;
             d.SectionName = UpgradeServerFixture.Section;
             d.CurrentFileVersion = new FileVersion { MajorPart = 1 };
@@ -122,16 +113,16 @@ namespace HERO.Tests
             Directory.CreateDirectory(d.TempPath);
             File.WriteAllText(Path.Combine(d.TempPath, "setup.exe"), "");
             Assert.True(d.Save());
-            Assert.Equal(UpgradeServerFixture.Password, d.InfoWFM.Password);
+            Assert.Equal(FtpServer.Password, d.InfoWFM.Password);
 
             string xml = File.ReadAllText(Path.Combine(_Dir, "Update.xml"));
-            Assert.DoesNotContain(UpgradeServerFixture.Password, xml);
+            Assert.DoesNotContain(FtpServer.Password, xml);
             Assert.DoesNotContain("secret", xml);
             Assert.Contains(StringCrypter.Crypt("secret"), xml);
 
             UpgradeDownloader r = new UpgradeDownloader { XmlPath = _Dir, TempPath = d.TempPath };
             Assert.True(r.Load());
-            Assert.Equal(new[] { _Srv.Url, UpgradeServerFixture.User, UpgradeServerFixture.Password, "Info.ini", UpgradeServerFixture.Section, "secret", "New colours" },
+            Assert.Equal(new[] { _Srv.Url, FtpServer.User, FtpServer.Password, "Info.ini", UpgradeServerFixture.Section, "secret", "New colours" },
                 new[] { r.InfoWFM.WebAddress, r.InfoWFM.UserName, r.InfoWFM.Password, r.InfoFileName, r.SectionName, r.UserPassword, r.GetUpdateInformationString() });
             Assert.Equal(E_DownloadUpdateStatus.UpdateSetupReady, r.UpdateStatus);
         }

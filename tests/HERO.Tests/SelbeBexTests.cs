@@ -191,18 +191,11 @@ namespace HERO.Tests
             Directory.CreateDirectory(root);
             Directory.CreateDirectory(local);
             File.WriteAllText(Path.Combine(local, "Info.ini"), "[Update]\r\nMajor=2\r\n");
-            int port = FreePort();
-            Process ftp = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p " + port + " -w -d " + root + " -u user -P pwd")
-                { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
-            try
+            using (FtpServer ftp = new FtpServer(root))
             {
-                for (int i = 0; i < 100; i++)
-                {
-                    try { new TcpClient("127.0.0.1", port).Close(); break; } catch (SocketException) { Thread.Sleep(100); }
-                }
-                WebFileManager wfm = new WebFileManager("ftp://127.0.0.1:" + port, "user", "pwd");
+                WebFileManager wfm = new WebFileManager(ftp.Url, FtpServer.User, FtpServer.Password);
                 wfm.CreateDirectory("upd");
-                WebFileManager upd = new WebFileManager("ftp://127.0.0.1:" + port + "/upd", "user", "pwd");
+                WebFileManager upd = new WebFileManager(ftp.Url + "/upd", FtpServer.User, FtpServer.Password);
                 upd.UploadFile(local, "Info.ini");
                 Assert.Equal(new[] { "Info.ini" }, upd.GetDirectoryList());
                 upd.RenameFileOrDirectory("Info.ini", "Info2.ini");
@@ -211,11 +204,6 @@ namespace HERO.Tests
                 upd.RemoveFile("Info2.ini");
                 wfm.RemoveDirectory("upd");
                 Assert.Empty(wfm.GetDirectoryList());
-            }
-            finally
-            {
-                ftp.Kill();
-                ftp.WaitForExit();
             }
         }
 
