@@ -20,7 +20,7 @@ static class PtyModemLines
         {
             if (_Mapped || Type.GetType("Mono.Runtime") == null) { return; }
             string source = null;
-            for (string d = AppContext.BaseDirectory; d != null && source == null; d = Path.GetDirectoryName(d))
+            for (string d = Path.GetDirectoryName(typeof(PtyModemLines).Assembly.Location); d != null && source == null; d = Path.GetDirectoryName(d))
             {
                 string c = Path.Combine(d, "stubs", "PtyModemLines", "ptymodem.c");
                 if (File.Exists(c)) { source = c; }

@@ -120,7 +120,7 @@ namespace HERO.Tests
 
         static string RepoRoot()
         {
-            string root = AppDomain.CurrentDomain.BaseDirectory;
+            string root = Path.GetDirectoryName(typeof(AlbeVelTests).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "HERO.sln"))) root = Path.GetDirectoryName(root);
             return root;
         }

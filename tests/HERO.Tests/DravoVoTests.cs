@@ -27,7 +27,7 @@ namespace HERO.Tests
     /// </summary>
     public class DravoVoTests : IDisposable
     {
-        static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        static readonly string Bin = Path.GetDirectoryName(typeof(DravoVoTests).Assembly.Location);
         readonly string _Root = Path.Combine(Path.GetTempPath(), "hero005_" + Guid.NewGuid().ToString("N"));
 
         public void Dispose()

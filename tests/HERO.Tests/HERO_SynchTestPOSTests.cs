@@ -16,7 +16,7 @@ namespace HERO.Tests
         // the licence area (SAET byte 328, 10 bytes: canisters, dispenser type, 8-byte serial number).
         static string RunJob(string dir, string boards, string job)
         {
-            string bin = AppDomain.CurrentDomain.BaseDirectory, script = Path.Combine(dir, "job.cs");
+            string bin = Path.GetDirectoryName(typeof(HERO_SynchTestPOSTests).Assembly.Location), script = Path.Combine(dir, "job.cs");
             File.WriteAllText(script,
                 "using HERO_MPUSBDrv; using HERO_SynchTestPOS;\n" +
                 "Action<int, int, int, int, int, string> Plug = (index, version, release, canisters, type, serial) => {\n" +

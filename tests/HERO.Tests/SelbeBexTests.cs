@@ -145,7 +145,7 @@ namespace HERO.Tests
                 "Console.WriteLine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath);\n" +
                 "Console.WriteLine(SelbeBex.Statics.HEROPath.GetCurrentLoginIndex());\n" +
                 "Console.WriteLine(SelbeBex.Statics.HEROPath.HEROBinPath);\n");
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            string bin = Path.GetDirectoryName(typeof(SelbeBexTests).Assembly.Location);
             string[] lines = RunProcess("csharp", "-r:" + Path.Combine(bin, "SelbeBex.dll") + " " + script,
                 new Dictionary<string, string> { { "MONO_REGISTRY_PATH", Path.Combine(dir, "registry") }, { "MONO_PATH", bin } })
                 .Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);

@@ -29,7 +29,7 @@ namespace HERO.Tests
 
         static string FindRoot()
         {
-            for (string d = AppContext.BaseDirectory; d != null; d = Path.GetDirectoryName(d))
+            for (string d = Path.GetDirectoryName(typeof(TelbeLiaTests).Assembly.Location); d != null; d = Path.GetDirectoryName(d))
                 if (Directory.Exists(Path.Combine(d, "stubs", "PumpBoard"))) return d;
             throw new DirectoryNotFoundException("stubs/PumpBoard");
         }

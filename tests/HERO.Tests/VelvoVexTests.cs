@@ -42,7 +42,7 @@ namespace HERO.Tests
 
         static string StandIn()
         {
-            for (string d = AppDomain.CurrentDomain.BaseDirectory; d != null; d = Path.GetDirectoryName(d))
+            for (string d = Path.GetDirectoryName(typeof(VelvoVexTests).Assembly.Location); d != null; d = Path.GetDirectoryName(d))
             {
                 string f = Path.Combine(d, "stubs", "OmronPLC", "omron_plc.py");
                 if (File.Exists(f)) return f;

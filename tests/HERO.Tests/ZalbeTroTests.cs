@@ -33,7 +33,7 @@ namespace HERO.Tests
 
             static string FindStubs()
             {
-                for (string d = AppContext.BaseDirectory; d != null; d = Path.GetDirectoryName(d))
+                for (string d = Path.GetDirectoryName(typeof(ZalbeTroTests).Assembly.Location); d != null; d = Path.GetDirectoryName(d))
                     if (Directory.Exists(Path.Combine(d, "stubs", "SerialScale"))) return Path.Combine(d, "stubs", "SerialScale");
                 throw new DirectoryNotFoundException("stubs/SerialScale");
             }
