@@ -118,16 +118,9 @@ namespace HERO.Tests
             return "COM" + n;
         }
 
-        static string RepoRoot()
-        {
-            string root = Path.GetDirectoryName(typeof(AlbeVelTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(root, "HERO.sln"))) root = Path.GetDirectoryName(root);
-            return root;
-        }
-
         static Process StartScanner(string port)
         {
-            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(RepoRoot(), "stubs", "BarcodeScanner", "scanner.sh") + "\" " + port);
+            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(TestAssembly.Root, "stubs", "BarcodeScanner", "scanner.sh") + "\" " + port);
             psi.UseShellExecute = false;
             psi.RedirectStandardInput = true;
             psi.RedirectStandardOutput = true;

@@ -20,18 +20,11 @@ namespace HERO.Tests
     /// </summary>
     public class TelbeLiaTests
     {
-        static readonly string Root = FindRoot();
+        static readonly string Root = TestAssembly.Root;
 
         static TelbeLiaTests()
         {
             PtyModemLines.Ensure();
-        }
-
-        static string FindRoot()
-        {
-            for (string d = Path.GetDirectoryName(typeof(TelbeLiaTests).Assembly.Location); d != null; d = Path.GetDirectoryName(d))
-                if (Directory.Exists(Path.Combine(d, "stubs", "PumpBoard"))) return d;
-            throw new DirectoryNotFoundException("stubs/PumpBoard");
         }
 
         static string TempDir()

@@ -42,12 +42,7 @@ namespace HERO.Tests
 
         static string StandIn()
         {
-            for (string d = Path.GetDirectoryName(typeof(VelvoVexTests).Assembly.Location); d != null; d = Path.GetDirectoryName(d))
-            {
-                string f = Path.Combine(d, "stubs", "OmronPLC", "omron_plc.py");
-                if (File.Exists(f)) return f;
-            }
-            throw new FileNotFoundException("omron_plc.py");
+            return Path.Combine(TestAssembly.Root, "stubs", "OmronPLC", "omron_plc.py");
         }
 
         static Process Start(string file, string args)

@@ -20,7 +20,7 @@ namespace HERO.Tests
         /// </summary>
         sealed class ScalePty : IDisposable
         {
-            static readonly string Stubs = FindStubs();
+            static readonly string Stubs = Path.Combine(TestAssembly.Root, "stubs", "SerialScale");
             readonly string _Dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             readonly string _Link;
             readonly Process _Socat, _Scale;
@@ -29,13 +29,6 @@ namespace HERO.Tests
             static ScalePty()
             {
                 PtyModemLines.Ensure();
-            }
-
-            static string FindStubs()
-            {
-                for (string d = Path.GetDirectoryName(typeof(ZalbeTroTests).Assembly.Location); d != null; d = Path.GetDirectoryName(d))
-                    if (Directory.Exists(Path.Combine(d, "stubs", "SerialScale"))) return Path.Combine(d, "stubs", "SerialScale");
-                throw new DirectoryNotFoundException("stubs/SerialScale");
             }
 
             static Process Run(string file, string args, bool stdin = false)
