@@ -19,6 +19,7 @@ namespace AlbeVel
 		private string _Buffer;
 		private double _InterFrameTime;
 		private System.Windows.Forms.Form _Parent;
+		private NewBarCodeEventArgs _BufferArgs;
 		
 		#endregion
 		#region Variabili private aggiunte
@@ -123,7 +124,7 @@ namespace AlbeVel
 			get { return _Buffer; }
 			set {
 				_Buffer = value;
-				NewBarCodeEventArgs e= new NewBarCodeEventArgs();
+				NewBarCodeEventArgs e= _BufferArgs = new NewBarCodeEventArgs();
 				e.Sbuffer = _Buffer;	
 				try{
 					e.Lbuffer = long.Parse(_Buffer);
@@ -235,7 +236,7 @@ namespace AlbeVel
 			if (bufferOk)
 			{
 				buffer = GTimeredBuffer.MsgString;
-				OnNewBarCode(new NewBarCodeEventArgs(buffer));
+				OnNewBarCode(_BufferArgs);
 			}
 		}
 		
