@@ -403,7 +403,9 @@ namespace SelbeBex.HeroSocket
             {
                 _CmdID = 0;
                 _PacketID = 0;
+                _PacketType = default(E_SocketPacketType);
                 _ReceivedPacketCount = 0;
+                _ReceivedBytes = null;
                 _AvailableProtocolBytes = new byte[] { 0, 0 };
                 _DataLenght = 0;
                 _Data = new List<byte>();
