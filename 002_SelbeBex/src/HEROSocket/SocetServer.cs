@@ -504,7 +504,7 @@ namespace SelbeBex.HeroSocket
                     WaitForData(lClientSocket);
 
                     // check if server needs to close self listning socket
-                    if ((_MaxConnectedClientAccepted <= 0) || (_Clients.Count < _MaxConnectedClientAccepted))
+                    if ((_MaxConnectedClientAccepted <= 0) || (CountConnectedClients() < _MaxConnectedClientAccepted))
                     {
                         // Continue the waiting for connection of next client
                         _ServerSocket.BeginAccept(new AsyncCallback(OnClientConnect), null);
@@ -521,7 +521,32 @@ namespace SelbeBex.HeroSocket
             }
             catch
             {
+                // keep waiting for the next client
+                try
+                {
+                    if ((_ServerSocket != null) && _AcceptingNewClients)
+                    {
+                        _ServerSocket.BeginAccept(new AsyncCallback(OnClientConnect), null);
+                    }
+                }
+                catch { }
             }
+        }
+
+        /// <summary>
+        /// Number of non-empty entries in client list
+        /// </summary>
+        private int CountConnectedClients()
+        {
+            int lCount = 0;
+            for (int i = 0; i < _Clients.Count; i++)
+            {
+                if (_Clients[i] != null)
+                {
+                    lCount++;
+                }
+            }
+            return lCount;
         }
 
         #region Send/Receive Methods
@@ -651,7 +676,7 @@ namespace SelbeBex.HeroSocket
             {
                 if (!_AcceptingNewClients)
                 {
-                    if ((_MaxConnectedClientAccepted <= 0) || (_Clients.Count < _MaxConnectedClientAccepted))
+                    if ((_MaxConnectedClientAccepted <= 0) || (CountConnectedClients() < _MaxConnectedClientAccepted))
                     {
                         _AcceptingNewClients = true;
 
