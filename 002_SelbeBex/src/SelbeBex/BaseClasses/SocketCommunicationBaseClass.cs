@@ -272,6 +272,7 @@ namespace SelbeBex.BaseClasses
             }
             catch
             {
+                OnSocketDisconnectedDataReceived(lArgs);
             }
         }
 
