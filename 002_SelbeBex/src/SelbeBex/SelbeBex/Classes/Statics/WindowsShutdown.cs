@@ -40,16 +40,16 @@ namespace SelbeBex.Statics
         [DllImport("user32", EntryPoint = "ExitWindowsEx")]
         private static extern int _ExitWindowsEx(int uFlags, int dwReserved);
         [DllImport("kernel32", EntryPoint = "GetCurrentProcess")]
-        private static extern int _GetCurrentProcess();
+        private static extern IntPtr _GetCurrentProcess();
         [DllImport("advapi32", EntryPoint = "OpenProcessToken")]
-        private static extern int _OpenProcessToken(int ProcessHandle,
-        int DesiredAccess, ref int TokenHandle);
+        private static extern int _OpenProcessToken(IntPtr ProcessHandle,
+        int DesiredAccess, ref IntPtr TokenHandle);
         [DllImport("advapi32", EntryPoint = "LookupPrivilegeValueA")]
         private static extern int _LookupPrivilegeValue(string lpSystemName, string lpName, ref LUID lpLuid);
         [DllImport("advapi32", EntryPoint = "AdjustTokenPrivileges")]
-        private static extern int _AdjustTokenPrivileges(int TokenHandle,
+        private static extern int _AdjustTokenPrivileges(IntPtr TokenHandle,
         bool DisableAllPrivileges, ref TOKEN_PRIVILEGES NewState,
-        int BufferLength, TOKEN_PRIVILEGES PreviousState,
+        int BufferLength, IntPtr PreviousState,
         int ReturnLength);
 
         private static bool _SetPrivileges() 
@@ -62,9 +62,9 @@ namespace SelbeBex.Statics
                 const int TOKEN_ADJUST_PRIVILEGES = 0x00000020;
                 const int TOKEN_QUERY = 0x00000008;
                 const int SE_PRIVILEGE_ENABLED = 0x00000002;
-                int hToken = 0;
+                IntPtr hToken = IntPtr.Zero;
 
-                int iTmpHandle = 0;
+                IntPtr iTmpHandle = IntPtr.Zero;
 
                 LUID SEShutDownNameValue = new LUID();
                 TOKEN_PRIVILEGES NewState = new TOKEN_PRIVILEGES();
@@ -85,7 +85,7 @@ namespace SelbeBex.Statics
                         NewState.Attributes = SE_PRIVILEGE_ENABLED;
                     }
 
-                    iRet = _AdjustTokenPrivileges(iTmpHandle, false, ref NewState, 0, PreviousState, iReturn);
+                    iRet = _AdjustTokenPrivileges(iTmpHandle, false, ref NewState, 0, IntPtr.Zero, iReturn);
                 }
 
                 bOk = (iRet != 0);
