@@ -140,6 +140,20 @@ namespace SelbeBex.Statics
         {
             try
             {
+                if (pControl.InvokeRequired)//Esto indica que se esta utilizando un Thread que no es el de la interfaz
+                {
+                    MethodInvoker lDelegate = delegate { SafeThreadServices.AppendText(pControl, pText, pSeparator, false); };
+                    //El control fue creado en otro Thread
+                    if (pAsync)
+                    {
+                        pControl.BeginInvoke(lDelegate);
+                    }
+                    else
+                    {
+                        pControl.Invoke(lDelegate);
+                    }
+                    return;
+                }
                 String lTextoNuevo = pControl.Text;
 
                 if (lTextoNuevo != "" && pSeparator != null)
