@@ -148,7 +148,7 @@ namespace SelbeBex
                     {
                         string lStartWeb = _WebAddress.Substring(0, lIndex + 3);
                         string lEnd = _WebAddress.Substring(lIndex + 3, _WebAddress.Length - (lIndex + 3));
-                        lWebAddress = lStartWeb + _UserName + ":" + _Password + "@" + lEnd;
+                        lWebAddress = lStartWeb + Uri.EscapeDataString(_UserName) + ":" + Uri.EscapeDataString(_Password) + "@" + lEnd;
                     }
                 }
                 if ((lWebAddress != "") && (pFileName != ""))
@@ -476,7 +476,10 @@ namespace SelbeBex
                     lFTP.RenameTo = pRenameTo;
                 }
                 FtpWebResponse lFTPResponse = (FtpWebResponse)lFTP.GetResponse();
-                lFTPResponse.Close();
+                if ((pMethod != WebRequestMethods.Ftp.DownloadFile) && (pMethod != WebRequestMethods.Ftp.ListDirectory) && (pMethod != WebRequestMethods.Ftp.ListDirectoryDetails) && (pMethod != WebRequestMethods.Ftp.PrintWorkingDirectory))
+                {
+                    lFTPResponse.Close();
+                }
                 return lFTPResponse;
             }
             catch (Exception Ex)
