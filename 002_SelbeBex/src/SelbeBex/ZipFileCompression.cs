@@ -142,7 +142,11 @@ namespace SelbeBex.Statics
                 String lFilePath;
                 foreach (ZipStorer.ZipFileEntry lEntry in lEntryList)
                 {
-                    lFilePath = Path.Combine(pDestinationPath, lEntry.FilenameInZip).Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
+                    lFilePath = Path.GetFullPath(Path.Combine(pDestinationPath, lEntry.FilenameInZip).Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar));
+                    if (!lFilePath.StartsWith(Path.GetFullPath(pDestinationPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+                    {
+                        continue;
+                    }
                     lZipstorer.ExtractFile(lEntry, lFilePath);
                 }
 
