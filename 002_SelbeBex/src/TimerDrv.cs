@@ -26,6 +26,7 @@ namespace SelbeBex
 
         #region Variables
         private bool _Enabled = false;
+        private volatile Thread _TimerThread = null;
         /// <summary>
         /// Numero di millisecondi da attendere tra una chiamata dell'evento e la successiva
         /// </summary>
@@ -90,6 +91,7 @@ namespace SelbeBex
                 {
                     _Enabled = true;
                     Thread processThread = new Thread(new ThreadStart(TimerCycle));
+                    _TimerThread = processThread;
                     processThread.Start();
                 }
             }
@@ -110,10 +112,10 @@ namespace SelbeBex
                 TimeSpan PreviousExTimer = DateTime.Now.TimeOfDay;
                 bool firstTimer = true;
 
-                while (_Enabled)
+                while (_Enabled && _TimerThread == Thread.CurrentThread)
                 {
                     Thread.Sleep(_Interval);
-                    if (_Enabled)
+                    if (_Enabled && _TimerThread == Thread.CurrentThread)
                     {
                         TimerEventArgs TimerArgs = new TimerEventArgs();
                         TimerArgs.IsFirstTimer = firstTimer;
