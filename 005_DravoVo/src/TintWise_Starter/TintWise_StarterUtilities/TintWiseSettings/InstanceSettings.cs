@@ -552,6 +552,10 @@ namespace DravoVo
                     if (File.Exists(Path.Combine(XmlPath, UpdateInfoXmlFileName)))
                     {
                         _UpdateInfo = new UpgradeDownloader();
+                        _UpdateInfo.XmlPath = XmlPath;
+                        _UpdateInfo.XmlFileName = UpdateInfoXmlFileName;
+                        _UpdateInfo.TempPath = Path.Combine(XmlPath, "Temp" + (_Instance + 1).ToString());
+                        lRet = _UpdateInfo.Load();
                     }
                 }
                 else if (_UpdateInfo != null && File.Exists(Path.Combine(SelbeBex.Statics.HEROPath.TintWiseCurrentStandardDBPath, "UpdateData", "Update.xml")))
