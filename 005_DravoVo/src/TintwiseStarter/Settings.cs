@@ -197,7 +197,7 @@ namespace DravoVo
 
                         if (Result)
                         {
-                            SelbeBex.Statics.FileVersion ff = _UpdateInfo.CurrentFileVersion;
+                            SelbeBex.Statics.FileVersion ff = (_UpdateInfo != null) ? _UpdateInfo.CurrentFileVersion : LoadInfo.CurrentFileVersion;
                             _UpdateInfo = LoadInfo;
                             _UpdateInfo.CurrentFileVersion = ff;
 
