@@ -2002,7 +2002,7 @@ namespace TelbeLia
                             }// end of if
 
                             // SE C'E' UN ERRORE METTE IN STATO DI ALLARME LA BOARD
-                            for (int l = 0; l < lStart.Count && !FlagError; l++)
+                            for (int l = 0; l < lStart.Count; l++)
                             {
                                 if (FlagError && !_AbortSent)
                                 {
