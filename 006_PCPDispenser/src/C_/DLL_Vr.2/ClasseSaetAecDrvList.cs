@@ -110,6 +110,7 @@ namespace TelbeLia
             {
                 if (!IsConnected)
                 {
+                    CloseConnection();
                     Clear();
                     if (pCommunicationType == E_SaetAecCommunicationType.SAET_MPUSB)
                     {
