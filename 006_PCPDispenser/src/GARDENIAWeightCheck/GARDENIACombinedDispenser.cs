@@ -327,7 +327,7 @@ namespace TelbeLia
                                         PCPCombinedVolumetricStepData newStepData1 = new PCPCombinedVolumetricStepData();
                                         newStepData1.Circuit = CanisterList[i].Circuit;
                                         newStepData1.Speed = DispenseDataArgs.StopRampSpeed;
-                                        newStepData1.Steps = CanisterList[i].TotalSteps - DeviceReport.StepsStartRamp;
+                                        newStepData1.Steps = DeviceReport.StepsStartDrops - DeviceReport.StepsStartRamp;
                                         newStepData1.SuckBackSpeed = 0;
                                         newStepData1.SuckBackSteps = 0;
                                         newStepData1.SuckBackWaitingTime = 0;
