@@ -390,6 +390,10 @@ namespace TelbeLia
                     {
                         bResult = false;
                     }
+                    if (WriteSettingsControlWord().eResult != VelvoVex.E_MessageResult.NoAck)
+                    {
+                        bResult = false;
+                    }
                 }
             }
             catch
@@ -465,6 +469,7 @@ namespace TelbeLia
                     this._ManualPumpControlWord.Circuit = this._Circuit;
 
                     this._ManualPumpControlWord.Direction = this._Direction;
+                    int iSelectedBoard = this._ManualPumpControlWord.BoardIndex;
                     if (this._ManualPumpControlWord.BoardIndex == pBoardIndex)
                     {
                         this._ManualPumpControlWord.PumpOn = this._PumpOn;
@@ -473,7 +478,9 @@ namespace TelbeLia
                     {
                         this._ManualPumpControlWord.PumpOn = false;
                     }
+                    this._ManualPumpControlWord.BoardIndex = pBoardIndex;
                     oCmdResult = this.Parent.BoardCmdDrv.WriteManualPumpControlWord(this._ManualPumpControlWord);
+                    this._ManualPumpControlWord.BoardIndex = iSelectedBoard;
                 }
                 catch (Exception oEx)
                 {
