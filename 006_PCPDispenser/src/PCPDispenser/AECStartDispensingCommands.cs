@@ -105,7 +105,7 @@ namespace TelbeLia
             if (this.Parent != null)
             {
                 _Settings.ValidateReceivedData = pValue;
-                this.WriteSettingsControlWord(pBoardIndex);
+                oCmdResult = this.WriteSettingsControlWord(pBoardIndex);
             }
             else
             {
@@ -127,7 +127,7 @@ namespace TelbeLia
             if (this.Parent != null)
             {
                 _Settings.DispenserInStop = pValue;
-                this.WriteSettingsControlWord(pBoardIndex);
+                oCmdResult = this.WriteSettingsControlWord(pBoardIndex);
             }
             else
             {
@@ -149,7 +149,7 @@ namespace TelbeLia
             if (this.Parent != null)
             {
                 _Settings.AlarmReset = true;
-                this.WriteSettingsControlWord(-1);
+                oCmdResult = this.WriteSettingsControlWord(pBoardIndex);
             }
             else
             {
@@ -361,7 +361,7 @@ namespace TelbeLia
                                 oCmdResult = this.Parent.BoardCmdDrv.WriteStartDispensing(this._StartDispensing);
                                 break;
                             case VelvoVex.E_DispensingType.Gravimetric:
-                                oCmdResult = this.Parent.BoardCmdDrv.SetGravimetricDispenseEnableCycle(this._BoardIndex);
+                                oCmdResult = this.Parent.BoardCmdDrv.SetGravimetricDispenseEnableCycle(pBoardIndex);
                                 break;
 
                             case VelvoVex.E_DispensingType.MultiFormula:
@@ -377,7 +377,11 @@ namespace TelbeLia
                     else
                     {
                         oCmdResult = this.Parent.BoardCmdDrv.WriteStartDispensing(this._StartDispensing);
-                        oCmdResult = this.Parent.BoardCmdDrv.ResetGravimetricDispenseEnableCycle(this._BoardIndex);
+                        AECCmdResult oResetResult = this.Parent.BoardCmdDrv.ResetGravimetricDispenseEnableCycle(pBoardIndex);
+                        if (oCmdResult.eResult == VelvoVex.E_MessageResult.NoAck)
+                        {
+                            oCmdResult = oResetResult;
+                        }
                     }
                 }
                 catch (System.Exception oEx)
