@@ -100,7 +100,7 @@ namespace TelbeLia
                     {
                         for (int c1 = 0; c1 < VolumetricThresholds.Count; c1++)
                         {
-                            VolumetricThresholds[c1].SuckBackWaitingTimeMSec =
+                            VolumetricThresholds[c1].SuckBackWaitingTimeMSec = mLastVal == 0 ? value :
                                 (VolumetricThresholds[c1].SuckBackWaitingTimeMSec * value) / mLastVal;
                         }
                     }
@@ -960,6 +960,7 @@ namespace TelbeLia
                         }
                         else { return false; }
                     }
+                    else { mCalibrate = false; }
                 }
                 pData.RecalculatedSteps = pData.Steps != mOldSteps;
             }
