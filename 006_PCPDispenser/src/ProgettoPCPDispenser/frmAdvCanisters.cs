@@ -370,12 +370,13 @@ namespace TelbeLia
                 }
                 if (_NeedToSaveCanisters)
                 {
-                    OK = _Drv.Canisters.SaveAll(true, true, _AllowEditCode && _NeedToSaveAssociation);
-                    if (OK)
+                    Boolean CanistersOK = _Drv.Canisters.SaveAll(true, true, _AllowEditCode && _NeedToSaveAssociation);
+                    if (CanistersOK)
                     {
                         _NeedToSaveCanisters = false;
                         _NeedToSaveAssociation = false;
                     }
+                    OK = OK && CanistersOK;
                 }
                 if (OK && _NeedToSaveExtOutputs)
                 {
