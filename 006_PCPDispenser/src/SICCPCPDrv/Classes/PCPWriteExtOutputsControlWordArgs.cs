@@ -19,11 +19,13 @@ namespace TelbeLia
         public PCPWriteExtOutputsControlWordArgs(int pBoardIndex)
             : base(pBoardIndex)
         {
+            _BoardIndex = pBoardIndex;
         }
 
         public PCPWriteExtOutputsControlWordArgs(AECWriteAgitationControlWordArgs pAgitationControlWord)
             : base(pAgitationControlWord.BoardIndex)
         {
+            _BoardIndex = pAgitationControlWord.BoardIndex;
             AgitationControlWord = pAgitationControlWord.AgitationControlWord;
         }
 
@@ -110,7 +112,7 @@ namespace TelbeLia
         {
             try
             {
-                PCPWriteExtOutputsControlWordArgs lClone = new PCPWriteExtOutputsControlWordArgs();
+                PCPWriteExtOutputsControlWordArgs lClone = new PCPWriteExtOutputsControlWordArgs(_BoardIndex);
 
                 lClone.AgitationControlWord = _AgitationControlWord;
 
