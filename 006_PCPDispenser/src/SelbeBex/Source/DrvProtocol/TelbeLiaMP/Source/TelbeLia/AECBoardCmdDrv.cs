@@ -1255,7 +1255,7 @@ namespace TelbeLia
 				}
 
 				// Writing data inside EEPROM
-				if (vResult.eResult == E_MessageResult.mrOk)
+				if (vResult.eResult == E_MessageResult.mrOk && _DemoMode == false)
 				{
 					vResult = SaveDataOnEEProm();
 				}
