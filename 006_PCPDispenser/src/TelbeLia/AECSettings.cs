@@ -491,7 +491,9 @@ namespace TelbeLia
         {
             try
             {
-                PumpBoostTime[pPumpNumber - 1] = pPumpBoostTime;
+                int[] lPumpBoostTime = PumpBoostTime;
+                lPumpBoostTime[pPumpNumber - 1] = pPumpBoostTime;
+                PumpBoostTime = lPumpBoostTime;
             }
             catch (Exception lEx)
             {
