@@ -378,7 +378,7 @@ namespace TelbeLia
         [XmlIgnore]
         public double StartStopSpeedPerc
         {
-            get { return _StartStopSpeed * 100 / AECDefault.MaxSpeed; }
+            get { return _StartStopSpeed * 100.0 / AECDefault.MaxSpeed; }
             set { _StartStopSpeed = (int)(AECDefault.MaxSpeed * value / 100); }
         }
         /// <summary>
