@@ -67,7 +67,7 @@ namespace TelbeLia
         /// </summary>
         public double StartStopSpeedPerc
         {
-            get { return _StartStopSpeed * 100 / AECDefault.MaxSpeed; }
+            get { return _StartStopSpeed * 100.0 / AECDefault.MaxSpeed; }
             set { StartStopSpeed = (int)(AECDefault.MaxSpeed * value / 100); }
         }
 
