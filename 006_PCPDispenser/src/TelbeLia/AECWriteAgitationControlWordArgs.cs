@@ -234,6 +234,7 @@ namespace TelbeLia
             {
                 AECWriteAgitationControlWordArgs _Clone = new AECWriteAgitationControlWordArgs();
                 _Clone.AgitationControlWord = _AgitationControlWord;
+                _Clone.BoardIndex = _BoardIndex;
 
                 return _Clone;
             }
