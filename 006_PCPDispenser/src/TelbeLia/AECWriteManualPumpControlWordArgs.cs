@@ -259,6 +259,7 @@ namespace TelbeLia
             {
                 AECWriteManualPumpControlWordArgs _Clone = new AECWriteManualPumpControlWordArgs();
                 _Clone.ManualPumpControlWord = _ManualPumpControlWord;
+                _Clone.BoardIndex = _BoardIndex;
 
                 return _Clone;
             }
