@@ -131,6 +131,7 @@ namespace ZalbeTro
                 }
                 catch
                 {
+                    Thread.Sleep(20);
                 }
             }
         }
