@@ -262,7 +262,7 @@ namespace ZalbeTro
 
                     int myMaxTimeToCompareWeights = Math.Max(_CurrentSteadyMinTime, _FlowRateSampleTime);
 
-                    for (int i = _ReceivedWeights.Count - 2; i >= 0; i--)
+                    for (int i = _ReceivedWeights.Count - 1; i >= 0; i--)
                     {
                         int currentTimeDifference = (int)((TimeSpan)(myLastReceivedWeight.ReceivedDateTime - _ReceivedWeights[i].ReceivedDateTime)).TotalMilliseconds;
 
