@@ -944,8 +944,14 @@ namespace ZalbeTro
                     if (!_RaisingWeight)
                     {
                         _RaisingWeight = true;
-                        WeightReceived(this, pArgs);
-                        _RaisingWeight = false;
+                        try
+                        {
+                            WeightReceived(this, pArgs);
+                        }
+                        finally
+                        {
+                            _RaisingWeight = false;
+                        }
                     }
                     else
                     {
