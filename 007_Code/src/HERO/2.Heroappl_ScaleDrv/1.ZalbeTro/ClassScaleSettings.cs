@@ -107,7 +107,7 @@ namespace ZalbeTro
         {
             try
             {
-                return new SerialPort(_PortName, _BaudRate, _Parity, _DataBits, _StopBits);
+                return new SerialPort(_PortName, _BaudRate, _Parity, _DataBits, _StopBits) { Handshake = _Handshake };
             }
             catch (Exception ex)
             {
