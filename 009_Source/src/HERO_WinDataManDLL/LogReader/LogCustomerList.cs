@@ -420,7 +420,7 @@ namespace EvsaBex
                 _Items = new List<LogCustomer>();
                 for (int i = 0; i < myClone._Items.Count; i++)
                 {
-                    AddCustomer(myClone._Items[i]);
+                    AddCustomer(CopyCustomer(myClone._Items[i]));
                 }
                 _LastSync = myClone._LastSync;
                 _SyncTimeInterval = myClone._SyncTimeInterval;
@@ -428,6 +428,22 @@ namespace EvsaBex
             catch (Exception pException)
             {
                 throw pException;
+            }
+        }
+
+        /// <summary>
+        /// Creates a separate copy of the supplied customer from its serialized information.
+        /// </summary>
+        /// <param name="pCustomer">Customer to copy.</param>
+        /// <returns>A new customer with the same serialized information.</returns>
+        private static LogCustomer CopyCustomer(LogCustomer pCustomer)
+        {
+            XmlSerializer mySerializer = new XmlSerializer(typeof(LogCustomer));
+            using (MemoryStream myStream = new MemoryStream())
+            {
+                mySerializer.Serialize(myStream, pCustomer);
+                myStream.Position = 0;
+                return (LogCustomer)mySerializer.Deserialize(myStream);
             }
         }
 
