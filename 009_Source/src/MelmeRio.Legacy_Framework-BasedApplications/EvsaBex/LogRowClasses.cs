@@ -394,8 +394,8 @@ namespace EvsaBex
 			{
 				base.OnCalculatingAdditionalInformation();
 				_OnFileInformation =
-					Common.GetSeparatorString(_SFLevels) +
-					Common.GetSeparatorString(_Keys) +
+					Common.GetSeparatorString(_SFLevels ?? new List<string>()) +
+					Common.GetSeparatorString(_Keys ?? new List<string>()) +
 					Common.GetSeparatorString(new List<string>(
 						new string[] { _BaseCode, _BaseMl.ToString(), _BaseG.ToString() }
 						)) +
@@ -403,7 +403,7 @@ namespace EvsaBex
 						new string[] { _CanCode, _CanMl.ToString() }
 						)) +
 					"{" + _NCans.ToString() + "}" +
-					_Formula.GetSeparatorString();
+					(_Formula != null ? _Formula.GetSeparatorString() : "");
 			}
 			catch (Exception ex) { throw ex; }
 		}
@@ -523,7 +523,7 @@ namespace EvsaBex
 					_NCan.ToString() + ";" +
 					_TotalCans.ToString() +
 					"}" +
-					_DispensedFormula.GetSeparatorString();
+					(_DispensedFormula != null ? _DispensedFormula.GetSeparatorString() : "");
 			}
 			catch (Exception ex) { throw ex; }
 		}
@@ -1338,7 +1338,7 @@ namespace EvsaBex
 				if (pCalculateRows)
 					CalculateAllRows();
 
-				StreamWriter swStreamWriter = new StreamWriter(_FullFileName);
+				StreamWriter swStreamWriter = new StreamWriter(_FullFileName, false, System.Text.Encoding.Default);
 				for (int i = 0; i < _Rows.Count; i++)
 				{
 					swStreamWriter.WriteLine(_Rows[i].OnFileRow);
