@@ -189,11 +189,13 @@ namespace EvsaBex
             }
             catch (Exception ex)
             {
-                if(ret != null)
+                if(ret == null)
                 {
-                    ret.ExportationOk = false;
-                    ret.RunTimeException = ex;
+                    ret = new ExportStatisticsResult();
                 }
+
+                ret.ExportationOk = false;
+                ret.RunTimeException = ex;
             }
 
             return ret;
