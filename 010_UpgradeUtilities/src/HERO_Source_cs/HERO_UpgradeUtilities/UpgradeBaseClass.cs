@@ -440,9 +440,10 @@ namespace HERO_UpgradeUtilities
             bool result = false;
             try
             {
-                if (CryptInformation() && SaveUnCrypted())
+                if (CryptInformation())
                 {
-                    result = DecryptInformation();
+                    bool saved = SaveUnCrypted();
+                    result = DecryptInformation() && saved;
                 }
             }
             catch
