@@ -559,14 +559,14 @@ namespace HERO_UpgradeUtilities
                         p.StartInfo = new ProcessStartInfo(Path.Combine(_TempPath, fi.Name));
                         p.StartInfo.UseShellExecute = false;
                         p.StartInfo.Arguments = upgradeArguments;
-                        p.Start();
+                        functionReturnValue = p.Start();
 
                         ChangeStatus(E_DownloadUpdateStatus.ProcessClosingRequired);
                     }
                 }
                 else
                 {
-                    functionReturnValue = ExecuteUpgrade();
+                    functionReturnValue = ExecuteUpgrade(pUpdateCommandLine);
                 }
             }
             catch
