@@ -220,7 +220,7 @@ namespace HERO_UpgradeUtilities
 			// la disponibilità dell'aggiornamento
 			try
 			{
-				if ((_ReminderThread != null) && (_ReminderThread.IsAlive))
+				if ((_ReminderThread != null) && (_ReminderThread.IsAlive) && (_ReminderThread != Thread.CurrentThread))
 				{
 					_ReminderThread.Abort();
 				}
@@ -256,7 +256,7 @@ namespace HERO_UpgradeUtilities
 			//Piazza un thread che aspetta fino alle 00 di domani per ricontrollare
 			try
 			{
-				if ((_ReminderThread != null) && (_ReminderThread.IsAlive))
+				if ((_ReminderThread != null) && (_ReminderThread.IsAlive) && (_ReminderThread != Thread.CurrentThread))
 				{
 					_ReminderThread.Abort();
 				}
