@@ -328,6 +328,8 @@ namespace VelvoVex
         {
             try
             {
+                lock (_LockObj)
+                {
                 if (_AutoSetFormulaID)
                 {
                     if (pNewElement.ID == 0)
@@ -349,6 +351,7 @@ namespace VelvoVex
                     this.OnElementGenericChanged(new DispensingQueueElementGenericChangedEventArgs(
                         E_DispensingQueueElementChangedTypes.Added, pNewElement, this.Count - 1));
                 }
+                }
             }
             catch (Exception ex)
             {
@@ -364,12 +367,15 @@ namespace VelvoVex
         {
             try
             {
+                lock (_LockObj)
+                {
                 DispensingQueueElement retVal = null;
                 retVal = this[0];
                 base.RemoveAt(0);
                 this.OnElementGenericChanged(new DispensingQueueElementGenericChangedEventArgs(
                     E_DispensingQueueElementChangedTypes.Removed, retVal, -1));
                 return retVal;
+                }
             }
             catch (Exception ex)
             {
