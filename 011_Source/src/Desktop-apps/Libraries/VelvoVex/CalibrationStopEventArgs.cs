@@ -89,7 +89,7 @@ namespace VelvoVex
 				}
 				else
 				{
-					return (_DispensedG > _ReferredCalibration.MinG);
+					return (_DispensedG > _ReferredCalibration.MinG && _DispensedG <= _ReferredCalibration.MaxG);
 				}
 			}
 			catch (Exception ex)
