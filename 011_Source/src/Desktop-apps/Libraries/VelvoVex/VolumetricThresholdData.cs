@@ -241,21 +241,23 @@ namespace VelvoVex
 						}
 					}
 
-					if (vnLowerPair.Steps > vnUpperPair.Steps)
+					double dLowerSteps = vnLowerPair.Steps;
+					double dUpperSteps = vnUpperPair.Steps;
+					if (dLowerSteps > dUpperSteps)
 					{
-						double dAlpha = vnLowerPair.Steps;
-						vnLowerPair.Steps = vnUpperPair.Steps;
-						vnUpperPair.Steps = dAlpha;
+						double dAlpha = dLowerSteps;
+						dLowerSteps = dUpperSteps;
+						dUpperSteps = dAlpha;
 					}
 
 					if (bResult && vnUpperPair.ML == vnLowerPair.ML || pReqML == vnUpperPair.ML)
 					{
-						dReturn = vnUpperPair.Steps;
+						dReturn = dUpperSteps;
 					}
 					else if (bResult)
 					{
-						double dSlope = (vnUpperPair.Steps - vnLowerPair.Steps) / (vnUpperPair.ML - vnLowerPair.ML);
-						dReturn = dSlope * (pReqML - vnLowerPair.ML) + vnLowerPair.Steps;
+						double dSlope = (dUpperSteps - dLowerSteps) / (vnUpperPair.ML - vnLowerPair.ML);
+						dReturn = dSlope * (pReqML - vnLowerPair.ML) + dLowerSteps;
 					}
 					else
 					{
