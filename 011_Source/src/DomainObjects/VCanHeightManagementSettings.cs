@@ -238,8 +238,8 @@ namespace VelvoVex
                 VCanHeightManagementSettings info = (VCanHeightManagementSettings)pClone;
                 this._Enabled = info._Enabled;
                 this._Tolerance = (DispensingTolerance)info._Tolerance.Clone();
-                info._Cans.Sort(CanHeightItem.SortByCapacity);
-                this._Cans = info._Cans;
+                this._Cans = new List<CanHeightItem>(info._Cans);
+                this._Cans.Sort(CanHeightItem.SortByCapacity);
                 this._CanSensorHeightMm = info._CanSensorHeightMm;
                 this._OffsetAfterCanSensorMm = info._OffsetAfterCanSensorMm;
                 this._CanSensorHeightMm = info._CanSensorHeightMm;
