@@ -103,6 +103,7 @@ namespace VelvoVex
 					_AutoRefreshEnabled = true;
 					//------------------
 					_AutoRefreshThread = new Thread(new ThreadStart(AutoRefresh));
+					_AutoRefreshThread.IsBackground = true;
 					_AutoRefreshThread.Start();
 					OK = true;
 				}
@@ -163,9 +164,12 @@ namespace VelvoVex
 					}
 				}
 			}
-			catch(Exception Err)
+			catch(ThreadAbortException)
 			{
-				throw Err;
+			}
+			catch(Exception)
+			{
+				_AutoRefreshEnabled = false;
 			}
 		}
 		//-----------------------------------------------------------------------------
