@@ -159,7 +159,9 @@ namespace VelvoVex
                         TextReader reader = new StreamReader(this.GetXmlFullFileName());
                         VolumetricCalibrationData dummy = (VolumetricCalibrationData)serializer.Deserialize(reader);
                         reader.Close();
+                        IVolumetricThresholdDataList currentThresholds = _VolumetricThresholds;
                         this.CloneInfoFrom(dummy);
+                        _VolumetricThresholds = currentThresholds;
                         dummy = null;
                         toReturn = true;
                     }
@@ -679,7 +681,7 @@ namespace VelvoVex
                         {
                             int nptsOLD = pData.Points.Count;
 
-                            FindLinearity(pData, pSW, pIndexUp, pIndexDown, pMinML, pLevel + 1);
+                            bool lowerOk = FindLinearity(pData, pSW, pIndexUp, pIndexDown, pMinML, pLevel + 1);
                             pData.Points.OrderByML(E_SortingMode.Ascendent);
 
                             pIndexUp++;
@@ -689,7 +691,7 @@ namespace VelvoVex
                             pIndexDown += pData.Points.Count - nptsOLD;
                             pIndexUp += pData.Points.Count - nptsOLD;
 
-                            toReturn = FindLinearity(pData, pSW, pIndexUp, pIndexDown, pMinML, pLevel + 1);
+                            toReturn = FindLinearity(pData, pSW, pIndexUp, pIndexDown, pMinML, pLevel + 1) && lowerOk;
                         }
                     }
                 }
