@@ -129,7 +129,7 @@ namespace VelvoVex
                     {
                         if (i == 0)
                         {
-                            if (pML <= this[i].ML)
+                            if (pML <= this[i].ML || i == this.Count - 1)
                             {
                                 retValue = i;
                             }
