@@ -578,7 +578,7 @@ namespace VelvoVex
 				CanisterSettings	CloneCanister;
 
 				CloneCanister = (CanisterSettings)this.MemberwiseClone();
-				CloneCanister.ExtData = (CanisterExternalData)_ExtData.Clone();
+				CloneCanister._ExtData = (CanisterExternalData)_ExtData.Clone();
 
 				return(CloneCanister);
 			}
