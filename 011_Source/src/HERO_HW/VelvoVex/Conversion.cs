@@ -514,7 +514,7 @@ namespace VelvoVex
                 for (int i = 0; i < pString.Length; i++)
                 {
                     lByteValue = (Byte)pString[i];
-                    lStringValue += String.Format("{1:X}", lByteValue, lByteValue);
+                    lStringValue += String.Format("{1:X2}", lByteValue, lByteValue);
                 }
 
                 return ResizeHexString(lStringValue, pNOfWords * 4);
