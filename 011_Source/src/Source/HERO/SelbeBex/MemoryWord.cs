@@ -140,6 +140,7 @@ namespace VelvoVex
                 {
                     _BitArray[Index] = Value;
                     this.BitArray = _BitArray;
+                    bReturn = true;
                 }
             }
             catch
