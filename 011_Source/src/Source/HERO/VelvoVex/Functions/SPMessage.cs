@@ -121,7 +121,7 @@ namespace VelvoVex
         {
             get
             {
-                return GetMsgCharArray(_MsgString);
+                return GetMsgCharArray(_MsgString ?? "");
             }
             set
             {
@@ -238,7 +238,7 @@ namespace VelvoVex
 
                 if (pStart >= _MsgByteArray.Length)
                 {
-                    pLenght = 0;
+                    pStart = _MsgByteArray.Length;
                 }
 
                 if (pLenght < 0 || pLenght > _MsgByteArray.Length - pStart)
