@@ -608,7 +608,7 @@ namespace VelvoVex
                 {
                     result = new ControlAndDispenseFormulaResult(pCDFormula.ID);
 
-                    if (!pCDFormula.SingleCanDispensing && pCDFormula.CurrentPail > 0)
+                    if (!pCDFormula.SingleCanDispensing)
                     {
                         pCDFormula.CurrentPail = 1;
                     }
@@ -1233,12 +1233,14 @@ namespace VelvoVex
 
         protected virtual void DispenseQueue(bool pEndAutomatically)
         {
+            bool started = false;
             try
             {
                 if (!_DispensingQueue.IsBusy)
                 {
                     this.OnDispensingQueueStarting();
                     _DispensingQueue.IsBusy = true;
+                    started = true;
                     if (_Mode != E_DispenserMode.Direct)
                     {
                         _InterruptQueue = false;
@@ -1295,17 +1297,23 @@ namespace VelvoVex
             {
                 throw ex;
             }
-            _DispensingQueue.IsBusy = false;
-
-            try
+            finally
             {
-                this.OnDispensingQueueTerminated();
-                if (_AsyncBusy)
+                if (started)
                 {
-                    _AsyncBusy = false;
+                    _DispensingQueue.IsBusy = false;
                 }
+
+                try
+                {
+                    this.OnDispensingQueueTerminated();
+                    if (_AsyncBusy)
+                    {
+                        _AsyncBusy = false;
+                    }
+                }
+                catch { }
             }
-            catch { }
         }
 
         public virtual void InterruptQueue()
