@@ -109,7 +109,7 @@ namespace VelvoVex
                                 objRes.FinsCVModeAreaCode.WordWithForcedStatus = "";
                                 objRes.FinsCVModeAreaCode.MinAddress = 0;
                                 objRes.FinsCVModeAreaCode.MaxAddress = 0x07FF;
-                                objRes.FinsCVModeAreaCode.AddressOffset = 0x8000;
+                                objRes.FinsCVModeAreaCode.AddressOffset = 0x0800;
                             }
                         }
                         break;
