@@ -68,7 +68,11 @@ namespace VelvoVex
             try
             {
                 //force to new istance all "by Refertence" fields
-                ControlAndDispenseFormulaResult mynew = (ControlAndDispenseFormulaResult)this.MemberwiseClone();
+                ControlAndDispenseFormulaResult mynew = new ControlAndDispenseFormulaResult(_ID);
+                mynew._TotalDispensed = _TotalDispensed;
+                mynew._Interrupted = _Interrupted;
+                mynew._AllDispensed = _AllDispensed;
+                mynew._SingleCanDispensing = _SingleCanDispensing;
                 mynew.Clear();
                 for (int i = 0; i < this.Count; i++)
                 {
