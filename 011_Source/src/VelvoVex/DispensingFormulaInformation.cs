@@ -121,6 +121,9 @@ namespace VelvoVex
             try
             {
                 DispensingFormulaInformation mynew = (DispensingFormulaInformation)this.MemberwiseClone();
+                mynew._SelectionList = _SelectionList == null ? null : new List<string>(_SelectionList);
+                mynew._KeyList = _KeyList == null ? null : new List<string>(_KeyList);
+                mynew._NoteList = _NoteList == null ? null : new List<string>(_NoteList);
                 return mynew;
             }
             catch (Exception e)
