@@ -1465,7 +1465,10 @@ namespace VelvoVex
             {
                 if (pSP != null && _CommunicationMode ==E_CommunicationMode.SerialPort  )
                 {
+                    bool RaisePinChanged = _RaiseSPPinChangedEvent;
+                    RaiseSPPinChangedEvent = false;
                     _SP = pSP;
+                    RaiseSPPinChangedEvent = RaisePinChanged;
                     if (!_SP.IsOpen)
                     {
                         _SP.Open();
