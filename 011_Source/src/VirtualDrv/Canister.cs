@@ -361,8 +361,8 @@ namespace VelvoVex
             {
                 Canister vTemp = (Canister)this.MemberwiseClone();
                 vTemp.Settings = (CanisterSettings)_Settings.Clone();
-                vTemp.LocalData = (CanisterLocalData)_LocalData.Clone();
-                vTemp.Association = (CanisterAssociation)_Association.Clone();
+                vTemp._LocalData = (CanisterLocalData)_LocalData.Clone();
+                vTemp._Association = (CanisterAssociation)_Association.Clone();
                 return vTemp;
             }
             catch (Exception eee) { throw eee; }
