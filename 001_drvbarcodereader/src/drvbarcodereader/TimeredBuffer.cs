@@ -60,7 +60,7 @@ namespace AlbeVel
         {
             get
             {
-                return GetMsgCharArray(_MsgString);
+                return GetMsgCharArray(_MsgString ?? "");
             }
             set
             {
@@ -190,7 +190,7 @@ namespace AlbeVel
             try
             {
                 if (pStart < 0) pStart = 0;
-                if (pStart >= _MsgByteArray.Length) pLenght = 0;
+                if (pStart >= _MsgByteArray.Length) pStart = _MsgByteArray.Length;
                 if (pLenght < 0 || pLenght > _MsgByteArray.Length - pStart) pLenght = _MsgByteArray.Length - pStart;
                 byte[] bytes = new byte[pLenght];
                 for (int i = 0; i < pLenght; i++)
