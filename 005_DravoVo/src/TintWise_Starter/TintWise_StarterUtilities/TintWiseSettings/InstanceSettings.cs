@@ -420,7 +420,7 @@ namespace DravoVo
                     Directory.CreateDirectory(fi.DirectoryName);
                 }
 
-                StreamWriter sw = new StreamWriter(fi.FullName, true);
+                StreamWriter sw = new StreamWriter(fi.FullName, true, Encoding.Default);
                 sw.WriteLine(lRow.OnFileRow);
                 sw.Close();
                 lRet = true;
