@@ -54,7 +54,7 @@ namespace TelbeLia
         /// </summary>
         public double ManualSpeedPerc
         {
-            get { return _ManualSpeed * 100 / AECDefault.MaxSpeed; }
+            get { return _ManualSpeed * 100.0 / AECDefault.MaxSpeed; }
             set { ManualSpeed = (int)(AECDefault.MaxSpeed * value / 100); }
         }
 
