@@ -237,6 +237,7 @@ namespace TelbeLia
                 _GravimetricAutocalibrationTolerance = pSource.GravimetricAutocalibrationTolerance;
                 _VolumetricMinML = pSource.VolumetricMinML;
                 _VolumetricThresholds = pSource.VolumetricThresholds;
+                _VolumetricThresholds.Parent = this;
                 _MaximumTolerance = pSource.MaximumTolerance;
                 _AdviseTolerance = pSource.AdviseTolerance;
                 _OneDropMl = pSource.OneDropMl;
