@@ -22,17 +22,17 @@ namespace HERO.Tests
             {
                 DrvBarCodeReader reader = new DrvBarCodeReader(host, "8001234");
                 BlockingCollection<string> codes = new BlockingCollection<string>();
-                reader.NewBarCode += (s, e) => codes.Add(e.Sbuffer);
+                reader.NewBarCode += (s, e) => codes.Add(e.Sbuffer + " " + e.Lbuffer);
                 reader.Enabled = true;
                 Wedge(host, "8001234"); Thread.Sleep(800);
                 Assert.True(codes.TryTake(out string code, 2000));
-                Assert.Equal("8001234", code);
+                Assert.Equal("8001234 8001234", code);              // the code and its number
                 Assert.True(reader.Result);
                 Wedge(host, "12"); Thread.Sleep(800);                // shorter than 3 chars: dropped
                 reader.AllowAlphanumericChars = false;
                 Wedge(host, "12A45"); Thread.Sleep(800);             // digits only: the letter is dropped
                 Assert.True(codes.TryTake(out code, 2000));
-                Assert.Equal("1245", code);
+                Assert.Equal("1245 1245", code);
                 Assert.False(reader.Result);
                 Assert.Empty(codes);
             }

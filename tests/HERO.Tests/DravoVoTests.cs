@@ -340,6 +340,11 @@ namespace HERO.Tests
                 Assert.Equal("1.2.0", downloader.UpdateFileVersion.ToString());
                 Assert.Equal("New colours", downloader.GetUpdateInformationString());
             }
+            // Software Update ▸ Settings ▸ Import: the starter takes an update information file and keeps it
+            string import = Directory.CreateDirectory(Path.Combine(_Root, "import")).FullName;
+            Assert.True(new UpgradeDownloader { XmlPath = import, SectionName = "HERO_TintWise_POS" }.Save());
+            Assert.True(s.Settings.GetUpdateInfoFromFile(Path.Combine(import, "Update.xml")));
+            Assert.True(s.Settings.IsStandardHEROSoftwareUpdate);
         }
 
         // 005-8: login.dat gives the menu rights, license.dat opens the licence form

@@ -229,6 +229,18 @@ namespace HERO.Tests
             Assert.True(s.LastUpdate > DateTime.Now.AddMinutes(-1));
         }
 
+        // 010-4: "remind me later", answered again to the reminder, sets the next reminder
+        [Fact]
+        public void Manager_RemindMeLater_AsksAgainEachTime()
+        {
+            UpgradeDownloadManagerSettings s = new UpgradeDownloadManagerSettings { DownloadingUpdateMode = E_DownloadingUpdateMode.AskBeforeDownload, RemindMeLaterTime = 100 };
+            UpgradeDownloadManager m = new UpgradeDownloadManager(s, NewDownloader(PutInfoFile(false)));
+            int asked = 0;
+            m.Request += (o, e) => e.Reply = ++asked < 3 ? E_UpdateRequestReply.RemindMeLater : E_UpdateRequestReply.Undo;
+            m.CheckForUpdate(true);
+            Assert.True(WaitFor(() => asked == 3));
+        }
+
         // 010-4
         [Fact]
         public void ProgressForm_Opens_AndDrivesTheCheck()

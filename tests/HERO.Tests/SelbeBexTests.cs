@@ -74,8 +74,11 @@ namespace HERO.Tests
             int port = FreePort();
             SocketCommunicationServer server = new SocketCommunicationServer();
             server.LocalEndPoint = new IPEndPoint(IPAddress.Loopback, port);
-            ManualResetEvent connected = new ManualResetEvent(false);
+            server.MaxConnectedClientAccepted = 1;                  // a client that leaves keeps its slot, emptied
+            server.RemoveClientsAutomaticallyWhenDisconnected = false;
+            ManualResetEvent connected = new ManualResetEvent(false), gone = new ManualResetEvent(false);
             server.ClientConnected += (s, e) => connected.Set();
+            server.ClientDisconnected += (s, e) => gone.Set();
             Assert.True(server.Connect());
             try
             {
@@ -104,6 +107,9 @@ namespace HERO.Tests
                     Assert.Equal("tinta", cmd.CommandReply.GetObjectFromData());
                     peer.Wait(5000);
                 }
+                Assert.True(gone.WaitOne(5000));
+                connected.Reset();
+                using (new TcpClient("127.0.0.1", port)) Assert.True(connected.WaitOne(5000));   // the freed slot takes the next client
             }
             finally
             {

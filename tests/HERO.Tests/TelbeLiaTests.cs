@@ -154,6 +154,9 @@ namespace HERO.Tests
             DispensingFormulaReport r = d.DispenseFormula(Formula(E_DispensingType.Volumetric, false, 1, 10));
             Assert.Equal(E_DispenseResult.Ok, r.eResult);
             Assert.Equal(10, r[0].DispMl);
+            d.ConfirmRequest += (s, e) => e.ConfirmResult = true;    // two pails, from pail 0: two cans, not three
+            ControlAndDispenseFormulaResult pails = d.ControlAndDispenseFormula(new ControlAndDispenseFormulaArgs(Formula(E_DispensingType.Volumetric, false, 1, 10), 0, 2, 1, false));
+            Assert.Equal(2, pails.Count);
             d.CloseConnection();
         }
 
@@ -269,6 +272,23 @@ namespace HERO.Tests
             d.CloseConnection();
         }
 
+        // 006-2 (manual commands on every board): the pump runs on its circuit's board only, the others get pump off
+        [Fact]
+        public void ManualPumpOnAllBoardsRunsOnTheCircuitsBoard()
+        {
+            PumpBoard b0 = new PumpBoard(0), b1 = new PumpBoard(1);
+            PlugUsb(b0, b1);
+            AECDispenser d = new AECDispenser { DataPath = TempDir() };
+            Assert.True(d.OpenConnection(new System.Collections.Generic.List<int> { -1, -2 }, false));
+            Thread.Sleep(1100);     // no restart within 1 s of the last stop
+            d.ManualCommands.Circuit = 3;
+            d.ManualCommands.PumpOn = true;
+            d.ManualCommands.WriteManualPumpControlWord(true);
+            Assert.Equal(0x10 | (3 - 1), b0.GetSaetInt(0x80, 1));
+            Assert.Equal(0, b1.GetSaetInt(0x80, 1) & 0x10);
+            d.CloseConnection();
+        }
+
         // 006-4: ml -> steps through the circuit's calibration (saved in the data folder, loaded on connecting); the
         // board gets the calibrated steps
         [Fact]
@@ -288,6 +308,14 @@ namespace HERO.Tests
             Assert.Equal(4000, d.GetVolumetricCalibration(3, 10).StepsList.Sum());
             Assert.Equal(E_DispenseResult.Ok, d.DispenseFormula(Formula(E_DispensingType.Volumetric, false, 2, 10)).eResult);
             Assert.Equal(5000 + d.Calibration.GetItemFromCircuit(2).SuckBackSteps, board.PumpSteps[1]);
+            // the user undoes the calibration at the full can: it ends, failed
+            AECCalibrationData cal = (AECCalibrationData)d.Calibration.GetItemFromCircuit(2);
+            cal.CanCapacityML = 1;
+            cal.CalibrationCan += (s, e) => e.UndoCalibration = true;
+            System.Threading.Tasks.Task<bool> run = System.Threading.Tasks.Task.Run(() => cal.SingleVolumetricDispensing(
+                new SingleVolumetricDispensingArgs(cal.VolumetricThresholds.GetThresholdFromML(10)) { Steps = 4000, ExpML = 10 }, true));
+            Assert.True(run.Wait(5000));
+            Assert.False(run.Result);
             d.CloseConnection();
         }
 
@@ -399,6 +427,7 @@ namespace HERO.Tests
             AECSettings saved = new AECSettings(drv);
             Assert.True(saved.Load());
             Assert.Equal(7000, saved.CupTimeOut);
+            Assert.Equal(75, saved.StartStopSpeed);         // shown as a percentage, saved back unchanged
             Assert.Equal(7000, board.GetSaetInt(0xF8, 2));
             drv.CloseConnection();
         }

@@ -94,6 +94,8 @@ namespace HERO.Tests
                 List<E_ScaleStatus> statuses = new List<E_ScaleStatus>();
                 WeightReceivedArgs last = null;
                 scale.ScaleStatusChanged += (s, a) => { lock (statuses) statuses.Add(a.Status); };
+                int calls = 0;          // a subscriber that fails once: the weights keep coming
+                scale.WeightReceived += (s, a) => { if (Interlocked.Increment(ref calls) == 1) throw new InvalidOperationException(); };
                 scale.WeightReceived += (s, a) => last = a;
 
                 Assert.True(pty.Connect(scale));
@@ -147,6 +149,11 @@ namespace HERO.Tests
                 Assert.True(weight.IsSteady);
                 Assert.True(weight.ScaleWeight > 10);
                 Assert.Equal(scale.CurrentWeight.ScaleWeight, weight.ScaleWeight);
+                WeightReceivedArgs jump = null;     // a jump is not steady on its first reading
+                scale.WeightReceived += (s, a) => { if (jump == null && a.ScaleWeight == 100) jump = a; };
+                pty.Send("w 100");
+                Assert.True(WaitFor(() => jump != null));
+                Assert.False(jump.IsSteady);
                 scale.Disconnect();
             }
         }
