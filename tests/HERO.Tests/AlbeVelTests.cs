@@ -14,7 +14,7 @@ namespace HERO.Tests
 {
     public class AlbeVelTests
     {
-        // 001-1: keyboard-wedge codes through the host form's key presses, grouped by the 250 ms idle gap
+        // keyboard-wedge codes through the host form's key presses, grouped by the 250 ms idle gap
         [Fact]
         public void KeyboardWedgeCodesAreGroupedByTheIdleGap()
         {
@@ -38,7 +38,7 @@ namespace HERO.Tests
             }
         }
 
-        // 001-1: a code from the serial scanner stand-in (socat pty pair), read by the reader on COM<n>
+        // a code from the serial scanner stand-in (socat pty pair), read by the reader on COM<n>
         [Fact]
         public void SerialScannerCodeIsRead()
         {
@@ -61,7 +61,7 @@ namespace HERO.Tests
             Assert.Equal(new[] { "8001234567890" }, codes);
         }
 
-        // 001-2: CheckBarCode's modal dialog, fed with a scanned code through the dialog's reader
+        // CheckBarCode's modal dialog, fed with a scanned code through the dialog's reader
         [Fact]
         public void CheckBarCodeGivesScanOkForTheExpectedCodeAndFailedForAnother()
         {
@@ -71,7 +71,7 @@ namespace HERO.Tests
             Assert.Equal("8005555", WithScan("8005555", () => controller.GetBarCode()));
         }
 
-        // 001-3: TimeredBuffer raises BufferChanged once after the idle time, then is empty
+        // TimeredBuffer raises BufferChanged once after the idle time, then is empty
         [Fact]
         public void TimeredBufferRaisesOnceAfterTheIdleTimeThenClears()
         {

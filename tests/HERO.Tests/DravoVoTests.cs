@@ -184,7 +184,7 @@ namespace HERO.Tests
             return _Ftp.Url;
         }
 
-        // 005-1, 005-3 (refused), 005-4 (balloon): a legacy MidaVia trial with 20 days left is taken over
+        // a legacy MidaVia trial with 20 days left is taken over
         public static void StartRefusesTheTrialInstance(string pRoot)
         {
             NewMachine(pRoot);
@@ -205,7 +205,6 @@ namespace HERO.Tests
             Assert.False(instance.IsRunning);
         }
 
-        // 005-4
         public static void LicenceForm(string pRoot)
         {
             NewMachine(pRoot);
@@ -228,7 +227,6 @@ namespace HERO.Tests
             Assert.Contains(File.ReadAllLines(DispenserLog), l => l.Contains("Register") && l.Contains("Refused"));
         }
 
-        // 005-2
         public static void Settings(string pRoot)
         {
             NewMachine(pRoot);
@@ -248,7 +246,7 @@ namespace HERO.Tests
             Assert.Equal("Banco 1", Tray[0].Text);
         }
 
-        // 005-5: family unknown (no machine type in NIT_Config.ini): boards read (none here), then the dispenser form
+        // family unknown (no machine type in NIT_Config.ini): boards read (none here), then the dispenser form
         public static void DispenserInfo(string pRoot)
         {
             NewMachine(pRoot);
@@ -299,7 +297,7 @@ namespace HERO.Tests
             Assert.True(info.Save());
         }
 
-        // 005-6: Database Update ▸ Settings, then Check now against the update server (login as customer administrator)
+        // Database Update ▸ Settings, then Check now against the update server (login as customer administrator)
         public static void DatabaseUpdate(string pRoot)
         {
             NewMachine(pRoot);
@@ -347,7 +345,7 @@ namespace HERO.Tests
             Assert.True(s.Settings.IsStandardHEROSoftwareUpdate);
         }
 
-        // 005-8: login.dat gives the menu rights, license.dat opens the licence form
+        // login.dat gives the menu rights, license.dat opens the licence form
         public static void LoginAndLicenseFiles(string pRoot)
         {
             NewMachine(pRoot);
@@ -369,7 +367,7 @@ namespace HERO.Tests
             Assert.True(WaitFor(() => !Application.OpenForms.Cast<Form>().Any(f => f.Name == "frmLicense")));
         }
 
-        // 005-7: the upload thread sends the new log period of the instance to the FTP server
+        // the upload thread sends the new log period of the instance to the FTP server
         public static void Upload(string pRoot)
         {
             NewMachine(pRoot);
@@ -396,7 +394,7 @@ namespace HERO.Tests
             return l;
         }
 
-        // 005-9: the board checker answers 1 (a USB problem): as administrator it runs again with \F at once
+        // the board checker answers 1 (a USB problem): as administrator it runs again with \F at once
         public static void BoardChecker(string pRoot)
         {
             NewMachine(pRoot);

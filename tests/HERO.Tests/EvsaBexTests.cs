@@ -70,7 +70,6 @@ namespace HERO.Tests
             return new LogRowConnectionFamily { Date = pDate, Family = E_TWLogFamily.Connection, Type = E_TWLogType.Successful, Successful = true };
         }
 
-        // 009-1
         [Fact]
         public void RowsOfEveryFamilyFormatAndParseBack()
         {
@@ -115,7 +114,6 @@ namespace HERO.Tests
             Assert.Equal("Trial", ((LogRowRegistrationFamily)parsed[15]).DataAdditions);
         }
 
-        // 009-2
         [Fact]
         public void LogFileFilteredByPeriodIsSavedUnderItsPeriodName()
         {
@@ -134,7 +132,6 @@ namespace HERO.Tests
             Assert.Equal(2, new LogFile(found[0].FileInformation.FullName).Rows.Count);
         }
 
-        // 009-3
         [Fact]
         public void ShopCutsNewRowsOfTheLogAndUploadsThemByFtp()
         {
@@ -163,7 +160,6 @@ namespace HERO.Tests
             Assert.Empty(Directory.GetFiles(staging));
         }
 
-        // 009-4
         [Fact]
         public void OfficeSyncsTheCustomerFolderAndTheFilesLeaveTheServer()
         {
@@ -217,7 +213,6 @@ namespace HERO.Tests
             return pQuery;
         }
 
-        // 009-5
         [Fact]
         public void StatisticsOfColorantsBasesSFKeysAndMaintenanceOverTwoFiles()
         {
@@ -250,7 +245,6 @@ namespace HERO.Tests
             Assert.Single(maintenance.Board);
         }
 
-        // 009-6
         [Fact]
         public void CsvExportWritesStatisticsAndMaintenance()
         {
@@ -274,7 +268,7 @@ namespace HERO.Tests
             Assert.Equal(10, m.Length);
         }
 
-        // 009-7 (and the shop's upload settings of 009-3/009-4, saved encrypted)
+        // the log manager's settings and the shop's upload settings, saved encrypted
         [Fact]
         public void SettingsAreSavedEncryptedAndReadBack()
         {

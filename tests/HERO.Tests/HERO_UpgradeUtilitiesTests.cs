@@ -101,7 +101,6 @@ namespace HERO.Tests
             return d;
         }
 
-        // 010-1
         [Fact]
         public void Settings_AreSavedEncrypted_AndReadBack()
         {
@@ -127,7 +126,6 @@ namespace HERO.Tests
             Assert.Equal(E_DownloadUpdateStatus.UpdateSetupReady, r.UpdateStatus);
         }
 
-        // 010-2
         [Fact]
         public void Check_FindsNewerVersion_OrReportsUpToDate()
         {
@@ -144,7 +142,7 @@ namespace HERO.Tests
             Assert.Equal(E_DownloadUpdateStatus.UpToDate, d.UpdateStatus);
         }
 
-        // 010-2 / 010-4: the password gate through the manager's password form (answered by a timer)
+        // the password gate through the manager's password form (answered by a timer)
         [Fact]
         public void Check_WithUserPassword_AsksItThroughThePasswordForm()
         {
@@ -172,7 +170,6 @@ namespace HERO.Tests
             }
         }
 
-        // 010-3
         [Fact]
         public void Download_UnzipsTheUpdate_AndExecuteUpgradeRunsTheSetup()
         {
@@ -186,7 +183,7 @@ namespace HERO.Tests
             Assert.Equal("/SILENT", File.ReadAllText(Path.Combine(d.TempPath, "setup.ran")));
         }
 
-        // 010-3: a download that fails is not taken for a setup ready to install
+        // a download that fails is not taken for a setup ready to install
         [Fact]
         public void Download_ThatFails_DoesNotReachSetupReady()
         {
@@ -197,7 +194,7 @@ namespace HERO.Tests
             Assert.Equal(E_DownloadUpdateStatus.UpdateAvailable, d.UpdateStatus);
         }
 
-        // 010-4 (and 010-3: hand over to HERO_UpgradeLauncher)
+        // ask before download, then hand over to HERO_UpgradeLauncher
         [Fact]
         public void Manager_AskBeforeDownload_AsksTheHost_AndActsOnTheReply()
         {
@@ -229,7 +226,7 @@ namespace HERO.Tests
             Assert.True(s.LastUpdate > DateTime.Now.AddMinutes(-1));
         }
 
-        // 010-4: "remind me later", answered again to the reminder, sets the next reminder
+        // "remind me later", answered again to the reminder, sets the next reminder
         [Fact]
         public void Manager_RemindMeLater_AsksAgainEachTime()
         {
@@ -241,7 +238,6 @@ namespace HERO.Tests
             Assert.True(WaitFor(() => asked == 3));
         }
 
-        // 010-4
         [Fact]
         public void ProgressForm_Opens_AndDrivesTheCheck()
         {

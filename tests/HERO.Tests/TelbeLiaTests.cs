@@ -116,7 +116,7 @@ namespace HERO.Tests
             return f;
         }
 
-        // 006-1: connect on USB (two boards, the one answering index 0 first) and on ModBus RTU; version and board type; close
+        // connect on USB (two boards, the one answering index 0 first) and on ModBus RTU; version and board type; close
         [Fact]
         public void ConnectsOnUsbAndOnModBusAndCloses()
         {
@@ -145,7 +145,7 @@ namespace HERO.Tests
             }
         }
 
-        // 006-1 (demo): port 0 opens without a board; a volumetric formula "dispenses" its requested quantities
+        // demo: port 0 opens without a board; a volumetric formula "dispenses" its requested quantities
         [Fact]
         public void DemoModeDispensesWithoutABoard()
         {
@@ -160,7 +160,7 @@ namespace HERO.Tests
             d.CloseConnection();
         }
 
-        // 006-2: settings and agitation saved, written to the board (ModBus) and read back; a new connection reloads them
+        // settings and agitation saved, written to the board (ModBus) and read back; a new connection reloads them
         [Fact]
         public void SettingsAreWrittenToTheBoardAndReadBack()
         {
@@ -195,7 +195,7 @@ namespace HERO.Tests
             }
         }
 
-        // 006-3: a volumetric formula of two colorants on USB: the board runs the written steps, the report gives the
+        // a volumetric formula of two colorants on USB: the board runs the written steps, the report gives the
         // quantities and the canister levels drop by them; an abort stops the pumps and the report takes the board's steps
         [Fact]
         public void VolumetricDispenseRunsTheBoardAndLowersTheLevels()
@@ -228,7 +228,7 @@ namespace HERO.Tests
             d.CloseConnection();
         }
 
-        // 006-3: gravimetric dispensing on the SAET board with the serial scale (007's stand-in): the PC sends each
+        // gravimetric dispensing on the SAET board with the serial scale (007's stand-in): the PC sends each
         // weight to the board, the board stops at the target, the report takes the board's weight
         [Fact]
         public void GravimetricDispenseStopsAtTheWeightFromTheScale()
@@ -252,7 +252,7 @@ namespace HERO.Tests
             }
         }
 
-        // 006-3: purge of a circuit (its purge programme, made by the driver when missing): unblock steps, then the purge
+        // purge of a circuit (its purge programme, made by the driver when missing): unblock steps, then the purge
         // quantity with its suck-back; the level drops by the purged ml
         [Fact]
         public void PurgeRunsTheCircuitsPurgeProgramme()
@@ -272,7 +272,7 @@ namespace HERO.Tests
             d.CloseConnection();
         }
 
-        // 006-2 (manual commands on every board): the pump runs on its circuit's board only, the others get pump off
+        // manual commands on every board: the pump runs on its circuit's board only, the others get pump off
         [Fact]
         public void ManualPumpOnAllBoardsRunsOnTheCircuitsBoard()
         {
@@ -289,7 +289,7 @@ namespace HERO.Tests
             d.CloseConnection();
         }
 
-        // 006-4: ml -> steps through the circuit's calibration (saved in the data folder, loaded on connecting); the
+        // ml -> steps through the circuit's calibration (saved in the data folder, loaded on connecting); the
         // board gets the calibrated steps
         [Fact]
         public void CalibrationTurnsMlIntoSteps()
@@ -319,7 +319,7 @@ namespace HERO.Tests
             d.CloseConnection();
         }
 
-        // 006-5: the newest compatible firmware file of the board's family (hw 12 = "simultaneous") is chosen over USB
+        // the newest compatible firmware file of the board's family (hw 12 = "simultaneous") is chosen over USB
         // and programmed; the board then runs it
         [Fact]
         public void FirmwareUpdateChoosesTheNewestCompatibleHexFile()

@@ -56,7 +56,7 @@ namespace HERO.Tests
             try { if (!p.HasExited) p.Kill(); p.WaitForExit(2000); } catch { }
         }
 
-        // 011-2: formula built from colorant codes, checked against canisters read back from the files the test wrote
+        // formula built from colorant codes, checked against canisters read back from the files the test wrote
         [Fact]
         public void ControlFormulaFindsCanistersAndLevelAlarms()
         {
@@ -87,7 +87,7 @@ namespace HERO.Tests
             Assert.Equal(E_ControlFormulaResult.DataError, drv.ControlFormula(unknown).eResult);
         }
 
-        // 011-3: levels, colorant association, purge programmes and can-height settings survive their files
+        // levels, colorant association, purge programmes and can-height settings survive their files
         [Fact]
         public void CanisterPurgeAndCanHeightSettingsAreSavedAndLoaded()
         {
@@ -117,7 +117,7 @@ namespace HERO.Tests
             Assert.Equal(210, again.CanHeightManagementSettings.GetCanHeightItem("5L", 5000).CanHeight);
         }
 
-        // 011-4: calibration data files and ml -> steps on a threshold with calibration points
+        // calibration data files and ml -> steps on a threshold with calibration points
         [Fact]
         public void CalibrationDataIsSavedAndStepsAreInterpolated()
         {
@@ -138,7 +138,7 @@ namespace HERO.Tests
             Assert.Equal(500, thr.CalculateSteps(10));
         }
 
-        // 011-5: alarm state machine Off -> On -> OnRecognized -> Off, and On -> ResettedNotRecognized -> Off
+        // alarm state machine Off -> On -> OnRecognized -> Off, and On -> ResettedNotRecognized -> Off
         [Fact]
         public void AlarmManagerStateMachine()
         {
@@ -159,7 +159,7 @@ namespace HERO.Tests
             Assert.True(changes >= 5);
         }
 
-        // 011-8: conversions and memory words as the PLC/board drivers use them
+        // conversions and memory words as the PLC/board drivers use them
         [Fact]
         public void ConversionsAndMemoryWords()
         {
@@ -176,7 +176,7 @@ namespace HERO.Tests
             Assert.Equal("0A1B", new SPMessage(E_SPMessageStringMode.HexView, new byte[] { 0x0A, 0x1B }).MsgString);
         }
 
-        // 011-6: SerialMasterDrv frames a message (start, data, CRC16, stop), sends it over UDP and checks the reply's CRC
+        // SerialMasterDrv frames a message (start, data, CRC16, stop), sends it over UDP and checks the reply's CRC
         [Fact]
         public void SerialMasterFramesMessagesWithCrc()
         {
@@ -220,7 +220,7 @@ namespace HERO.Tests
             }
         }
 
-        // 011-7: OmronMasterDrv over FINS/UDP against the PLC stand-in
+        // OmronMasterDrv over FINS/UDP against the PLC stand-in
         [Fact]
         public void OmronPlcOverFinsUdp()
         {
@@ -262,7 +262,7 @@ namespace HERO.Tests
             finally { Stop(plc); }
         }
 
-        // 011-7: OmronMasterDrv over Host Link FINS on a serial port reached as COM<n> (socat pty pair, link in the working folder)
+        // OmronMasterDrv over Host Link FINS on a serial port reached as COM<n> (socat pty pair, link in the working folder)
         [Fact]
         public void OmronPlcOverHostLinkSerial()
         {
@@ -297,7 +297,7 @@ namespace HERO.Tests
             }
         }
 
-        // 011-1: the connection dialog opens from VDispenser.ShowConnectionSettings (under Xvfb), lists the ports and saves Connection.xml
+        // the connection dialog opens from VDispenser.ShowConnectionSettings (under Xvfb), lists the ports and saves Connection.xml
         [Fact]
         public void ConnectionDialogSavesConnectionSettings()
         {
