@@ -140,10 +140,11 @@ namespace SelbeBex.Statics
                 List<ZipStorer.ZipFileEntry> lEntryList = lZipstorer.ReadCentralDir();
 
                 String lFilePath;
+                String lDestinationRoot = Path.GetFullPath(pDestinationPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 foreach (ZipStorer.ZipFileEntry lEntry in lEntryList)
                 {
                     lFilePath = Path.GetFullPath(Path.Combine(pDestinationPath, lEntry.FilenameInZip).Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar));
-                    if (!lFilePath.StartsWith(Path.GetFullPath(pDestinationPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+                    if (!lFilePath.StartsWith(lDestinationRoot, StringComparison.Ordinal))
                     {
                         continue;
                     }
