@@ -394,8 +394,8 @@ namespace EvsaBex
 			{
 				base.OnCalculatingAdditionalInformation();
 				_OnFileInformation =
-					Common.GetSeparatorString(_SFLevels ?? new List<string>()) +
-					Common.GetSeparatorString(_Keys ?? new List<string>()) +
+					Common.GetSeparatorString(_SFLevels) +
+					Common.GetSeparatorString(_Keys) +
 					Common.GetSeparatorString(new List<string>(
 						new string[] { _BaseCode, _BaseMl.ToString(), _BaseG.ToString() }
 						)) +
