@@ -92,6 +92,7 @@ namespace SelbeBex
                     _Enabled = true;
                     Thread processThread = new Thread(new ThreadStart(TimerCycle));
                     _TimerThread = processThread;
+                    processThread.IsBackground = true;
                     processThread.Start();
                 }
             }

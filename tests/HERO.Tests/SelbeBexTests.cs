@@ -231,9 +231,10 @@ namespace HERO.Tests
             TimeSpan at = DateTime.Now.TimeOfDay.Add(TimeSpan.FromMilliseconds(300));
             ManualResetEvent fired = new ManualResetEvent(false);
             TimerDrv timer = new TimerDrv(50);
-            timer.Timer += (s, e) => { if (e.IsTimeInInterval(at)) fired.Set(); };
+            bool background = false;
+            timer.Timer += (s, e) => { background = Thread.CurrentThread.IsBackground; if (e.IsTimeInInterval(at)) fired.Set(); };
             timer.Enabled = true;
-            try { Assert.True(fired.WaitOne(3000)); }
+            try { Assert.True(fired.WaitOne(3000)); Assert.True(background, "a running timer keeps the program from ending"); }
             finally { timer.StopTimer(); }
         }
 
